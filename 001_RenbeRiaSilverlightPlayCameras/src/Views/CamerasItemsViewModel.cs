@@ -1,0 +1,167 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Windows.Input;
+using System.Windows.Data;
+using RenbeRia.Silverlight.Play.Common;
+using RenbeRia.Silverlight.Play.Common.Events;
+using RenbeRia.Silverlight.Play.Common.Models;
+using RenbeRia.Silverlight.Play.Common.Resources;
+using RenbeRia.Silverlight.Play.Common.Services;
+using RenbeRia.Silverlight.Play.Common.Views;
+using Microsoft.Practices.Prism.Commands;
+using Microsoft.Practices.Prism.Events;
+using Microsoft.Practices.Prism.Regions;
+using RenbeRia.Silverlight.Play.Common.Utils;
+using Microsoft.Practices.Prism;
+using System.Reactive.Linq;
+
+namespace RenbeRia.Silverlight.Play.Cameras.Views{
+    /// <summary>
+    /// View model for the camera stream list; reloads whenever the data service reports new data
+    /// and filters through the paged view.
+    /// </summary>
+    public class CamerasItemsViewModel : CommonViewModel, INavigationAware {
+        private IDisposable newDataSubscription;
+        private IDisposable newDataLoadSubscription;
+
+        private List<DisplayObject> itemsTmp;
+        public string ViewName { get { return "Kamerki"; } }
+        private PagedCollectionView itemsPaged;
+        private bool isDataLoading = true;
+        public PagedCollectionView ItemsPaged {
+            get { return itemsPaged; }
+            set { itemsPaged = value; RaisePropertyChanged(() => ItemsPaged); }
+        }
+        private ObservableCollection<DisplayObject> items;
+        public ObservableCollection<DisplayObject> Items {
+            get { return items; }
+            set {
+                items = value;
+                // The paged view wraps the new collection directly, so replacing Items also
+                // replaces the view and drops any filter set on the old one.
+                itemsPaged = new PagedCollectionView(items);
+                RaisePropertyChanged(() => Items);
+                RaisePropertyChanged(() => ItemsPaged);
+            }
+        }
+        private readonly DelegateCommand<string> playCommand;
+
+        public CamerasItemsViewModel(IRegionManager regionManager, DataService dataService,
+            IEventAggregator eventAggregator, ILoginService loginService)
+            : base(regionManager, dataService, eventAggregator, loginService) {
+            Items = new ObservableCollection<DisplayObject>();
+            GoToDetails = new DelegateCommand<DisplayObject>(goToDetails);
+            
+
+            EventAggregator.GetEvent<CategoriesCamSelectedInFilter>().Subscribe(FilterDataInCategory, ThreadOption.UIThread);
+
+            // When data will be set up to load them from storage
+            newDataSubscription = dataService.IsNewDataloadedObservable()
+                .Where(item => item)
+                .ObserveOnDispatcher()
+                .Subscribe(subscribeLoadNewData);
+        }
+        /// <summary>
+        /// Each new-data signal starts a fresh load; the previous load subscription is overwritten,
+        /// not disposed.
+        /// </summary>
+        private void subscribeLoadNewData(bool isNewData) {
+            prepareViewModelAndData();
+            newDataLoadSubscription = DataService.GetDisplayObjectsForTypeObservable(ContentType.Cam)
+                .ObserveOnDispatcher()
+                .Subscribe(dispObject => {
+                    initializeDisplayObjecy(dispObject);
+                }, (ex) => { }, () => {
+                    // Items arrive unsorted into a buffer and are added once, in DisplayOrder,
+                    // only when the stream completes.
+                    items.AddRange(itemsTmp.OrderBy(item => item.DisplayOrder));
+                    if (ItemsPaged != null) {
+                        ItemsPaged.Refresh();
+                    }
+                    IsDataLoading = false;
+                });
+        }
+
+        private void prepareViewModelAndData() {
+            IsDataLoading = true;
+            itemsTmp = new List<DisplayObject>();
+            Items.Clear();
+            // The filter is cleared before reloading, but the stored category and filter code are
+            // kept.
+            itemsPaged.Filter = null;
+        }
+
+        private void initializeDisplayObjecy(DisplayObject dispObject) {
+            itemsTmp.Add(dispObject);
+        }
+
+        private List<Category> scelectedCategoryInFilter;
+        private FilterNames curentlyEnteredFilter;
+        public ICommand PlayItemCommand { get { return playCommand; } }
+
+        public void FilterDataInCategory(FilterData obj){
+            // No categories and FilterNames.None means "show everything": the filter state is
+            // reset instead of filtering.
+            if (!obj.Categories.Any() && obj.FilterCode.Equals(FilterNames.None)) {
+                itemsPaged.Filter = null;
+                scelectedCategoryInFilter = null;
+                curentlyEnteredFilter = FilterNames.None;
+                return;
+            }
+            scelectedCategoryInFilter = obj.Categories;
+            curentlyEnteredFilter = obj.FilterCode;
+            if (itemsPaged != null && itemsPaged.CanFilter) {
+                // Setting null first forces the view to re-evaluate even when the same predicate
+                // is assigned again.
+                itemsPaged.Filter = null;
+                itemsPaged.Filter = FilterData;
+            }
+        }
+        /// <summary>
+        /// With a category chosen, only the first one is matched; Extra hides items whose first
+        /// package is extra, and Plus keeps only items the viewer may access.
+        /// </summary>
+        private bool FilterData(object obj) {
+            var itemToCheck = obj as DisplayObject;
+
+            if (scelectedCategoryInFilter.Any())
+                return itemToCheck.Categories.Contains(scelectedCategoryInFilter.First())
+                    && (curentlyEnteredFilter.HasFlag(FilterNames.Extra) ? !itemToCheck.Pakiet.First().IsExtra : true)
+                    && (curentlyEnteredFilter.HasFlag(FilterNames.Plus) ? DataService.IsAccessAllowed(itemToCheck) : true);
+            
+            // Without a category, items show only when the All flag is set, then the same Extra
+            // and Plus checks apply; otherwise nothing passes.
+            if (curentlyEnteredFilter.HasFlag(FilterNames.All)) {
+                bool tmpExtra = true;
+                if (curentlyEnteredFilter.HasFlag(FilterNames.Extra)) {
+                    tmpExtra = !itemToCheck.Pakiet.First().IsExtra;
+                }
+                if (tmpExtra)
+                    if (curentlyEnteredFilter.HasFlag(FilterNames.Plus)) {
+                        tmpExtra = DataService.IsAccessAllowed(itemToCheck);
+                    }
+                return tmpExtra;
+            }
+            return false;
+        }
+        private void goToDetails(DisplayObject dObject) {
+            var detailsItem = new SelectedDetailsItems() {
+                ActiveDisplayObject = dObject,
+                FilteredDisplayObjet = items
+            };
+            EventAggregator.GetEvent<GoToDetailsEvent>().Publish(detailsItem);
+        }
+
+        public bool IsDataLoading {
+            get { return isDataLoading; }
+            set { isDataLoading = value; RaisePropertyChanged(() => IsDataLoading); }
+        }
+
+        public ICommand GoToDetails { get; set; }
+        public void OnNavigatedTo(NavigationContext navigationContext) { }
+        public bool IsNavigationTarget(NavigationContext navigationContext) { return true; }
+        public void OnNavigatedFrom(NavigationContext navigationContext) { }
+    }
+}

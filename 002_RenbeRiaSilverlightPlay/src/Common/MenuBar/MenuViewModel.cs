@@ -1,0 +1,131 @@
+using System.Windows;
+using System.Windows.Input;
+using Microsoft.Practices.Prism.Commands;
+using Microsoft.Practices.Prism.Events;
+using Microsoft.Practices.Prism.Regions;
+using RenbeRia.Silverlight.Play.Common.Events;
+using RenbeRia.Silverlight.Play.Common.Services;
+using RenbeRia.Silverlight.Play.Common.Utils;
+using RenbeRia.Silverlight.Play.Common.ViewModels;
+using RenbeRia.Silverlight.Play.TV.Events;
+using RenbeRia.Silverlight.Play.Common.Settings;
+using System;
+
+namespace RenbeRia.Silverlight.Play.Common.MenuBar
+{
+    /// <summary>
+    /// View model behind the side menu; every menu action first asks listeners to close the menu,
+    /// then navigates or publishes an event.
+    /// </summary>
+    public class MenuViewModel : CommonViewModel
+    {
+        public event EventHandler CloseMenu;
+
+        /// <summary>
+        /// Raises CloseMenu with null sender and args; with no subscriber the event is null and
+        /// this call throws.
+        /// </summary>
+        public void fireCloseMenulisteners()
+        {
+            CloseMenu(null, null);
+        }
+
+        public MenuViewModel(IRegionManager regionManager, Services.DataService dataService, IEventAggregator eventAggregator, ILoginService loginService)
+            : base(regionManager, dataService, eventAggregator, loginService)
+        {
+
+            LoginAndLogoutCommand = new DelegateCommand(LoginAndLogout);
+            ShowPackages = new DelegateCommand(showPackages);
+            SHowRegulamin = new DelegateCommand(sHowRegulamin);
+            ShowAboutCommand = new DelegateCommand(ShowAbout);
+            AddCodeCommand = new DelegateCommand(AddCode);
+            // Starts with the menu hidden by publishing false on ShowMenu.
+            EventAggregator.GetEvent<ShowMenu>().Publish(false);
+
+        }
+
+        public ICommand AddCodeCommand { get; set; }
+
+        public void AddCode()
+        {
+            fireCloseMenulisteners();
+            RegionManager.RequestNavigate("SecondaryRegion", "LogonView");
+        }
+
+        public ICommand ShowAboutCommand { get; set; }
+
+        public void ShowAbout()
+        {
+            fireCloseMenulisteners();
+            RegionManager.RequestNavigate("SecondaryRegion", "About2View");
+        }
+
+        private const string ShowState = "ShowState";
+        private const string CloseState = "CloseState";
+
+        public DelegateCommand LoginAndLogoutCommand { get; set; }
+
+        /// <summary>
+        /// Async void, so an exception from Logout is not observed by the command that invoked it.
+        /// </summary>
+        private async void LoginAndLogout()
+        {
+            fireCloseMenulisteners();
+            // Logout runs only when IsLogged is false; the menu is asked to close before and after
+            // the await so it is shut whatever happened meanwhile.
+            if (!IsLogged) {
+                fireCloseMenulisteners();
+                await LoginService.Logout();
+                fireCloseMenulisteners();
+            }
+            // After the branch, the main content always switches to the live view and the content
+            // region to SGView.
+            MainContentTypeEventIdentifier i = new MainContentTypeEventIdentifier ();
+            i.View = MainViewTypes.LIVEVIEW;
+            EventAggregator.GetEvent<MainContentTypeEvent>().Publish(i);
+            
+            RegionManager.RequestNavigate("ContentRegion", "SGView");
+            
+        }
+        
+
+        public DelegateCommand SHowRegulamin { get; set; }
+        
+        public void sHowRegulamin()
+        {
+            fireCloseMenulisteners();
+            EventAggregator.GetEvent<ShowRegulaminEvent>().Publish(null);
+        }
+        
+        public ICommand ShowPackages { get; set; }
+
+        private void showPackages()
+        {
+            fireCloseMenulisteners();
+            RegionManager.RequestNavigate("SecondaryRegion", "AllPackages");
+        }
+
+        string _loginTitle;
+        bool _IsLogged;
+        public bool IsLogged
+        {
+            // Read from the login service on each access, so it is never stale; the private fields
+            // above are not used by it.
+            get { return LoginService.IsUserLogged(); }
+        }
+
+        internal void ShowDownloads()
+        {
+            EventAggregator.GetEvent<ShowMenu>().Publish(false);
+            RegionManager.RequestNavigate("MainContentRegion", "SettingsView");
+            RegionManager.RequestNavigate("ContentRegion", "SGView");
+        }
+
+        internal void ShowPackets()
+        {
+            EventAggregator.GetEvent<ShowMenu>().Publish(false);
+            RegionManager.RequestNavigate("MainContentRegion", "SettingsView");
+            RegionManager.RequestNavigate("ContentRegion", "SGView");
+        }
+    }
+}

@@ -1,0 +1,54 @@
+using Newtonsoft.Json;
+using System.Collections.Generic;
+
+namespace RenbeRia.Silverlight.Play.Common.Models
+{
+    /// <summary>
+    /// Turns JSON response text into models; invalid JSON throws from Json.NET, and "null" text
+    /// yields null.
+    /// </summary>
+    internal static class Factory
+    {
+        internal static UserChannels createUserChannels(string content)
+        {
+            UserChannels data = JsonConvert.DeserializeObject<UserChannels>(content);
+            return data;
+        }
+
+        internal static CategoriesResponse createCategoriesResponse(string content)
+        {
+            CategoriesResponse data = JsonConvert.DeserializeObject<CategoriesResponse>(content);
+            return data;
+        }
+
+        /// <summary>
+        /// Private and always returns an empty list.
+        /// </summary>
+        private static List<WatchedItem> CreateWatchedItem(string content)
+        {
+            return new List<WatchedItem>();
+        }
+
+        /// <summary>
+        /// Ignores its input and always returns LIVE.
+        /// </summary>
+        private static ContentType ConvertTypeIdToContentType(string id)
+        {
+            return ContentType.LIVE;
+        }
+
+        /// <summary>
+        /// Ignores its input and always returns true.
+        /// </summary>
+        private static bool ConvertRecommnededIdToBool(string content)
+        {
+            return true;
+        }
+
+        internal static AUTXMLData createAUTXMLData(string content)
+        {
+            AUTXMLData data = JsonConvert.DeserializeObject<AUTXMLData>(content);
+            return data;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenbeRia.Silverlight.Play.Common.Models
+{
+    public class WatchedItemCategory
+    {
+        public int id { get; set; }
+    }
+}

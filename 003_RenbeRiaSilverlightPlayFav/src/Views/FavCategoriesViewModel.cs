@@ -1,0 +1,302 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Input;
+using Microsoft.Practices.Prism.Commands;
+using Microsoft.Practices.Prism.Events;
+using Microsoft.Practices.Prism.Regions;
+using Microsoft.Practices.Unity;
+using Microsoft.Practices.Prism.ViewModel;
+using RenbeRia.Silverlight.Play.Common;
+using RenbeRia.Silverlight.Play.Common.Models;
+using RenbeRia.Silverlight.Play.Common.Services;
+using RenbeRia.Silverlight.Play.Common.Utils;
+using System.Collections.ObjectModel;
+using RenbeRia.Silverlight.Play.Common.Events;
+using RenbeRia.Silverlight.Play.Fav;
+
+
+namespace RenbeRia.Silverlight.Play.Fav.Views
+{
+    /// <summary>
+    /// Holds the favourites filter state as flags and publishes CategoriesFavSelectedInFilter
+    /// whenever it changes.
+    /// </summary>
+    public class FavCategoriesViewModel : CommonViewModel
+    {
+        ObservableCollection<FilteredCategoriesObject> categories;
+        private FilteredCategoriesObject currentActive;
+        private bool isInitialized;
+        private IEnumerable<Category> filteredCategories;
+
+        private List<Category> SelectedCategory = null;
+
+        private FilterNames FilterNamesState;
+        public FavCategoriesViewModel(IRegionManager regionManager, DataService dataService, IEventAggregator eventAggregator, ILoginService loginService)
+            : base(regionManager, dataService, eventAggregator, loginService)
+        {
+            FilterItemCommand = new DelegateCommand<FilteredCategoriesObject>(FilteredItemSelected);
+            RunFilter = new DelegateCommand<FilterNamesWrapper>(runFilter);
+        }
+
+        public void ActiveCategoriesInContentInit(IEnumerable<Category> obj)
+        {
+            // Null or empty input is ignored, so the panel builds only from the first non-empty
+            // category list.
+            if (!isFirstGoodEntry(obj)) { return; }
+
+            // Later calls are ignored after initialisation, even with a different category list.
+            if (!isInitialized)
+            {
+                Categories = new ObservableCollection<FilteredCategoriesObject>(obj.Select(  cat => 
+                    new FilteredCategoriesObject
+                    {
+                        CategoryId = cat.id.ToString(),  
+                        Image = DataService.GetCategoryImagesToDisplayObject(new List<Category> { cat}).FirstOrDefault(),  
+                        Name = cat.name
+
+                    }).ToList());
+                filteredCategories = obj;
+                isInitialized = true;
+
+                
+                // Must run after filteredCategories is set, since the starting state publishes a
+                // filter.
+                setStartingStateState();
+                
+            }
+        }
+        private void setStartingStateState()
+        {
+            setStateForForAll(true);
+            setStateForForTwojPakiet(false);
+            IsTwojePakietyEnabled = false;
+
+            // All is already flagged by the line above, so fireAllFilter returns early and
+            // publishes nothing here.
+            runFilter(new FilterNamesWrapper() { FilterNames = FilterNames.All});
+        }
+
+        private bool isFirstGoodEntry(IEnumerable<Category> obj)
+        {
+            return obj != null && obj.Any();
+        }
+
+
+        public ICommand FilterItemCommand { get; set; }
+        public void FilteredItemSelected(FilteredCategoriesObject selectedItem)
+        {
+
+            if (selectedItem == null) { return; }
+            SelectedCategory = new List<Category>();
+            // Matches on the id rendered as a string, the same form stored in CategoryId; this
+            // normally yields one category.
+            SelectedCategory = filteredCategories.Where(_cat=>_cat.id.ToString().Equals(selectedItem.CategoryId)).ToList();
+
+            // Choosing a category clears the All flag but keeps TwojPakiet, so a category can
+            // combine with the package filter.
+            setStateForForAll(false);
+            EventAggregator.GetEvent<CategoriesFavSelectedInFilter>().Publish(new FilterData { Categories = SelectedCategory, FilterCode = FilterNamesState });
+
+        }
+
+
+        /// <summary>
+        /// Setting uses OR and clearing uses XOR only when the flag is present, so repeated calls
+        /// never flip the flag back on.
+        /// </summary>
+        private void setStateForForAll(bool enable)
+        {
+            if (enable)
+            {
+                FilterNamesState = FilterNamesState | FilterNames.All;
+                AllSelected = true;
+                return;
+            }
+            if (!FilterNamesState.HasFlag(FilterNames.All)) { return; }
+            FilterNamesState ^= FilterNames.All;
+            AllSelected = false;
+        }
+
+        private void setStateForForTwojPakiet(bool enable)
+        {
+            if (enable)
+            {
+                FilterNamesState = FilterNamesState | FilterNames.TwojPakiet;
+                IsTwojPakietSelected = true;
+                return;
+            }
+            if (!FilterNamesState.HasFlag(FilterNames.TwojPakiet)) { return; }
+            FilterNamesState ^= FilterNames.TwojPakiet;
+            IsTwojPakietSelected = false;
+
+
+
+        }
+        public DelegateCommand<FilterNamesWrapper> RunFilter { get; set; }
+        
+        /// <summary>
+        /// Values other than All and TwojPakiet, including combined flags, do nothing.
+        /// </summary>
+        private void runFilter(FilterNamesWrapper category)
+        {
+            switch (category.FilterNames)
+            {
+                case FilterNames.All:
+                    fireAllFilter(category);
+                    break;
+                case FilterNames.TwojPakiet:
+                    fireTwojPakietFilter(category); 
+                    break;
+                default:
+                    return;
+            }
+
+
+        }
+
+        private void fireTwojPakietFilter(FilterNamesWrapper category)
+        {
+            // TwojPakiet toggles on each press, unlike All, which only turns on.
+            switchState(category.FilterNames);
+          
+            // Sends an empty list rather than null when no category has been chosen.
+            EventAggregator.GetEvent<CategoriesFavSelectedInFilter>().Publish(new FilterData { FilterCode = FilterNamesState, Categories =  SelectedCategory ?? new List<Category>() });
+            
+        }
+        private void fireAllFilter(FilterNamesWrapper category)
+        {
+            bool isAllSelected = FilterNamesState.HasFlag(FilterNames.All);
+            // Pressing All while it is already active publishes nothing.
+            if (isAllSelected) { return; }
+            // Clears the chosen category, so a later package toggle publishes an empty category
+            // list.
+            SelectedCategory = null;
+            setStateForForAll(true);
+            // Categories is left unset in this message.
+            EventAggregator.GetEvent<CategoriesFavSelectedInFilter>().Publish(new FilterData { FilterCode = FilterNamesState });
+
+
+        }
+        private void switchState(FilterNames category)
+        {
+            if (FilterNamesState.HasFlag(category))
+            {
+                FilterNamesState = FilterNamesState ^ (category);
+                setPropertyForFilterName(category, false);
+                return;
+            }
+            FilterNamesState = FilterNamesState | category;
+            setPropertyForFilterName(category, true);
+        }
+
+        /// <summary>
+        /// Updates the bound flags for every bit set in category, so a combined value sets both.
+        /// </summary>
+        private void setPropertyForFilterName(FilterNames category, bool flag)
+        {
+            if (category.HasFlag(FilterNames.All))
+            {
+                AllSelected = flag;
+            }
+            if (category.HasFlag(FilterNames.TwojPakiet))
+            {
+                IsTwojPakietSelected = flag;
+            }
+
+        }
+     
+
+
+        /// <summary>
+        /// A new wrapper on each get, used as the button's command parameter.
+        /// </summary>
+        public FilterNamesWrapper AllCode
+        {
+            get
+            {
+                return new FilterNamesWrapper() { FilterNames = FilterNames.All };
+            }
+        }
+        public FilterNamesWrapper TwojPakietCode
+        {
+            get { return new FilterNamesWrapper() { FilterNames = FilterNames.TwojPakiet }; }
+        }
+
+
+
+        public ObservableCollection<FilteredCategoriesObject> Categories
+        {
+            get { return categories; }
+            set
+            {
+
+                categories = value;
+                RaisePropertyChanged(() => Categories);
+
+            }
+        }
+
+        FilteredCategoriesObject selectedItem;
+
+        public FilteredCategoriesObject SelectedItem
+        {
+            get { return selectedItem; }
+            set
+            {
+                selectedItem = value;
+                RaisePropertyChanged(() => SelectedItem);
+            }
+        }
+
+
+        bool isTwojePakietyEnabled = true;
+        public bool IsTwojePakietyEnabled
+        {
+            get { return isTwojePakietyEnabled; }
+            set
+            {
+                isTwojePakietyEnabled = value;
+                RaisePropertyChanged(() => IsTwojePakietyEnabled);
+            }
+        }
+
+        internal void refreshData()
+        {
+
+            RaisePropertyChanged(() => AllSelected);
+            // Package filtering is turned off each time the view loads, whatever the saved state.
+            IsTwojePakietyEnabled = false;
+
+            RaisePropertyChanged(() => IsTwojPakietSelected);
+        }
+
+        bool allSelected;
+        public bool AllSelected
+        {
+            get { return allSelected; }
+            set
+            {
+                allSelected = value;
+                RaisePropertyChanged(() => AllSelected);
+            }
+        }
+
+        bool isTwojPakietSelected;
+        public bool IsTwojPakietSelected
+        {
+            get { return isTwojPakietSelected; }
+            set
+            {
+                isTwojPakietSelected = value;
+                RaisePropertyChanged(() => IsTwojPakietSelected);
+            }
+        }
+
+
+
+    }
+
+
+}

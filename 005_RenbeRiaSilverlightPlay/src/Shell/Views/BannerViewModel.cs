@@ -1,0 +1,124 @@
+namespace RenbeRia.Silverlight.Play.Shell.Views {
+    using Microsoft.Practices.Prism.Events;
+    using Microsoft.Practices.Prism.Regions;
+    using Microsoft.Practices.Prism.ViewModel;
+    using RenbeRia.Silverlight.Play.Common.Controls;
+    using RenbeRia.Silverlight.Play.Common.Events;
+    using RenbeRia.Silverlight.Play.Common.Views;
+    using RenbeRia.Silverlight.Play.Shell.Properties;
+    using RenbeRia.Silverlight.Play.Common.Utils;
+    using System;
+    public class BannerViewModel : NotificationObject {
+        /// <summary>
+        /// One fixed instance per tab, exposed read-only so the view can bind each banner button to
+        /// its view type.
+        /// </summary>
+        private ViewTypeObject _TVViewTypeObject = new ViewTypeObject() { ViewType = MainViewTypes.TV };
+        private ViewTypeObject _CamViewTypeObject = new ViewTypeObject() { ViewType = MainViewTypes.CAM };
+        private ViewTypeObject _EpgTypeObject = new ViewTypeObject() { ViewType = MainViewTypes.EPG };
+        private ViewTypeObject _FavViewTypeObject = new ViewTypeObject() { ViewType = MainViewTypes.FAV };
+        private ViewTypeObject _SettingsViewTypeObject = new ViewTypeObject() { ViewType = MainViewTypes.SETTINGS };
+        private IEventAggregator _eventAggregator;
+        private IRegionManager _regionManager;
+        private ViewTypeObject _CurrentViewTypeObject;
+
+        public BannerViewModel(IEventAggregator eventAggregator, IRegionManager regionManager) {
+            _eventAggregator = eventAggregator;
+            _regionManager = regionManager;
+            // The subscription keeps the highlighted tab in step with every MainContentTypeEvent,
+            // whoever publishes it, and delivers it on the UI thread so the property change can
+            // reach bindings.
+            _eventAggregator.GetEvent<MainContentTypeEvent>().Subscribe(ContentTypeChanged, Microsoft.Practices.Prism.Events.ThreadOption.UIThread);
+        }
+
+        /// <summary>
+        /// Each handled view type gets a new ViewTypeObject, so CurrentViewTypeObject is never the
+        /// same instance as the fixed tab objects; any value not listed leaves the current
+        /// selection unchanged.
+        /// </summary>
+        public void ContentTypeChanged(MainContentTypeEventIdentifier data) {
+            switch (data.View) {
+                case MainViewTypes.TV:
+                    this.CurrentViewTypeObject = new ViewTypeObject() { ViewType = data.View };
+                    break;
+                case MainViewTypes.CAM:
+                    this.CurrentViewTypeObject = new ViewTypeObject() { ViewType = data.View };
+                    break;
+                case MainViewTypes.FAV:
+                    this.CurrentViewTypeObject = new ViewTypeObject() { ViewType = data.View };
+                    break;
+                case MainViewTypes.EPG:
+                    this.CurrentViewTypeObject = new ViewTypeObject() { ViewType = data.View };
+                    break;
+                case MainViewTypes.SETTINGS:
+                    this.CurrentViewTypeObject = new ViewTypeObject() { ViewType = data.View };
+                    break;
+                default:
+                    break;
+            }
+        }
+
+        public ViewTypeObject TVViewTypeObject {
+            get {
+                return _TVViewTypeObject;
+            }
+        }
+
+        public ViewTypeObject CamViewTypeObject {
+            get {
+                return _CamViewTypeObject;
+            }
+        }
+
+        public ViewTypeObject EpgTypeObject {
+            get {
+                return _EpgTypeObject;
+            }
+        }
+
+        public ViewTypeObject FavViewTypeObject {
+            get {
+                return _FavViewTypeObject;
+            }
+        }
+
+        public ViewTypeObject SettingsViewTypeObject {
+            get {
+                return _SettingsViewTypeObject;
+            }
+        }
+
+        /// <summary>
+        /// Raises PropertyChanged on every set, even when the view type is the same as before.
+        /// </summary>
+        public ViewTypeObject CurrentViewTypeObject {
+            get {
+                return _CurrentViewTypeObject;
+            }
+            set {
+                _CurrentViewTypeObject = value;
+                this.RaisePropertyChanged(() => CurrentViewTypeObject);
+            }
+        }
+
+        /// <summary>
+        /// The Go methods only publish the event; the banner itself updates through
+        /// ContentTypeChanged once the event arrives, like any other subscriber.
+        /// </summary>
+        public void GoToTV() {
+            _eventAggregator.GetEvent<MainContentTypeEvent>().Publish(new MainContentTypeEventIdentifier() { View = MainViewTypes.TV });
+        }
+        public void GoToCAM() {
+            _eventAggregator.GetEvent<MainContentTypeEvent>().Publish(new MainContentTypeEventIdentifier() { View = MainViewTypes.CAM });
+        }
+        public void GoToProgramTV() {
+            _eventAggregator.GetEvent<MainContentTypeEvent>().Publish(new MainContentTypeEventIdentifier() { View = MainViewTypes.EPG });
+        }
+        public void GoToFAV() {
+            _eventAggregator.GetEvent<MainContentTypeEvent>().Publish(new MainContentTypeEventIdentifier() { View = MainViewTypes.FAV });
+        }
+        public void GoToSettings() {
+            _eventAggregator.GetEvent<MainContentTypeEvent>().Publish(new MainContentTypeEventIdentifier() { View = MainViewTypes.SETTINGS });
+        }
+    }
+}

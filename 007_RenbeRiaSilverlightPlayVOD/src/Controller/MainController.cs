@@ -1,0 +1,56 @@
+using RenbeRia.Silverlight.Play.Common.Utils;
+using Microsoft.Practices.Prism.Regions;
+using Microsoft.Practices.Unity;
+using RenbeRia.Silverlight.Play.VOD.Views;
+using RenbeRia.Silverlight.Play.Common;
+using RenbeRia.Silverlight.Play.Common.Events;
+using Microsoft.Practices.Prism.Events;
+using RenbeRia.Silverlight.Play.Common.Services;
+
+namespace RenbeRia.Silverlight.Play.VOD.Controller
+{
+    /// <summary>
+    /// Places the VOD item list into its region and opens an item's details in the description
+    /// region.
+    /// </summary>
+    public class MainController : CommonServices
+    {
+        #region Constructors
+
+        public MainController(IRegionManager regionManager, IUnityContainer container,DataService dataService,IEventAggregator eventAggregator,ILoginService loginService)
+            : base(container,regionManager,dataService,eventAggregator,loginService)
+        {
+        }
+        #endregion
+        #region Public Methods
+        public void showDetailsView(DisplayObject currentItem)
+        {
+            // Only VOD items open this details view; other content types are ignored.
+            if (currentItem.ContentType == Common.Models.ContentType.VOD)
+            {
+                // The details view is resolved by name before navigation so its view model carries
+                // the item when navigation shows it.
+                VODDetailsItemsView view = Container.Resolve<VODDetailsItemsView>("VODDetailsItemsView");
+                view.ViewModel.DisplayObject = currentItem;
+                RegionManager.RequestNavigate("DescriptionRegion", "VODDetailsItemsView");
+            }
+        }
+        public void InitViews(UserLogonEventData userdata)
+        {
+            // The resolved instance is not used further; the view shown comes from
+            // CreateViewAndActivate.
+            VodItemsView view = Container.Resolve<VodItemsView>("VodItemsView");            
+            Utils.Utils.CreateViewAndActivate<VodItemsView>("VodItemsView", "WatchedItemsRegion");            
+        }
+        public void ContentTypeChanged(MainContentTypeEventIdentifier data)
+        {
+            if (data.View == MainViewTypes.View_2_3)
+            {
+                // Only View_2_3 reactivates the item list; other view types leave the region as
+                // is.
+                Utils.Utils.CreateViewAndActivate<VodItemsView>("VodItemsView", "WatchedItemsRegion");                              
+            }
+        }
+        #endregion
+    }
+}
