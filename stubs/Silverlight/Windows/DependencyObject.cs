@@ -105,6 +105,10 @@ namespace System.Windows
 
         public Dispatcher Dispatcher { get; private set; }
 
+        // For objects that are not elements (states, storyboards, behaviours, definitions): the element
+        // they were declared in, which gives them a DataContext and a name scope.
+        internal FrameworkElement InheritanceContext { get; set; }
+
         public bool CheckAccess()
         {
             return Dispatcher == null || Dispatcher.CheckAccess();
