@@ -1,5 +1,6 @@
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using RenbeRia.Silverlight.Play.TV.Controller;
 using RenbeRia.Silverlight.Play.TV.Views;
 

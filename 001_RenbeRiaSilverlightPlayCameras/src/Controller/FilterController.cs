@@ -1,7 +1,7 @@
 using RenbeRia.Silverlight.Play.Common;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using RenbeRia.Silverlight.Play.Common.Events;
 using RenbeRia.Silverlight.Play.Common.Services;
 using RenbeRia.Silverlight.Play.Common.Utils;
@@ -25,7 +25,7 @@ namespace RenbeRia.Silverlight.Play.Cameras.Controller
             switch (data.View)
             {
                 // Po sygnale o przejściu do kamer załadowanie kategorii.
-                case MainViewTypes.Cameras:
+                case MainViewTypes.CAMVIEW:
                     // The view name must match the name registered in CamModule, or the shared
                     // view instance is not used.
                     Utils.CreateViewAndActivate<CamCategoriesView>("CamCategoriesView", "CommandRegion");

@@ -1,7 +1,7 @@
 using RenbeRia.Silverlight.Play.Common;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using RenbeRia.Silverlight.Play.Common.Events;
 using RenbeRia.Silverlight.Play.Common.Models;
 using RenbeRia.Silverlight.Play.Common.Services;
@@ -31,7 +31,7 @@ namespace RenbeRia.Silverlight.Play.Cameras.Controller
         {
             switch (currentItem.ContentType)
             {
-                case ContentType.Camera:
+                case ContentType.CAM:
                     // The view is a container-controlled singleton, so this is the same instance
                     // that navigation shows; the display object must be set before navigating so
                     // that OnNavigatedTo sees it.
@@ -54,7 +54,7 @@ namespace RenbeRia.Silverlight.Play.Cameras.Controller
         {
             switch (data.View)
             {
-                case MainViewTypes.Cameras:
+                case MainViewTypes.CAMVIEW:
                     // The navigation targets are the registered view names; "SGView" is not
                     // registered in this module.
                     RegionManager.RequestNavigate("WatchedItemsRegion", "CamerasItemsView");

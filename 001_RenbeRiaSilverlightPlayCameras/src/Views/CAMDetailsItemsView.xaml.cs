@@ -7,9 +7,8 @@ using System.Windows.Controls;
 
 using Microsoft.Practices.Prism.Regions;
 
-using Microsoft.Practices.Unity;
+using Unity;
 
-using RenbeRia.Silverlight.Play.Cameras.ViewModels;
 
 namespace RenbeRia.Silverlight.Play.Cameras.Views {
     public partial class CAMDetailsItemsView : UserControl, IRegionMemberLifetime {

@@ -1,8 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using RenbeRia.Silverlight.Play.Common.Regions;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace RenbeRia.Silverlight.Play.Cameras.Views {
     public partial class CamCategoriesView : UserControl, IRegionMemberLifetime {

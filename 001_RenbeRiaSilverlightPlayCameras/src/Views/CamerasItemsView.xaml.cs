@@ -8,9 +8,8 @@ using System.Windows.Controls;
 
 using Microsoft.Practices.Prism.Regions;
 
-using Microsoft.Practices.Unity;
+using Unity;
 
-using RenbeRia.Silverlight.Play.Cameras.ViewModels;
 
 namespace RenbeRia.Silverlight.Play.Cameras.Views {
     [ViewSortHint("03")]

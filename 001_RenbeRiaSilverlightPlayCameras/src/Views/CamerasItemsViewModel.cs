@@ -7,7 +7,6 @@ using System.Windows.Data;
 using RenbeRia.Silverlight.Play.Common;
 using RenbeRia.Silverlight.Play.Common.Events;
 using RenbeRia.Silverlight.Play.Common.Models;
-using RenbeRia.Silverlight.Play.Common.Resources;
 using RenbeRia.Silverlight.Play.Common.Services;
 using RenbeRia.Silverlight.Play.Common.Views;
 using Microsoft.Practices.Prism.Commands;
@@ -69,7 +68,7 @@ namespace RenbeRia.Silverlight.Play.Cameras.Views{
         /// </summary>
         private void subscribeLoadNewData(bool isNewData) {
             prepareViewModelAndData();
-            newDataLoadSubscription = DataService.GetDisplayObjectsForTypeObservable(ContentType.Cam)
+            newDataLoadSubscription = DataService.GetDisplayObjectsForTypeObservable(ContentType.CAM)
                 .ObserveOnDispatcher()
                 .Subscribe(dispObject => {
                     initializeDisplayObjecy(dispObject);
@@ -102,12 +101,12 @@ namespace RenbeRia.Silverlight.Play.Cameras.Views{
         public ICommand PlayItemCommand { get { return playCommand; } }
 
         public void FilterDataInCategory(FilterData obj){
-            // No categories and FilterNames.None means "show everything": the filter state is
+            // No categories and FilterNames.NONE_SELECTED means "show everything": the filter state is
             // reset instead of filtering.
-            if (!obj.Categories.Any() && obj.FilterCode.Equals(FilterNames.None)) {
+            if (!obj.Categories.Any() && obj.FilterCode.Equals(FilterNames.NONE_SELECTED)) {
                 itemsPaged.Filter = null;
                 scelectedCategoryInFilter = null;
-                curentlyEnteredFilter = FilterNames.None;
+                curentlyEnteredFilter = FilterNames.NONE_SELECTED;
                 return;
             }
             scelectedCategoryInFilter = obj.Categories;
@@ -128,18 +127,18 @@ namespace RenbeRia.Silverlight.Play.Cameras.Views{
 
             if (scelectedCategoryInFilter.Any())
                 return itemToCheck.Categories.Contains(scelectedCategoryInFilter.First())
-                    && (curentlyEnteredFilter.HasFlag(FilterNames.Extra) ? !itemToCheck.Pakiet.First().IsExtra : true)
-                    && (curentlyEnteredFilter.HasFlag(FilterNames.Plus) ? DataService.IsAccessAllowed(itemToCheck) : true);
+                    && (curentlyEnteredFilter.HasFlag(FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED) ? !itemToCheck.Pakiet.First().IsExtra : true)
+                    && (curentlyEnteredFilter.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED) ? DataService.IsAccessAllowed(itemToCheck) : true);
             
             // Without a category, items show only when the All flag is set, then the same Extra
             // and Plus checks apply; otherwise nothing passes.
-            if (curentlyEnteredFilter.HasFlag(FilterNames.All)) {
+            if (curentlyEnteredFilter.HasFlag(FilterNames.WSZYSTKO_ENABLED)) {
                 bool tmpExtra = true;
-                if (curentlyEnteredFilter.HasFlag(FilterNames.Extra)) {
+                if (curentlyEnteredFilter.HasFlag(FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED)) {
                     tmpExtra = !itemToCheck.Pakiet.First().IsExtra;
                 }
                 if (tmpExtra)
-                    if (curentlyEnteredFilter.HasFlag(FilterNames.Plus)) {
+                    if (curentlyEnteredFilter.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED)) {
                         tmpExtra = DataService.IsAccessAllowed(itemToCheck);
                     }
                 return tmpExtra;

@@ -1,6 +1,8 @@
 namespace RenbeRia.Silverlight.Play.Common {
     using Microsoft.Practices.Prism.Modularity;
-    using Microsoft.Practices.Unity;
+    using Unity;
+    using Unity.Lifetime;
+    using Unity.Injection;
     using RenbeRia.Silverlight.Play.Common.Logging;
     using RenbeRia.Silverlight.Play.Common.MenuBar;
     using RenbeRia.Silverlight.Play.Common.Recommended;

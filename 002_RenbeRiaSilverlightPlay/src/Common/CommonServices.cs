@@ -3,7 +3,7 @@ namespace RenbeRia.Silverlight.Play.Common
     using System;
     using Microsoft.Practices.Prism.Events;
     using Microsoft.Practices.Prism.Regions;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using RenbeRia.Silverlight.Play.Common.Services;
 
     /// <summary>

@@ -4,7 +4,7 @@ namespace RenbeRia.Silverlight.Play.Common
     using Microsoft.Practices.Prism.Events;
     using Microsoft.Practices.Prism.Regions;
     using Microsoft.Practices.Prism.ViewModel;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using RenbeRia.Silverlight.Play.Common.Services;
 
     /// <summary>

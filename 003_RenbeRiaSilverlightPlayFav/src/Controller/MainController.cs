@@ -1,5 +1,5 @@
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using RenbeRia.Silverlight.Play.Common;
 using RenbeRia.Silverlight.Play.Common.Services;
 using Microsoft.Practices.Prism.Events;
@@ -33,7 +33,7 @@ namespace RenbeRia.Silverlight.Play.Fav.Controller
         {
             switch (data.View)
             {
-                case MainViewTypes.FAV:
+                case MainViewTypes.FAVVIEW:
                     RegionManager.RequestNavigate("WatchedItemsRegion", "FavItemsView");
                     RegionManager.RequestNavigate("CommandRegion", "EmptyView");
                     break;

@@ -6,7 +6,7 @@ using System.Windows.Input;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Practices.Prism.ViewModel;
 using RenbeRia.Silverlight.Play.Common;
 using RenbeRia.Silverlight.Play.Common.Models;
@@ -75,7 +75,7 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
 
             // All is already flagged by the line above, so fireAllFilter returns early and
             // publishes nothing here.
-            runFilter(new FilterNamesWrapper() { FilterNames = FilterNames.All});
+            runFilter(new FilterNamesWrapper() { FilterNames = FilterNames.WSZYSTKO_ENABLED});
         }
 
         private bool isFirstGoodEntry(IEnumerable<Category> obj)
@@ -110,12 +110,12 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
         {
             if (enable)
             {
-                FilterNamesState = FilterNamesState | FilterNames.All;
+                FilterNamesState = FilterNamesState | FilterNames.WSZYSTKO_ENABLED;
                 AllSelected = true;
                 return;
             }
-            if (!FilterNamesState.HasFlag(FilterNames.All)) { return; }
-            FilterNamesState ^= FilterNames.All;
+            if (!FilterNamesState.HasFlag(FilterNames.WSZYSTKO_ENABLED)) { return; }
+            FilterNamesState ^= FilterNames.WSZYSTKO_ENABLED;
             AllSelected = false;
         }
 
@@ -123,12 +123,12 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
         {
             if (enable)
             {
-                FilterNamesState = FilterNamesState | FilterNames.TwojPakiet;
+                FilterNamesState = FilterNamesState | FilterNames.TWOJ_PAKIET_ENABLED;
                 IsTwojPakietSelected = true;
                 return;
             }
-            if (!FilterNamesState.HasFlag(FilterNames.TwojPakiet)) { return; }
-            FilterNamesState ^= FilterNames.TwojPakiet;
+            if (!FilterNamesState.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED)) { return; }
+            FilterNamesState ^= FilterNames.TWOJ_PAKIET_ENABLED;
             IsTwojPakietSelected = false;
 
 
@@ -143,10 +143,10 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
         {
             switch (category.FilterNames)
             {
-                case FilterNames.All:
+                case FilterNames.WSZYSTKO_ENABLED:
                     fireAllFilter(category);
                     break;
-                case FilterNames.TwojPakiet:
+                case FilterNames.TWOJ_PAKIET_ENABLED:
                     fireTwojPakietFilter(category); 
                     break;
                 default:
@@ -167,7 +167,7 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
         }
         private void fireAllFilter(FilterNamesWrapper category)
         {
-            bool isAllSelected = FilterNamesState.HasFlag(FilterNames.All);
+            bool isAllSelected = FilterNamesState.HasFlag(FilterNames.WSZYSTKO_ENABLED);
             // Pressing All while it is already active publishes nothing.
             if (isAllSelected) { return; }
             // Clears the chosen category, so a later package toggle publishes an empty category
@@ -196,11 +196,11 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
         /// </summary>
         private void setPropertyForFilterName(FilterNames category, bool flag)
         {
-            if (category.HasFlag(FilterNames.All))
+            if (category.HasFlag(FilterNames.WSZYSTKO_ENABLED))
             {
                 AllSelected = flag;
             }
-            if (category.HasFlag(FilterNames.TwojPakiet))
+            if (category.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED))
             {
                 IsTwojPakietSelected = flag;
             }
@@ -216,12 +216,12 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
         {
             get
             {
-                return new FilterNamesWrapper() { FilterNames = FilterNames.All };
+                return new FilterNamesWrapper() { FilterNames = FilterNames.WSZYSTKO_ENABLED };
             }
         }
         public FilterNamesWrapper TwojPakietCode
         {
-            get { return new FilterNamesWrapper() { FilterNames = FilterNames.TwojPakiet }; }
+            get { return new FilterNamesWrapper() { FilterNames = FilterNames.TWOJ_PAKIET_ENABLED }; }
         }
 
 

@@ -1,7 +1,7 @@
 using System.Windows.Controls;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
-using Microsoft.Practices.ServiceLocation;
+using Unity;
+using CommonServiceLocator;
 
 namespace RenbeRia.Silverlight.Play.Fav.Views
 {

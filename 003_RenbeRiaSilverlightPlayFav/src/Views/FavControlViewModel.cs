@@ -31,7 +31,7 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
         /// </summary>
         private void showFav()
         {
-            IRegion contentRegion = RegionManager.Regions[RegionNames.MainContentRegion];
+            IRegion contentRegion = RegionManager.Regions[RegionsNames.MainContentRegion];
             contentRegion.RequestNavigate("FavItemsView");
         }
     }

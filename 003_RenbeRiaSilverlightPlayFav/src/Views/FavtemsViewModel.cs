@@ -84,7 +84,7 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
 
                 // Movie items are followed by Panorama items, and only those marked as favourites
                 // are kept; results are handled on the UI dispatcher.
-                var getNewDataObservable = (from dispObject in DataService.GetDisplayObjectsForTypeObservable(ContentType.Movie).Concat(DataService.GetDisplayObjectsForTypeObservable(ContentType.Panorama))
+                var getNewDataObservable = (from dispObject in DataService.GetDisplayObjectsForTypeObservable(ContentType.LIVE).Concat(DataService.GetDisplayObjectsForTypeObservable(ContentType.CAM))
                                             where dispObject.IsFav
                                             select dispObject
                 ).ObserveOnDispatcher();
@@ -195,11 +195,11 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
         {
             switch (dispObject.ContentType)
             {
-                case ContentType.Panorama:
+                case ContentType.CAM:
                     {
                         return new CamDisplayObject(dispObject);
                     }
-                case ContentType.Movie:
+                case ContentType.LIVE:
                     {
                         return new LiveDisplayObject(dispObject);
                     }
@@ -262,7 +262,7 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
 
             Uri uri = new Uri(builder.ToString(), UriKind.Relative);
             
-            RegionManager.RequestNavigate(RegionNames.ContentRegion, uri);
+            RegionManager.RequestNavigate(RegionsNames.ContentRegion, uri);
         }
 
         /// <summary>
@@ -290,7 +290,7 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
         
         private void goBack()
         {
-            navigationService.RequestNavigate(RegionNames.MainContentView);
+            navigationService.RequestNavigate(RegionsNames.MainContentView);
 
             this.EventAggregator.GetEvent<CloseFav>().Publish(null);
         }
@@ -337,7 +337,7 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
 
             // Any value other than HIDE_XXX collapses to NO_FILTER, so FilterData only has to test
             // one case.
-            hideChannelsXXXFilterStatus = filterVal == FilterNames.HIDE_XXX ? FilterNames.HIDE_XXX : FilterNames.NO_FILTER;
+            hideChannelsXXXFilterStatus = filterVal == FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED ? FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED : FilterNames.NONE_SELECTED;
 
         }
        
@@ -346,7 +346,7 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
         {
             var data = obj as CommonDisplayObject;
 
-            if (hideChannelsXXXFilterStatus == FilterNames.HIDE_XXX)
+            if (hideChannelsXXXFilterStatus == FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED)
             {
                 // Only items whose package code is exactly "TV_XXX" are hidden; the comparison is
                 // case-sensitive.

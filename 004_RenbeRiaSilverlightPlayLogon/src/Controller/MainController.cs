@@ -1,6 +1,6 @@
 using System;
 using RenbeRia.Silverlight.Play.Common;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
 using RenbeRia.Silverlight.Play.Common.Services;

@@ -1,6 +1,6 @@
 using System;
 using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Practices.Prism.Regions;
 using RenbeRia.Silverlight.Play.Common.Events;
 using RenbeRia.Silverlight.Play.Logon.Views;
@@ -41,7 +41,7 @@ namespace RenbeRia.Silverlight.Play.Logon.Controller
         {
             switch (data.View)
             {
-                case MainViewTypes.Settings:
+                case MainViewTypes.SETTINGSVIEW:
                     // All three regions are switched together so that the settings list, command
                     // bar and content stay consistent.
                     _regionManager.RequestNavigate("WatchedItemsRegion", "SettingsView");

@@ -1,8 +1,7 @@
 #region
 
 using System.Windows.Controls;
-using Microsoft.Practices.Unity;
-using RenbeRia.Silverlight.Play.Logon.ViewModels;
+using Unity;
 
 #endregion
 

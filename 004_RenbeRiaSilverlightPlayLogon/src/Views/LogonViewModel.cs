@@ -14,7 +14,6 @@ using Microsoft.Practices.Prism.ViewModel;
 using RenbeRia.Silverlight.Play.Common;
 using RenbeRia.Silverlight.Play.Common.Events;
 using RenbeRia.Silverlight.Play.Common.Extensions.Prism.RegionManager;
-using RenbeRia.Silverlight.Play.Common.Navigation;
 using RenbeRia.Silverlight.Play.Common.Services;
 using RenbeRia.Silverlight.Play.Common.Utils;
 using RenbeRia.Silverlight.Play.Common.Views;

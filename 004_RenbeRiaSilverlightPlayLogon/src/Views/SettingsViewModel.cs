@@ -10,10 +10,10 @@ using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
 using RenbeRia.Silverlight.Play.Common;
 using RenbeRia.Silverlight.Play.Common.Services;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Resolution;
 using RenbeRia.Silverlight.Play.Common.Events;
 using System.Collections.ObjectModel;
-using RenbeRia.Silverlight.Play.Common.Loading;
 
 namespace RenbeRia.Silverlight.Play.Logon.Views
 {

@@ -1,9 +1,10 @@
 using System;
 using System.Windows;
+using System.Threading.Tasks;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace RenbeRia.Silverlight.Play.Logon.Views
 {
@@ -14,10 +15,14 @@ namespace RenbeRia.Silverlight.Play.Logon.Views
             InitializeComponent();
         }
 
+        /// <summary>
+        /// Unity injects this after construction; it becomes the DataContext that the StatusInfo
+        /// binding reads.
+        /// </summary>
         [Dependency]
-        public UnregisterDevViewModel ViewModel
+        public UnregisterDev2ViewModel ViewModel
         {
-            get { return DataContext as UnregisterDevViewModel; }
+            get { return DataContext as UnregisterDev2ViewModel; }
             // Unity sets this dependency after construction, and setting it starts unregistration
             // at once, so the view model must be assigned exactly once.
             set { DataContext = value; unregister(); }

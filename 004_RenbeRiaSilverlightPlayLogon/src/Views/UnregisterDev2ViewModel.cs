@@ -4,7 +4,6 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
 using RenbeRia.Silverlight.Play.Common;
-using RenbeRia.Silverlight.Play.Common.Domain;
 using RenbeRia.Silverlight.Play.Common.Services;
 
 

@@ -4,7 +4,7 @@ using Microsoft.Practices.Prism;
 using RenbeRia.Silverlight.Play.Shell.Views;
 using System.Threading.Tasks;
 using RenbeRia.Silverlight.Play.Common.Services;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.Diagnostics;
 using System.Windows.Browser;
 using RenbeRia.Silverlight.Play.Common.Logging.Bugsense;

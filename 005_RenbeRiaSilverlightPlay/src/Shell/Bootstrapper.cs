@@ -6,8 +6,9 @@ using System.Windows.Controls;
 using Microsoft.Practices.Prism.Regions;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.UnityExtensions;
-using Microsoft.Practices.ServiceLocation;
-using Microsoft.Practices.Unity;
+using CommonServiceLocator;
+using Unity;
+using Unity.Lifetime;
 
 using RenbeRia.Silverlight.Play.Shell.Controller;
 using RenbeRia.Silverlight.Play.Common.Services;

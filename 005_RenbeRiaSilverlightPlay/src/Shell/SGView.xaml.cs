@@ -1,7 +1,7 @@
 using System.Windows.Controls;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using RenbeRia.Silverlight.Play.Common;
 using Microsoft.Practices.Prism.Logging;
 using RenbeRia.Silverlight.Play.Shell.Controller;

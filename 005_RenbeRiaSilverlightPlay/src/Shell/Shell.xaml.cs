@@ -3,12 +3,11 @@ using System.Windows.Controls;
 
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using RenbeRia.Silverlight.Play.Common;
 using RenbeRia.Silverlight.Play.Shell.Controller;
 using System.Windows.Input;
 using RenbeRia.Silverlight.Play.Common.Views;
-using RenbeRia.Silverlight.Play.Common.Service;
 
 namespace RenbeRia.Silverlight.Play.Shell
 {

@@ -5,7 +5,6 @@ namespace RenbeRia.Silverlight.Play.Shell {
     using Microsoft.Practices.Prism.ViewModel;
     using RenbeRia.Silverlight.Play.Common.Events;
     using RenbeRia.Silverlight.Play.Common.Utils;
-    using RenbeRia.Silverlight.Play.Shell.Properties;
     using System;
     using System.Text;
     using System.Windows.Input;

@@ -1,6 +1,6 @@
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using RenbeRia.Silverlight.Play.Common;
 using RenbeRia.Silverlight.Play.Common.Events;
 using RenbeRia.Silverlight.Play.Common.Services;
@@ -27,7 +27,7 @@ namespace RenbeRia.Silverlight.Play.TV.Controller
         /// </summary>
         public void ContentTypeChanged(MainContentTypeEventIdentifier data)
         {
-            if (data.View == MainViewTypes.None)
+            if (data.View == MainViewTypes.LIVEVIEW)
             {
                 // CategoriesView is registered as a container singleton, so repeated resets reuse
                 // the same filter view in CommandRegion.

@@ -1,6 +1,6 @@
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using RenbeRia.Silverlight.Play.Common;
 using RenbeRia.Silverlight.Play.Common.Events;
 using RenbeRia.Silverlight.Play.Common.Models;
@@ -40,7 +40,7 @@ namespace RenbeRia.Silverlight.Play.TV.Controller
 
         private void NavigationCompleted(NavigationResult obj)
         {
-            EventAggregator.GetEvent<MainContentTypeEvent>().Publish(new MainContentTypeEventIdentifier { View = MainViewTypes.None });
+            EventAggregator.GetEvent<MainContentTypeEvent>().Publish(new MainContentTypeEventIdentifier { View = MainViewTypes.LIVEVIEW });
         }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace RenbeRia.Silverlight.Play.TV.Controller
         {
             switch (currentItem.ContentType)
             {
-                case ContentType.TV:
+                case ContentType.LIVE:
                     // DetailsItemsView is a container singleton, so this resolves the same
                     // instance the region will show, and setting DisplayObject before navigating
                     // updates what it displays.
@@ -81,7 +81,7 @@ namespace RenbeRia.Silverlight.Play.TV.Controller
         {
             switch (data.View)
             {
-                case MainViewTypes.None:
+                case MainViewTypes.LIVEVIEW:
                     RegionManager.RequestNavigate("WatchedItemsRegion", "ItemsInCategoryView");
                     RegionManager.RequestNavigate("ContentRegion", "SGView");
                 break;

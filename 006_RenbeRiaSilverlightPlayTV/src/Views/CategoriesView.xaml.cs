@@ -1,6 +1,6 @@
 using RenbeRia.Silverlight.Play.TV.Views;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Windows.Controls;
 using System.Windows.Input;
 

@@ -47,7 +47,7 @@ namespace RenbeRia.Silverlight.Play.TV.Views
             prepareViewModelAndData();                    
             // Categories accumulate across every display object and are handled only on
             // completion. An error is swallowed, so a failed load never rebuilds the list.
-            newDataLoadSubscription = DataService.GetDisplayObjectsForTypeObservable(ContentType.TV)
+            newDataLoadSubscription = DataService.GetDisplayObjectsForTypeObservable(ContentType.LIVE)
                 .ObserveOnDispatcher()
                 .Subscribe(dispObject => categories.AddRange(dispObject.Categories),
                            ex => { },
@@ -101,7 +101,7 @@ namespace RenbeRia.Silverlight.Play.TV.Views
             setStateForForTwojPakiet(false);
             IsTwojePakietyEnabled = LoginService.IsUserLogged();
             IsFavVisible = LoginService.IsUserLogged();
-            runFilter(new FilterNamesWrapper{FilterNames = FilterNames.All});
+            runFilter(new FilterNamesWrapper{FilterNames = FilterNames.WSZYSTKO_ENABLED});
             
         }
         bool isFirstGoodEntry(IEnumerable<Category> obj)
@@ -137,24 +137,24 @@ namespace RenbeRia.Silverlight.Play.TV.Views
         /// </summary>
         private void setStateForForAll(bool enable)
         {   if (enable){
-                FilterNamesState |= FilterNames.All;
+                FilterNamesState |= FilterNames.WSZYSTKO_ENABLED;
                 AllSelected = true;
             }
-            else if (FilterNamesState.HasFlag(FilterNames.All))
+            else if (FilterNamesState.HasFlag(FilterNames.WSZYSTKO_ENABLED))
             {
-                FilterNamesState ^= FilterNames.All;
+                FilterNamesState ^= FilterNames.WSZYSTKO_ENABLED;
                 AllSelected = false;
             }
            
         }
         private void setStateForForTwojPakiet(bool enable)
         {   if (enable){
-                FilterNamesState |= FilterNames.IsTwojPakiet;
+                FilterNamesState |= FilterNames.TWOJ_PAKIET_ENABLED;
                 IsTwojPakietSelected = true;
             }
-            else if (FilterNamesState.HasFlag(FilterNames.IsTwojPakiet))
+            else if (FilterNamesState.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED))
             {
-                FilterNamesState ^= FilterNames.IsTwojPakiet;
+                FilterNamesState ^= FilterNames.TWOJ_PAKIET_ENABLED;
                 IsTwojPakietSelected = false;
             }
            
@@ -169,10 +169,10 @@ namespace RenbeRia.Silverlight.Play.TV.Views
             // Any other value is ignored and publishes nothing.
             switch (category.FilterNames)
             {
-                case FilterNames.All:
+                case FilterNames.WSZYSTKO_ENABLED:
                     fireAllFilter(category);
                     break;
-                case FilterNames.IsTwojPakiet:
+                case FilterNames.TWOJ_PAKIET_ENABLED:
                     fireTwojPakietFilter(category);                
                     break;
                   default:
@@ -223,10 +223,10 @@ namespace RenbeRia.Silverlight.Play.TV.Views
 
         private void setPropertyForFilterName(FilterNames category,bool flag)
         {            
-            if (category.HasFlag(FilterNames.All)){
+            if (category.HasFlag(FilterNames.WSZYSTKO_ENABLED)){
                 AllSelected = flag;
             }
-            if (category.HasFlag(FilterNames.IsTwojPakiet))
+            if (category.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED))
             {
                 IsTwojPakietSelected = flag;
             }         
@@ -243,11 +243,11 @@ namespace RenbeRia.Silverlight.Play.TV.Views
         /// </summary>
         public FilterNamesWrapper AllCode
         {
-            get { return new FilterNamesWrapper { FilterNames = FilterNames.All }; }
+            get { return new FilterNamesWrapper { FilterNames = FilterNames.WSZYSTKO_ENABLED }; }
         }
         public FilterNamesWrapper TwojPakietCode
         {
-            get { return new FilterNamesWrapper { FilterNames = FilterNames.IsTwojPakiet }; }
+            get { return new FilterNamesWrapper { FilterNames = FilterNames.TWOJ_PAKIET_ENABLED }; }
         }
 
        

@@ -8,11 +8,10 @@ using System.Windows.Media.Animation;
 using RenbeRia.Silverlight.Play.Common;
 using RenbeRia.Silverlight.Play.Common.Events;
 using RenbeRia.Silverlight.Play.Common.Models;
-using RenbeRia.Silverlight.Play.Common.ScrollViewerWorkaround;
 using RenbeRia.Silverlight.Play.Common.Utils;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace RenbeRia.Silverlight.Play.TV.Views
 {

@@ -445,12 +445,12 @@ namespace RenbeRia.Silverlight.Play.TV.Views
 		}
 		private void setHideXXXFilter(bool state)
 		{
-			if (ShowXXXMapper.setHideXXXFilter(state) == FilterNames.HideXXX)
+			if (ShowXXXMapper.setHideXXXFilter(state) == FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED)
 			{
-				hideChannelsXXXFilterStatus = FilterNames.HideXXX;
+				hideChannelsXXXFilterStatus = FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED;
 			}
 			else {
-				hideChannelsXXXFilterStatus = FilterNames.AllChannels;
+				hideChannelsXXXFilterStatus = FilterNames.NONE_SELECTED;
 			}
 
 		}
@@ -462,7 +462,7 @@ namespace RenbeRia.Silverlight.Play.TV.Views
 
 			// When hiding is off every item passes; otherwise only items whose package code is
 			// exactly "TV_XXX" are dropped.
-			if (hideChannelsXXXFilterStatus != FilterNames.HideXXX)
+			if (hideChannelsXXXFilterStatus != FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED)
 				return true;
 			else
 				if (ch.PackietCode.Equals("TV_XXX"))

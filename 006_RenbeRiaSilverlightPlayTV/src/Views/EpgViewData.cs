@@ -1,7 +1,7 @@
 using System;
 using RenbeRia.Silverlight.Play.Common.Models;
 using Microsoft.Practices.Prism.ViewModel;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using RenbeRia.Silverlight.Play.Common.Services;
 using Microsoft.Practices.Prism.Commands;
 using System.Runtime.CompilerServices;

@@ -17,7 +17,7 @@ using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace RenbeRia.Silverlight.Play.TV.Views
 {
@@ -69,7 +69,7 @@ namespace RenbeRia.Silverlight.Play.TV.Views
             // Clears the current list and filter first so the incoming batch does not mix with the
             // old data.
             prepareViewModelAndData();
-            newDataLoadSubscription = DataService.GetDisplayObjectsForTypeObservable(ContentType.ChannelDisplayObject).ObserveOnDispatcher().Subscribe(initializeDisplayObjecy,
+            newDataLoadSubscription = DataService.GetDisplayObjectsForTypeObservable(ContentType.LIVE).ObserveOnDispatcher().Subscribe(initializeDisplayObjecy,
                                                                                             ex => {}, 
                                                                                             () =>
                                                                                                 {
@@ -140,11 +140,11 @@ namespace RenbeRia.Silverlight.Play.TV.Views
         public void FilterDataInCategory(FilterData obj)
         {
             // check if no filter is selected 
-            if (obj.Categories.Any() == false && obj.FilterCode.Equals(FilterNames.None))
+            if (obj.Categories.Any() == false && obj.FilterCode.Equals(FilterNames.NONE_SELECTED))
             {
                 itemsPaged.Filter = null;
                 scelectedCategoryInFilter = null;
-                curentlyEnteredFilter = FilterNames.None;
+                curentlyEnteredFilter = FilterNames.NONE_SELECTED;
                 return;
             }
 
@@ -169,10 +169,10 @@ namespace RenbeRia.Silverlight.Play.TV.Views
                 var doSelected = dobj.Categories.Contains(scelectedCategoryInFilter.First());
                 // The hidden-package check looks at the item's first package only and needs at
                 // least one package on the item.
-                if (doSelected && hideChannelsXXXFilterStatus.HasFlag(FilterNames.HideChannelsXXX))
+                if (doSelected && hideChannelsXXXFilterStatus.HasFlag(FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED))
                     doSelected = !dobj.Pakiet.First().IsExtra;
 
-                if (doSelected && curentlyEnteredFilter.HasFlag(FilterNames.WithOnlyAllowed))
+                if (doSelected && curentlyEnteredFilter.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED))
                     doSelected = DataService.IsAccessAllowed(dobj);
 
                 return doSelected;
@@ -180,16 +180,16 @@ namespace RenbeRia.Silverlight.Play.TV.Views
 
             // Without a category, items pass only when the AllCategories flag is set; otherwise
             // every item is rejected.
-            if (curentlyEnteredFilter.HasFlag(FilterNames.AllCategories))
+            if (curentlyEnteredFilter.HasFlag(FilterNames.WSZYSTKO_ENABLED))
             {
                 bool doSelected = true;
-                if(hideChannelsXXXFilterStatus.HasFlag(FilterNames.HideChannelsXXX))
+                if(hideChannelsXXXFilterStatus.HasFlag(FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED))
                     doSelected = !dobj.Pakiet.First().isXXX;
 
                 if (doSelected == false)
                     return false;
 
-                if (curentlyEnteredFilter.HasFlag(FilterNames.WithOnlyAllowed))
+                if (curentlyEnteredFilter.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED))
                     doSelected = DataService.IsAccessAllowed(dobj);
 
                 return doSelected;
@@ -268,13 +268,13 @@ namespace RenbeRia.Silverlight.Play.TV.Views
         {
             // Only the HideChannelsXXX result hides packages; any other mapped value clears the
             // flag.
-            if(ShowXXXMapper.setHideXXXFilter(state) == FilterNames.HideChannelsXXX)
+            if(ShowXXXMapper.setHideXXXFilter(state) == FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED)
             {
-                hideChannelsXXXFilterStatus = FilterNames.HideChannelsXXX;
+                hideChannelsXXXFilterStatus = FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED;
             }
             else
             {
-                hideChannelsXXXFilterStatus = FilterNames.None;
+                hideChannelsXXXFilterStatus = FilterNames.NONE_SELECTED;
             }
         }
 

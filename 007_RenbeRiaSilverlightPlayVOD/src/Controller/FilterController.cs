@@ -1,6 +1,6 @@
 using RenbeRia.Silverlight.Play.Common.Utils;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Practices.Prism.Events;
 using RenbeRia.Silverlight.Play.Common.Services;
 using RenbeRia.Silverlight.Play.Common.Events;
@@ -25,9 +25,9 @@ namespace RenbeRia.Silverlight.Play.VOD.Controller
         public void ContentTypeChanged(MainContentTypeEventIdentifier data)
         {
             // Only View_2_3 shows VOD content; any other view type leaves the regions untouched.
-            if (data.View == MainViewTypes.View_2_3)
+            if (data.View == MainViewTypes.VODVIEW)
             {
-                Utils.Utils.CreateViewAndActivate<VodCategoriesView>("VodCategoriesView", "CommandRegion");    
+                Common.Utils.Utils.CreateViewAndActivate<VodCategoriesView>("VodCategoriesView", "CommandRegion");    
                
             }
         }

@@ -1,6 +1,6 @@
 using RenbeRia.Silverlight.Play.Common.Utils;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using RenbeRia.Silverlight.Play.VOD.Views;
 using RenbeRia.Silverlight.Play.Common;
 using RenbeRia.Silverlight.Play.Common.Events;
@@ -40,15 +40,15 @@ namespace RenbeRia.Silverlight.Play.VOD.Controller
             // The resolved instance is not used further; the view shown comes from
             // CreateViewAndActivate.
             VodItemsView view = Container.Resolve<VodItemsView>("VodItemsView");            
-            Utils.Utils.CreateViewAndActivate<VodItemsView>("VodItemsView", "WatchedItemsRegion");            
+            Common.Utils.Utils.CreateViewAndActivate<VodItemsView>("VodItemsView", "WatchedItemsRegion");            
         }
         public void ContentTypeChanged(MainContentTypeEventIdentifier data)
         {
-            if (data.View == MainViewTypes.View_2_3)
+            if (data.View == MainViewTypes.VODVIEW)
             {
                 // Only View_2_3 reactivates the item list; other view types leave the region as
                 // is.
-                Utils.Utils.CreateViewAndActivate<VodItemsView>("VodItemsView", "WatchedItemsRegion");                              
+                Common.Utils.Utils.CreateViewAndActivate<VodItemsView>("VodItemsView", "WatchedItemsRegion");                              
             }
         }
         #endregion

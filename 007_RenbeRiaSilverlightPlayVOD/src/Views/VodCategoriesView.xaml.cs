@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Windows.Input;
 
 namespace RenbeRia.Silverlight.Play.VOD.Views

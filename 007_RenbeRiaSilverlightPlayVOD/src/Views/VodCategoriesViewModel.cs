@@ -109,7 +109,7 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
           setStateForForTwojPakiet(false);
           IsTwojePakietyEnabled = LoginService.IsUserLogged();
           IsFavVisible = LoginService.IsUserLogged();
-          runFilter(new FilterNamesWrapper(){FilterNames=FilterNames.All});
+          runFilter(new FilterNamesWrapper(){FilterNames=FilterNames.WSZYSTKO_ENABLED});
         }
         
         private bool isFirstGoodEntry(IEnumerable<Category> obj)
@@ -149,15 +149,15 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
             {
                 // The compound assignment just sets the All bit; the result equals the bit set
                 // once.
-                FilterNamesState = FilterNamesState |= FilterNames.All;
+                FilterNamesState = FilterNamesState |= FilterNames.WSZYSTKO_ENABLED;
                 this.AllSelected = true;
             }
             else
             {
                 // The bit is cleared only when set, because XOR on a clear bit would set it.
-                if (FilterNamesState.HasFlag(FilterNames.All))
+                if (FilterNamesState.HasFlag(FilterNames.WSZYSTKO_ENABLED))
                 {
-                    FilterNamesState ^= FilterNames.All;
+                    FilterNamesState ^= FilterNames.WSZYSTKO_ENABLED;
                     this.AllSelected = false;
                 }
             }
@@ -166,14 +166,14 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
         {
             if (enable)
             {
-                FilterNamesState = FilterNamesState |= FilterNames.Package;
+                FilterNamesState = FilterNamesState |= FilterNames.TWOJ_PAKIET_ENABLED;
                 this.IsTwojPakietSelected = true;
             }
             else
             {
-                if (FilterNamesState.HasFlag(FilterNames.Package))
+                if (FilterNamesState.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED))
                 {
-                    FilterNamesState ^= FilterNames.Package;
+                    FilterNamesState ^= FilterNames.TWOJ_PAKIET_ENABLED;
                     this.IsTwojPakietSelected = false;
                 }
             }
@@ -188,10 +188,10 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
         {
             switch (category.FilterNames)
             {
-                case FilterNames.All:
+                case FilterNames.WSZYSTKO_ENABLED:
                     fireAllFilter(category);
                     break;
-                case FilterNames.Package:
+                case FilterNames.TWOJ_PAKIET_ENABLED:
                     fireTwojPakietFilter(category);
                     break;
             }
@@ -216,7 +216,7 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
         /// </summary>
         private void fireAllFilter(FilterNamesWrapper category)
         {
-            bool enable = FilterNamesState.HasFlag(FilterNames.All);
+            bool enable = FilterNamesState.HasFlag(FilterNames.WSZYSTKO_ENABLED);
             if (!enable)
             {
                 SelectedCategory = null;
@@ -253,9 +253,9 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
 
         private void setPropertyForFilterName(FilterNames category, bool flag)
         {
-            if (category.HasFlag(FilterNames.All))
+            if (category.HasFlag(FilterNames.WSZYSTKO_ENABLED))
                 AllSelected = flag;
-            if (category.HasFlag(FilterNames.Package))
+            if (category.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED))
                 IsTwojPakietSelected = flag;
         }
         #endregion
@@ -265,12 +265,12 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
         /// </summary>
         public FilterNamesWrapper AllCode
         {
-            get { return new FilterNamesWrapper() { FilterNames = FilterNames.All }; }
+            get { return new FilterNamesWrapper() { FilterNames = FilterNames.WSZYSTKO_ENABLED }; }
             
         }
         public FilterNamesWrapper TwojPakietCode
         {
-            get { return new FilterNamesWrapper() { FilterNames = FilterNames.Package }; }
+            get { return new FilterNamesWrapper() { FilterNames = FilterNames.TWOJ_PAKIET_ENABLED }; }
 
         }
         public DelegateCommand<FilterNamesWrapper> RunFilter { get; set; }

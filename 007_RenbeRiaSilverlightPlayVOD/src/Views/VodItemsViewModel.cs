@@ -145,11 +145,11 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
 
             // A clear request with no categories removes the filter and forgets the stored state;
             // a clear request that still has categories goes on to filter.
-            if (!obj.Categories.Any() && obj.FilterCode.Equals(FilterNames.Clear))
+            if (!obj.Categories.Any() && obj.FilterCode.Equals(FilterNames.NONE_SELECTED))
             {
                 itemsPaged.Filter = null;
                 scelectedCategoryInFilter = null;
-                curentlyEnteredFilter = FilterNames.Clear;
+                curentlyEnteredFilter = FilterNames.NONE_SELECTED;
                 return;
 
             }
@@ -183,23 +183,23 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
                 bool filterResult = catContains;
 
 
-                if (filterResult && curentlyEnteredFilter.HasFlag(FilterNames.Extra))
+                if (filterResult && curentlyEnteredFilter.HasFlag(FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED))
                     filterResult = !dispObj.Pakiet.First().IsExtra;
-                if (filterResult && curentlyEnteredFilter.HasFlag(FilterNames.Vipe))
+                if (filterResult && curentlyEnteredFilter.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED))
                     filterResult = DataService.IsAccessAllowed(dispObj);
 
                 return filterResult;
             }
 
-            if (curentlyEnteredFilter.HasFlag(FilterNames.Vod))
+            if (curentlyEnteredFilter.HasFlag(FilterNames.WSZYSTKO_ENABLED))
             {
                 var isExtra = true;
-                if (curentlyEnteredFilter.HasFlag(FilterNames.Extra))
+                if (curentlyEnteredFilter.HasFlag(FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED))
                     isExtra = !dispObj.Pakiet.First().IsExtra;
 
                 if (isExtra)
                 {
-                    if (curentlyEnteredFilter.HasFlag(FilterNames.Vipe))
+                    if (curentlyEnteredFilter.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED))
                     {
                         var islsatnei = DataService.IsAccessAllowed(dispObj);
                        

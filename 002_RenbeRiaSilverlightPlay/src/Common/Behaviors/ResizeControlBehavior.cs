@@ -4,7 +4,7 @@ namespace RenbeRia.Silverlight.Play.Common.Behaviors
     using System.Windows;
     using System.Windows.Interactivity;
     using Microsoft.Practices.Prism.Events;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using RenbeRia.Silverlight.Play.Common.Events;
 
     public class ResizeControlBehavior : Behavior<FrameworkElement>

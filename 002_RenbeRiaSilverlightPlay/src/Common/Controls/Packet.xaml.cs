@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Play.PagedScreens.ViewModel;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace RenbeRia.Silverlight.Play.Common.Controls
 {

@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 using System.Windows.Input;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace RenbeRia.Silverlight.Play.Common.MenuBar
 {

@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using RenbeRia.Silverlight.Play.Common.Services;
 
 namespace RenbeRia.Silverlight.Play.Common.MenuBar

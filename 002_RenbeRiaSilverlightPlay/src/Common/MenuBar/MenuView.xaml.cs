@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using RenbeRia.Silverlight.Play.Common.MenuBar;
 using System.Windows.Input;
 

@@ -6,9 +6,7 @@ using Microsoft.Practices.Prism.Regions;
 using RenbeRia.Silverlight.Play.Common.Events;
 using RenbeRia.Silverlight.Play.Common.Services;
 using RenbeRia.Silverlight.Play.Common.Utils;
-using RenbeRia.Silverlight.Play.Common.ViewModels;
 using RenbeRia.Silverlight.Play.TV.Events;
-using RenbeRia.Silverlight.Play.Common.Settings;
 using System;
 
 namespace RenbeRia.Silverlight.Play.Common.MenuBar

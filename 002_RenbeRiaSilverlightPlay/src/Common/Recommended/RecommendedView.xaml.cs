@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Windows.Controls;
-using Microsoft.Practices.ServiceLocation;
-using Microsoft.Practices.Unity;
+using CommonServiceLocator;
+using Unity;
 
 namespace RenbeRia.Silverlight.Play.Common.Recommended
 {

@@ -4,7 +4,7 @@ namespace RenbeRia.Silverlight.Play.Common.SearchBar
     using System.Windows.Controls;
     using System.Windows.Input;
 
-    using Microsoft.Practices.Unity;
+    using Unity;
 
     using RenbeRia.Silverlight.Play.Common.Utils;
 

@@ -68,7 +68,7 @@ namespace RenbeRia.Silverlight.Play.Common.SearchBar
             FilterNames z = ShowXXXMapper.setHideXXXFilter(DataService.GetHideSpecialChannel());
             switch (z)
             {
-                case FilterNames.HIDE_SPECIAL_CHANNEL:
+                case FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED:
                     // Only the first package's flag decides hiding, and First() throws if a live
                     // item has no packages.
                     liveObjs = liveObjs.Where(item => !item.Pakiet.First().isXXX).ToList();

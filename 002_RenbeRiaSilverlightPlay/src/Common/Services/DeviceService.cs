@@ -67,10 +67,14 @@ namespace RenbeRia.Silverlight.Play.Common.Services
     }
 
     /// <summary>
-    /// Declares no members of its own.
+    /// Reports whether any network interface of the device is up.
     /// </summary>
     public class DeviceService : IDeviceService
     {
+        public bool IsNetworkConnectionAvailable()
+        {
+            return System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable();
+        }
     }
 
     public class DeviceUnregisteringException : Exception

@@ -1,13 +1,11 @@
 using System;
 using Microsoft.Practices.Prism.Events;
 using RenbeRia.Silverlight.Play.Common.Events;
-using RenbeRia.Silverlight.Play.Common.Factories;
 using RenbeRia.Silverlight.Play.Common.Models;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Threading;
 using RenbeRia.Silverlight.Play.Common.Storage;
-using RenbeRia.Silverlight.Play.Common.Models.HSDEvents;
 using System.Linq;
 using System.Reactive.Threading.Tasks;
 using Microsoft.Threading.Tasks;

@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using RenbeRia.Silverlight.Play.Common.Events;
 using RenbeRia.Silverlight.Play.Common.Models;
 using Caliburn.Micro;
-using RenbeRia.Silverlight.Play.Common.Navigation;
 
 namespace RenbeRia.Silverlight.Play.Common.Services
 {

@@ -2,7 +2,8 @@ namespace RenbeRia.Silverlight.Play.Common.TVChannels
 {
     using System.ComponentModel.Composition;
     using Microsoft.Practices.Prism.Modularity;
-    using Microsoft.Practices.Unity;
+    using Unity;
+    using Unity.Lifetime;
     using RenbeRia.Silverlight.Play.Common.TVChannels.Controller;
     using RenbeRia.Silverlight.Play.Common.TVChannels.View;
 

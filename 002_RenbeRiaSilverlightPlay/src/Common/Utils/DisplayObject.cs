@@ -1,7 +1,6 @@
 using Microsoft.Practices.Prism.ViewModel;
 using RenbeRia.Silverlight.Play.Common.Models;
 using RenbeRia.Silverlight.Play.Common.Services;
-using RenbeRia.Silverlight.Play.Common.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -9,7 +8,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.Diagnostics;
 using System.Threading.Tasks;
 

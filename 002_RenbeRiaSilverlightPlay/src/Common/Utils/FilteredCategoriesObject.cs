@@ -4,7 +4,7 @@ using RenbeRia.Silverlight.Play.Common.Models;
 using RenbeRia.Silverlight.Play.Common.Services;
 using RenbeRia.Silverlight.Play.Common.Events;
 using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 
 namespace RenbeRia.Silverlight.Play.Common.Utils

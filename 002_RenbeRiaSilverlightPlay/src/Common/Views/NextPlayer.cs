@@ -1,6 +1,6 @@
 using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Microsoft.SilverlightMediaFramework.Core;
 using Microsoft.SilverlightMediaFramework.Plugins;
 using RenbeRia.Silverlight.Play.Common.Services;

@@ -1,8 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using RenbeRia.Silverlight.Play.Common.Helpers;
 using RenbeRia.Silverlight.Play.Common.Controls;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Practices.Prism.Regions;
 using Play.PagedScreens.ViewModel;
 

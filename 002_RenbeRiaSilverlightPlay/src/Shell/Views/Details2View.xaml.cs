@@ -7,7 +7,7 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 using Microsoft.Practices.Prism.Regions;
 using RenbeRia.Silverlight.Play.Common.Models;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.SilverlightMediaFramework.Core;
 using System.Windows.Threading;
 using System.Reactive.Threading.Tasks;

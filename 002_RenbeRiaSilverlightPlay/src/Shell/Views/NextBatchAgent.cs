@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Microsoft.SilverlightMediaFramework.Diagnostics;
 using Microsoft.SilverlightMediaFramework.Logging;
 using Microsoft.SilverlightMediaFramework.Plugins.Monitoring.Logs;

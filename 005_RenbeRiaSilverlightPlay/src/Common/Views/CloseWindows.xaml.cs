@@ -9,7 +9,7 @@ namespace RenbeRia.Silverlight.Play.Common.Views {
     using RenbeRia.Silverlight.Play.Common.Services;
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.Regions;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     [RegionMemberLifetime(KeepAlive = false)]
     public partial class CloseWindows : UserControl {

@@ -1,7 +1,7 @@
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using RenbeRia.Silverlight.Play.Common.Events;
 using RenbeRia.Silverlight.Play.Common.MenuBar;
 using RenbeRia.Silverlight.Play.Common.SearchBar;
@@ -140,7 +140,7 @@ namespace RenbeRia.Silverlight.Play.Shell.Controller
             bool hideSpecialChannels = storageService.GetHideSpecialChannel();
             // Items with package code "TV_XXX" are dropped only when the mapper yields HideXXX.
             // Otherwise the same list comes back unchanged.
-            if (ShowXXXMapper.setHideXXXFilter(hideSpecialChannels) == FilterNames.HideXXX)
+            if (ShowXXXMapper.setHideXXXFilter(hideSpecialChannels) == FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED)
             {
                 return favs.Where(item => !item.PackietCode.Equals("TV_XXX")).ToList();
             }
@@ -152,7 +152,7 @@ namespace RenbeRia.Silverlight.Play.Shell.Controller
         {
             eventAggregator.GetEvent<MainContentTypeEvent>().Publish(new MainContentTypeEventIdentifier()
             {
-                View = MainViewTypes.TV
+                View = MainViewTypes.LIVEVIEW
             });
         }
 

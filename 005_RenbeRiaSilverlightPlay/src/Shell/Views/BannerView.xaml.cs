@@ -1,6 +1,6 @@
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
-using Microsoft.Practices.Unity;
+using CommonServiceLocator;
+using Unity;
 using System.Windows.Controls;
 using System.Windows.Input;
 

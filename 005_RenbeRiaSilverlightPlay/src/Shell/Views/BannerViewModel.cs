@@ -5,7 +5,6 @@ namespace RenbeRia.Silverlight.Play.Shell.Views {
     using RenbeRia.Silverlight.Play.Common.Controls;
     using RenbeRia.Silverlight.Play.Common.Events;
     using RenbeRia.Silverlight.Play.Common.Views;
-    using RenbeRia.Silverlight.Play.Shell.Properties;
     using RenbeRia.Silverlight.Play.Common.Utils;
     using System;
     public class BannerViewModel : NotificationObject {
@@ -13,11 +12,11 @@ namespace RenbeRia.Silverlight.Play.Shell.Views {
         /// One fixed instance per tab, exposed read-only so the view can bind each banner button to
         /// its view type.
         /// </summary>
-        private ViewTypeObject _TVViewTypeObject = new ViewTypeObject() { ViewType = MainViewTypes.TV };
-        private ViewTypeObject _CamViewTypeObject = new ViewTypeObject() { ViewType = MainViewTypes.CAM };
-        private ViewTypeObject _EpgTypeObject = new ViewTypeObject() { ViewType = MainViewTypes.EPG };
-        private ViewTypeObject _FavViewTypeObject = new ViewTypeObject() { ViewType = MainViewTypes.FAV };
-        private ViewTypeObject _SettingsViewTypeObject = new ViewTypeObject() { ViewType = MainViewTypes.SETTINGS };
+        private ViewTypeObject _TVViewTypeObject = new ViewTypeObject() { ViewType = MainViewTypes.LIVEVIEW };
+        private ViewTypeObject _CamViewTypeObject = new ViewTypeObject() { ViewType = MainViewTypes.CAMVIEW };
+        private ViewTypeObject _EpgTypeObject = new ViewTypeObject() { ViewType = MainViewTypes.EPGVIEW };
+        private ViewTypeObject _FavViewTypeObject = new ViewTypeObject() { ViewType = MainViewTypes.FAVVIEW };
+        private ViewTypeObject _SettingsViewTypeObject = new ViewTypeObject() { ViewType = MainViewTypes.SETTINGSVIEW };
         private IEventAggregator _eventAggregator;
         private IRegionManager _regionManager;
         private ViewTypeObject _CurrentViewTypeObject;
@@ -38,19 +37,19 @@ namespace RenbeRia.Silverlight.Play.Shell.Views {
         /// </summary>
         public void ContentTypeChanged(MainContentTypeEventIdentifier data) {
             switch (data.View) {
-                case MainViewTypes.TV:
+                case MainViewTypes.LIVEVIEW:
                     this.CurrentViewTypeObject = new ViewTypeObject() { ViewType = data.View };
                     break;
-                case MainViewTypes.CAM:
+                case MainViewTypes.CAMVIEW:
                     this.CurrentViewTypeObject = new ViewTypeObject() { ViewType = data.View };
                     break;
-                case MainViewTypes.FAV:
+                case MainViewTypes.FAVVIEW:
                     this.CurrentViewTypeObject = new ViewTypeObject() { ViewType = data.View };
                     break;
-                case MainViewTypes.EPG:
+                case MainViewTypes.EPGVIEW:
                     this.CurrentViewTypeObject = new ViewTypeObject() { ViewType = data.View };
                     break;
-                case MainViewTypes.SETTINGS:
+                case MainViewTypes.SETTINGSVIEW:
                     this.CurrentViewTypeObject = new ViewTypeObject() { ViewType = data.View };
                     break;
                 default:
@@ -106,19 +105,19 @@ namespace RenbeRia.Silverlight.Play.Shell.Views {
         /// ContentTypeChanged once the event arrives, like any other subscriber.
         /// </summary>
         public void GoToTV() {
-            _eventAggregator.GetEvent<MainContentTypeEvent>().Publish(new MainContentTypeEventIdentifier() { View = MainViewTypes.TV });
+            _eventAggregator.GetEvent<MainContentTypeEvent>().Publish(new MainContentTypeEventIdentifier() { View = MainViewTypes.LIVEVIEW });
         }
         public void GoToCAM() {
-            _eventAggregator.GetEvent<MainContentTypeEvent>().Publish(new MainContentTypeEventIdentifier() { View = MainViewTypes.CAM });
+            _eventAggregator.GetEvent<MainContentTypeEvent>().Publish(new MainContentTypeEventIdentifier() { View = MainViewTypes.CAMVIEW });
         }
         public void GoToProgramTV() {
-            _eventAggregator.GetEvent<MainContentTypeEvent>().Publish(new MainContentTypeEventIdentifier() { View = MainViewTypes.EPG });
+            _eventAggregator.GetEvent<MainContentTypeEvent>().Publish(new MainContentTypeEventIdentifier() { View = MainViewTypes.EPGVIEW });
         }
         public void GoToFAV() {
-            _eventAggregator.GetEvent<MainContentTypeEvent>().Publish(new MainContentTypeEventIdentifier() { View = MainViewTypes.FAV });
+            _eventAggregator.GetEvent<MainContentTypeEvent>().Publish(new MainContentTypeEventIdentifier() { View = MainViewTypes.FAVVIEW });
         }
         public void GoToSettings() {
-            _eventAggregator.GetEvent<MainContentTypeEvent>().Publish(new MainContentTypeEventIdentifier() { View = MainViewTypes.SETTINGS });
+            _eventAggregator.GetEvent<MainContentTypeEvent>().Publish(new MainContentTypeEventIdentifier() { View = MainViewTypes.SETTINGSVIEW });
         }
     }
 }

@@ -1,7 +1,7 @@
 using System.Windows.Controls;
 
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Windows.Input;
 
 namespace RenbeRia.Silverlight.Play.Shell.Views

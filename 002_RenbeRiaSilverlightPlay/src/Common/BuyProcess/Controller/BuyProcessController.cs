@@ -7,7 +7,7 @@ namespace RenbeRia.Silverlight.Play.Common.BuyProcess.Controller
     using Microsoft.Practices.Prism.Events;
     using Microsoft.Practices.Prism.Logging;
     using Microsoft.Practices.Prism.Regions;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using RenbeRia.Silverlight.Play.Common.Events;
     using RenbeRia.Silverlight.Play.Common.Services;
     using RenbeRia.Silverlight.Play.Common.Utils;

@@ -4,7 +4,7 @@ namespace RenbeRia.Silverlight.Play.Common.BuyProcess.View
     using System.Windows.Controls;
 
     using Microsoft.Practices.Prism.Logging;
-    using Microsoft.Practices.Unity;
+    using Unity;
 
 
     public partial class AllPackages : UserControl

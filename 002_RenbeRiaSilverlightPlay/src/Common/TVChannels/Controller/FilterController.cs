@@ -1,15 +1,10 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Practices.Prism.Regions;
 using RenbeRia.Silverlight.Play.Common.Services;
 using System.ComponentModel.Composition;
 using Microsoft.Practices.Prism.Events;
-using RenbeRia.Silverlight.Play.Common.PopUp.View;
-using RenbeRia.Silverlight.Play.Common.EPGCategories.View;
-using RenbeRia.Silverlight.Play.Common.SignInOut;
-using RenbeRia.Silverlight.Play.Common.EPGCategories;
 using RenbeRia.Silverlight.Play.Common.Utils;
 using RenbeRia.Silverlight.Play.Common.Models;
-using RenbeRia.Silverlight.Play.Common.EPGCategories.View.FilterBy;
 using RenbeRia.Silverlight.Play.Common.Events;
 using RenbeRia.Silverlight.Play.Common.TVChannels.View;
 

@@ -3,26 +3,20 @@ using System.ComponentModel.Composition;
 using System.Net.Http;
 using System.Windows;
 using RenbeRia.Silverlight.Play.Common.Models;
-using RenbeRia.Silverlight.Play.Common.PopUp.View;
 using RenbeRia.Silverlight.Play.Common.Services;
 using RenbeRia.Silverlight.Play.Common.Utils;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using RenbeRia.Silverlight.Play.Common.TVChannels.View;
-using RenbeRia.Silverlight.Play.Common.Common.Json;
 using System.Reactive.Linq;
 using System.Security.Cryptography;
-using RenbeRia.Silverlight.Play.Common.SignInOut;
-using RenbeRia.Silverlight.Play.Common.Common;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using RenbeRia.Silverlight.Play.Common.EPGCategories;
 using RenbeRia.Silverlight.Play.Common.Events;
 using System.Linq.Expressions;
 using Wintellect.Sterling;
 using RenbeRia.Silverlight.Play.Common.Storage;
-using RenbeRia.Silverlight.Play.Common.EPGCategories.View.FilterBy;
 
 
 namespace RenbeRia.Silverlight.Play.Common.TVChannels.Controller
@@ -42,7 +36,7 @@ namespace RenbeRia.Silverlight.Play.Common.TVChannels.Controller
         public void ContentTypeChanged(MainContentTypeEventIdentifier data)
         {
             MainViewTypes type = data.View;
-            if (type == MainViewTypes.TVView)
+            if (type == MainViewTypes.EPGVIEW)
             {
                 // Shows the channel list in WatchedItemsRegion by its registered name
                 // "TVChannelsView", which TVChannelModule registers.

@@ -8,7 +8,7 @@ using System.Windows.Ink;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using RenbeRia.Silverlight.Play.Common.Models;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using RenbeRia.Silverlight.Play.Common.Services;
 using Caliburn.Micro;
 using Microsoft.Practices.Prism.Events;

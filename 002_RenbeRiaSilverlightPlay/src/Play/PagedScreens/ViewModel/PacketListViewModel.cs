@@ -6,14 +6,13 @@ using System.Windows.Input;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
 using Microsoft.Practices.Prism.ViewModel;
-using Microsoft.Practices.Unity;
+using Unity;
 using RenbeRia.Silverlight.Play.Common;
 using RenbeRia.Silverlight.Play.Common.Models;
 using RenbeRia.Silverlight.Play.Common.Services;
 using RenbeRia.Silverlight.Play.Common.Utils;
 using System;
 using System.Windows.Controls;
-using RenbeRia.Silverlight.Play.Common.Presentation;
 using System.Windows.Media;
 
 namespace Play.PagedScreens.ViewModel

@@ -9,7 +9,7 @@ using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
 using Microsoft.Practices.Prism.ViewModel;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using RenbeRia.Silverlight.Play.Common.Extensions.Prism.RegionManager;
 using RenbeRia.Silverlight.Play.Common.Models;
 using RenbeRia.Silverlight.Play.Common.Services;

@@ -1,0 +1,12 @@
+using System;
+using Microsoft.Practices.Prism.Events;
+
+namespace RenbeRia.Silverlight.Play.Common.Events
+{
+    /// <summary>
+    /// Published when a filter of the webcam list is chosen.
+    /// </summary>
+    public class CategoriesCamSelectedInFilter : CompositePresentationEvent<FilterData>
+    {
+    }
+}
