@@ -138,7 +138,7 @@ namespace RenbeRia.Silverlight.Play.Logon.Controller
             window.WindowStyle = WindowStyle.SingleBorderWindow;
             window.Width = 400;
             window.Height = 300;
-            window.Content = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<RenbeRia.Silverlight.Play.Logon.Views.LogonStatsInfoView>();
+            window.Content = CommonServiceLocator.ServiceLocator.Current.GetInstance<RenbeRia.Silverlight.Play.Logon.Views.LogonStatsInfoView>();
             window.Title = LoginResource.login_status_window;
             window.WindowState = WindowState.Normal;
             window.Show();

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Threading.Tasks;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using Unity;
 

@@ -20,7 +20,6 @@ using System.Reactive.Threading.Tasks;
 using RenbeRia.Silverlight.Play.Logon.Views;
 using RenbeRia.Silverlight.Play.Shell.Views;
 using System.Threading.Tasks;
-using Microsoft.Threading.Tasks;
 using System.Threading;
 
 namespace RenbeRia.Silverlight.Play.Shell

@@ -5,7 +5,6 @@ using CommonServiceLocator;
 using RenbeRia.Silverlight.Play.Common.Services;
 using Microsoft.Practices.Prism.Commands;
 using System.Runtime.CompilerServices;
-using Microsoft.Runtime.CompilerServices;
 
 namespace RenbeRia.Silverlight.Play.TV.Views
 {	

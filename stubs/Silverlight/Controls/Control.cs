@@ -1,4 +1,7 @@
 // Stand-in for the Silverlight 5 runtime: the base controls that hold other elements.
+// A control's Template (given directly or by a style's setter) is built at once; its root is kept
+// for the template's visual states. IsEnabled is inherited: a disabled control disables the
+// controls below it.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -28,18 +31,150 @@ namespace System.Windows.Controls
         public static readonly DependencyProperty IsEnabledProperty =
             DependencyProperty.Register("IsEnabled", typeof(bool), typeof(Control), new PropertyMetadata(true, OnIsEnabledChanged));
 
+        public static readonly DependencyProperty TemplateProperty =
+            DependencyProperty.Register("Template", typeof(ControlTemplate), typeof(Control), new PropertyMetadata(null, OnTemplateChanged));
+
+        private bool lastEnabled = true;
+
         public event DependencyPropertyChangedEventHandler IsEnabledChanged;
 
+        // Effective value: false when set false, when a control above is disabled, or (for a button)
+        // when its command cannot execute.
         public bool IsEnabled
         {
             get { return (bool)GetValue(IsEnabledProperty); }
             set { SetValue(IsEnabledProperty, value); }
         }
 
+        public ControlTemplate Template
+        {
+            get { return (ControlTemplate)GetValue(TemplateProperty); }
+            set { SetValue(TemplateProperty, value); }
+        }
+
+        // The resource key of the control's default style (looked up like an implicit style).
+        protected object DefaultStyleKey { get; set; }
+
+        // The root of the element tree built from Template; it holds the template's visual states.
+        // It is below the control (DataContext, names) but not one of its logical children.
+        internal FrameworkElement TemplateRoot { get; private set; }
+
+        internal override IEnumerable<DependencyObject> TreeChildren
+        {
+            get
+            {
+                foreach (DependencyObject child in LogicalChildren)
+                {
+                    yield return child;
+                }
+                if (TemplateRoot != null)
+                {
+                    yield return TemplateRoot;
+                }
+            }
+        }
+
+        internal override object ImplicitStyleKey
+        {
+            get { return DefaultStyleKey ?? GetType(); }
+        }
+
+        // A button's command that cannot execute disables it.
+        internal virtual bool CanBeEnabled
+        {
+            get { return true; }
+        }
+
+        internal override object CoerceValue(DependencyProperty dp, object value)
+        {
+            if (dp == IsEnabledProperty && (bool)value)
+            {
+                return CanBeEnabled && !IsInsideDisabledControl();
+            }
+            return value;
+        }
+
+        internal override void OnValueChanged(DependencyProperty dp, object oldValue, object newValue)
+        {
+            if (dp == IsEnabledProperty)
+            {
+                lastEnabled = (bool)newValue;
+            }
+            base.OnValueChanged(dp, oldValue, newValue);
+        }
+
+        internal override void OnAncestorsChanged()
+        {
+            base.OnAncestorsChanged();
+            UpdateIsEnabled();
+        }
+
+        // Re-evaluates the effective IsEnabled after something it depends on changed.
+        internal void UpdateIsEnabled()
+        {
+            bool enabled = IsEnabled;
+            if (enabled != lastEnabled)
+            {
+                OnValueChanged(IsEnabledProperty, lastEnabled, enabled);
+            }
+        }
+
+        private bool IsInsideDisabledControl()
+        {
+            for (DependencyObject element = Parent; element != null; element = (element as FrameworkElement)?.Parent)
+            {
+                var control = element as Control;
+                if (control != null)
+                {
+                    return !control.IsEnabled;
+                }
+            }
+            return false;
+        }
+
         private static void OnIsEnabledChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ((Control)d).IsEnabledChanged?.Invoke(d, e);
+            var control = (Control)d;
+            control.IsEnabledChanged?.Invoke(d, e);
+            UpdateControlsBelow(control);
         }
+
+        private static void UpdateControlsBelow(FrameworkElement element)
+        {
+            foreach (FrameworkElement child in element.TreeChildren.OfType<FrameworkElement>().ToList())
+            {
+                var control = child as Control;
+                if (control != null)
+                {
+                    control.UpdateIsEnabled();
+                }
+                else
+                {
+                    UpdateControlsBelow(child);
+                }
+            }
+        }
+
+        private static void OnTemplateChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var control = (Control)d;
+            if (control.TemplateRoot != null)
+            {
+                control.RemoveLogicalChild(control.TemplateRoot);
+                control.TemplateRoot = null;
+            }
+            var template = (ControlTemplate)e.NewValue;
+            if (template != null)
+            {
+                control.TemplateRoot = template.LoadContent() as FrameworkElement;
+                control.AddLogicalChild(control.TemplateRoot);
+            }
+        }
+    }
+
+    public sealed class ControlTemplate : FrameworkTemplate
+    {
+        public Type TargetType { get; set; }
     }
 
     public class ContentControl : Control

@@ -1,6 +1,9 @@
 // Stand-in for the Silverlight 5 runtime: the dependency property store.
-// Values are kept per object; a change calls the property's callback.
+// Values are kept per object in layers (animation, local, style, default); a change of the effective
+// value calls the property's callback. Bindings of an object's properties are kept with it.
 using System.Collections.Generic;
+using System.Reflection;
+using System.Windows.Data;
 using System.Windows.Threading;
 
 namespace System.Windows
@@ -92,11 +95,31 @@ namespace System.Windows
         {
             return OwnerType.Name + "." + Name;
         }
+
+        // The static field '<name>Property' of the type or its base types: how a style's setter, a
+        // storyboard's target property and a binding's path find a property by its name.
+        internal static DependencyProperty FromName(Type type, string name)
+        {
+            for (Type current = type; current != null; current = current.BaseType)
+            {
+                FieldInfo field = current.GetField(name + "Property", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.DeclaredOnly);
+                if (field != null && field.FieldType == typeof(DependencyProperty))
+                {
+                    return (DependencyProperty)field.GetValue(null);
+                }
+            }
+            return null;
+        }
     }
 
     public abstract class DependencyObject
     {
+        // Values by precedence: a running animation, then the local value, then a style's setter,
+        // then the default (for DataContext: the parent's).
         private readonly Dictionary<DependencyProperty, object> values = new Dictionary<DependencyProperty, object>();
+        private Dictionary<DependencyProperty, object> styleValues;
+        private Dictionary<DependencyProperty, AnimatedValue> animatedValues;
+        private Dictionary<DependencyProperty, BindingExpressionBase> bindings;
 
         protected DependencyObject()
         {
@@ -116,12 +139,12 @@ namespace System.Windows
 
         public object GetValue(DependencyProperty dp)
         {
-            object value;
-            if (values.TryGetValue(dp, out value))
+            AnimatedValue animated;
+            if (animatedValues != null && animatedValues.TryGetValue(dp, out animated))
             {
-                return value;
+                return CoerceValue(dp, animated.Value);
             }
-            return GetDefaultValue(dp);
+            return CoerceValue(dp, GetBaseValue(dp));
         }
 
         public object ReadLocalValue(DependencyProperty dp)
@@ -130,23 +153,135 @@ namespace System.Windows
             return values.TryGetValue(dp, out value) ? value : DependencyProperty.UnsetValue;
         }
 
+        // A local value set by code replaces a one-way binding of the property; a two-way binding stays
+        // and passes the value on to its source.
         public void SetValue(DependencyProperty dp, object value)
         {
-            object oldValue = GetValue(dp);
-            values[dp] = value;
-            OnValueChanged(dp, oldValue, value);
+            BindingExpressionBase binding;
+            if (bindings != null && bindings.TryGetValue(dp, out binding) && !binding.KeepsOnLocalValue)
+            {
+                ClearBinding(dp);
+            }
+            SetLocalValue(dp, value);
         }
 
         public void ClearValue(DependencyProperty dp)
         {
+            ClearBinding(dp);
             object oldValue = GetValue(dp);
             values.Remove(dp);
             OnValueChanged(dp, oldValue, GetValue(dp));
         }
 
+        // The binding engine writes the target through this, so the binding stays.
+        internal void SetLocalValue(DependencyProperty dp, object value)
+        {
+            object oldValue = GetValue(dp);
+            values[dp] = value;
+            OnValueChanged(dp, oldValue, GetValue(dp));
+        }
+
+        internal object GetBaseValue(DependencyProperty dp)
+        {
+            object value;
+            if (values.TryGetValue(dp, out value))
+            {
+                return value;
+            }
+            if (styleValues != null && styleValues.TryGetValue(dp, out value))
+            {
+                return value;
+            }
+            return GetDefaultValue(dp);
+        }
+
         internal virtual object GetDefaultValue(DependencyProperty dp)
         {
             return dp.Metadata.DefaultValue;
+        }
+
+        // Lets a type restrict a property's effective value (Control.IsEnabled).
+        internal virtual object CoerceValue(DependencyProperty dp, object value)
+        {
+            return value;
+        }
+
+        // A style's setter value, below any local value.
+        internal void SetStyleValue(DependencyProperty dp, object value)
+        {
+            object oldValue = GetValue(dp);
+            if (styleValues == null)
+            {
+                styleValues = new Dictionary<DependencyProperty, object>();
+            }
+            styleValues[dp] = value;
+            OnValueChanged(dp, oldValue, GetValue(dp));
+        }
+
+        internal void ClearStyleValues()
+        {
+            if (styleValues == null)
+            {
+                return;
+            }
+            var cleared = new List<DependencyProperty>(styleValues.Keys);
+            foreach (DependencyProperty dp in cleared)
+            {
+                object oldValue = GetValue(dp);
+                styleValues.Remove(dp);
+                OnValueChanged(dp, oldValue, GetValue(dp));
+            }
+        }
+
+        // A storyboard's end value, above the local value until the storyboard stops.
+        internal void SetAnimatedValue(DependencyProperty dp, object value, object owner)
+        {
+            object oldValue = GetValue(dp);
+            if (animatedValues == null)
+            {
+                animatedValues = new Dictionary<DependencyProperty, AnimatedValue>();
+            }
+            animatedValues[dp] = new AnimatedValue { Value = value, Owner = owner };
+            OnValueChanged(dp, oldValue, GetValue(dp));
+        }
+
+        // Removes the animated value if the owner still holds it (a later storyboard may have taken over).
+        internal void ClearAnimatedValue(DependencyProperty dp, object owner)
+        {
+            AnimatedValue animated;
+            if (animatedValues == null || !animatedValues.TryGetValue(dp, out animated) || animated.Owner != owner)
+            {
+                return;
+            }
+            object oldValue = GetValue(dp);
+            animatedValues.Remove(dp);
+            OnValueChanged(dp, oldValue, GetValue(dp));
+        }
+
+        internal void SetBindingExpression(DependencyProperty dp, BindingExpressionBase binding)
+        {
+            ClearBinding(dp);
+            if (bindings == null)
+            {
+                bindings = new Dictionary<DependencyProperty, BindingExpressionBase>();
+            }
+            bindings[dp] = binding;
+        }
+
+        internal BindingExpressionBase GetBindingExpressionBase(DependencyProperty dp)
+        {
+            BindingExpressionBase binding;
+            return bindings != null && bindings.TryGetValue(dp, out binding) ? binding : null;
+        }
+
+        private void ClearBinding(DependencyProperty dp)
+        {
+            BindingExpressionBase binding;
+            if (bindings != null && bindings.TryGetValue(dp, out binding))
+            {
+                bindings.Remove(dp);
+                binding.Detach();
+            }
         }
 
         internal virtual void OnValueChanged(DependencyProperty dp, object oldValue, object newValue)
@@ -165,6 +300,12 @@ namespace System.Windows
 
         // Raised after any property of this object changed: the binding engine listens to it.
         internal event EventHandler<DependencyPropertyChangedEventArgs> PropertyValueChanged;
+
+        private sealed class AnimatedValue
+        {
+            internal object Value;
+            internal object Owner;
+        }
     }
 }
 

@@ -1,8 +1,12 @@
 // Stand-in for the Silverlight 5 runtime: the element tree. Each element knows its parent;
 // DataContext is inherited from the parent; Loaded is raised once an element joins a tree
 // that the host shows; names are found in the name scope of the XAML that created them.
+// An element takes its style when Style is set, or else, once it is in a tree, the implicit style
+// for its type from the resources of its ancestors or of the application (no styling engine: the
+// setters' values are applied as they are).
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Data;
 using System.Windows.Threading;
 
 namespace System.Windows
@@ -41,27 +45,6 @@ namespace System.Windows
         internal readonly Dictionary<string, object> Names = new Dictionary<string, object>();
     }
 
-    public abstract class UIElement : DependencyObject
-    {
-        public static readonly DependencyProperty VisibilityProperty =
-            DependencyProperty.Register("Visibility", typeof(Visibility), typeof(UIElement), new PropertyMetadata(Visibility.Visible));
-
-        public static readonly DependencyProperty OpacityProperty =
-            DependencyProperty.Register("Opacity", typeof(double), typeof(UIElement), new PropertyMetadata(1.0));
-
-        public Visibility Visibility
-        {
-            get { return (Visibility)GetValue(VisibilityProperty); }
-            set { SetValue(VisibilityProperty, value); }
-        }
-
-        public double Opacity
-        {
-            get { return (double)GetValue(OpacityProperty); }
-            set { SetValue(OpacityProperty, value); }
-        }
-    }
-
     public class FrameworkElement : UIElement
     {
         public static readonly DependencyProperty DataContextProperty =
@@ -73,15 +56,41 @@ namespace System.Windows
         public static readonly DependencyProperty TagProperty =
             DependencyProperty.Register("Tag", typeof(object), typeof(FrameworkElement), new PropertyMetadata(null));
 
+        public static readonly DependencyProperty WidthProperty =
+            DependencyProperty.Register("Width", typeof(double), typeof(FrameworkElement), new PropertyMetadata(double.NaN));
+
+        public static readonly DependencyProperty HeightProperty =
+            DependencyProperty.Register("Height", typeof(double), typeof(FrameworkElement), new PropertyMetadata(double.NaN));
+
+        public static readonly DependencyProperty MarginProperty =
+            DependencyProperty.Register("Margin", typeof(Thickness), typeof(FrameworkElement), new PropertyMetadata(new Thickness(0)));
+
+        public static readonly DependencyProperty HorizontalAlignmentProperty =
+            DependencyProperty.Register("HorizontalAlignment", typeof(HorizontalAlignment), typeof(FrameworkElement), new PropertyMetadata(HorizontalAlignment.Stretch));
+
+        public static readonly DependencyProperty VerticalAlignmentProperty =
+            DependencyProperty.Register("VerticalAlignment", typeof(VerticalAlignment), typeof(FrameworkElement), new PropertyMetadata(VerticalAlignment.Stretch));
+
+        public static readonly DependencyProperty StyleProperty =
+            DependencyProperty.Register("Style", typeof(Style), typeof(FrameworkElement), new PropertyMetadata(null, OnStyleChanged));
+
         private ResourceDictionary resources;
         private bool isLoaded;
+        private Style appliedStyle;
 
         public event RoutedEventHandler Loaded;
 
         public event RoutedEventHandler Unloaded;
 
+        // Never raised: there is no layout, so sizes do not change.
+        public event SizeChangedEventHandler SizeChanged;
+
         // Raised when the effective (inherited or local) DataContext changes.
         internal event EventHandler DataContextChanged;
+
+        // Raised on an element and all below it when it joins or leaves a parent: bindings that look up
+        // the tree (RelativeSource, ElementName) resolve again.
+        internal event EventHandler AncestorsChanged;
 
         public DependencyObject Parent { get; private set; }
 
@@ -103,10 +112,72 @@ namespace System.Windows
             set { SetValue(DataContextProperty, value); }
         }
 
+        public double Width
+        {
+            get { return (double)GetValue(WidthProperty); }
+            set { SetValue(WidthProperty, value); }
+        }
+
+        public double Height
+        {
+            get { return (double)GetValue(HeightProperty); }
+            set { SetValue(HeightProperty, value); }
+        }
+
+        public Thickness Margin
+        {
+            get { return (Thickness)GetValue(MarginProperty); }
+            set { SetValue(MarginProperty, value); }
+        }
+
+        public HorizontalAlignment HorizontalAlignment
+        {
+            get { return (HorizontalAlignment)GetValue(HorizontalAlignmentProperty); }
+            set { SetValue(HorizontalAlignmentProperty, value); }
+        }
+
+        public VerticalAlignment VerticalAlignment
+        {
+            get { return (VerticalAlignment)GetValue(VerticalAlignmentProperty); }
+            set { SetValue(VerticalAlignmentProperty, value); }
+        }
+
+        public Style Style
+        {
+            get { return (Style)GetValue(StyleProperty); }
+            set { SetValue(StyleProperty, value); }
+        }
+
+        // No layout: an element is as large as its Width and Height say, else 0.
+        public double ActualWidth
+        {
+            get { return double.IsNaN(Width) ? 0 : Width; }
+        }
+
+        public double ActualHeight
+        {
+            get { return double.IsNaN(Height) ? 0 : Height; }
+        }
+
         public ResourceDictionary Resources
         {
-            get { return resources ?? (resources = new ResourceDictionary()); }
-            set { resources = value; }
+            get
+            {
+                if (resources == null)
+                {
+                    resources = new ResourceDictionary();
+                    resources.Owner = this;
+                }
+                return resources;
+            }
+            set
+            {
+                resources = value;
+                if (resources != null)
+                {
+                    resources.Owner = this;
+                }
+            }
         }
 
         internal bool IsLoaded
@@ -120,6 +191,23 @@ namespace System.Windows
         internal virtual IEnumerable<DependencyObject> LogicalChildren
         {
             get { return Enumerable.Empty<DependencyObject>(); }
+        }
+
+        // The children that inherit DataContext, loading and enabled state: the logical children and,
+        // for a control, the root of its template.
+        internal virtual IEnumerable<DependencyObject> TreeChildren
+        {
+            get { return LogicalChildren; }
+        }
+
+        internal override UIElement ParentElement
+        {
+            get { return Parent as UIElement; }
+        }
+
+        public BindingExpressionBase SetBinding(DependencyProperty dp, Binding binding)
+        {
+            return BindingOperations.SetBinding(this, dp, binding);
         }
 
         public object FindName(string name)
@@ -158,6 +246,42 @@ namespace System.Windows
             return null;
         }
 
+        // A resource by key from this element's resources, its ancestors' and then the application's.
+        internal static object FindResource(DependencyObject start, object key)
+        {
+            for (DependencyObject element = start; element != null; element = (element as FrameworkElement)?.Parent)
+            {
+                var fe = element as FrameworkElement;
+                if (fe != null && fe.resources != null && fe.resources.Contains(key))
+                {
+                    return fe.resources[key];
+                }
+            }
+            Application application = Application.Current;
+            return application != null && application.Resources.Contains(key) ? application.Resources[key] : null;
+        }
+
+        protected virtual Size MeasureOverride(Size availableSize)
+        {
+            return new Size(0, 0);
+        }
+
+        protected virtual Size ArrangeOverride(Size finalSize)
+        {
+            return finalSize;
+        }
+
+        internal override Size MeasureCore(Size availableSize)
+        {
+            Size wanted = MeasureOverride(availableSize);
+            return new Size(double.IsNaN(Width) ? wanted.Width : Width, double.IsNaN(Height) ? wanted.Height : Height);
+        }
+
+        internal override void ArrangeCore(Rect finalRect)
+        {
+            ArrangeOverride(new Size(finalRect.Width, finalRect.Height));
+        }
+
         internal override object GetDefaultValue(DependencyProperty dp)
         {
             if (dp == DataContextProperty)
@@ -180,7 +304,7 @@ namespace System.Windows
         private void RaiseDataContextChanged()
         {
             DataContextChanged?.Invoke(this, EventArgs.Empty);
-            foreach (var child in LogicalChildren.OfType<FrameworkElement>().ToList())
+            foreach (var child in TreeChildren.OfType<FrameworkElement>().ToList())
             {
                 if (child.ReadLocalValue(DataContextProperty) == DependencyProperty.UnsetValue)
                 {
@@ -199,6 +323,7 @@ namespace System.Windows
             }
             object oldContext = element.DataContext;
             element.Parent = this;
+            element.RaiseAncestorsChanged();
             if (!ReferenceEquals(oldContext, element.DataContext))
             {
                 element.RaiseDataContextChanged();
@@ -218,11 +343,27 @@ namespace System.Windows
             }
             object oldContext = element.DataContext;
             element.Parent = null;
+            element.RaiseAncestorsChanged();
             if (!ReferenceEquals(oldContext, element.DataContext))
             {
                 element.RaiseDataContextChanged();
             }
             element.SetUnloaded();
+        }
+
+        private void RaiseAncestorsChanged()
+        {
+            OnAncestorsChanged();
+            AncestorsChanged?.Invoke(this, EventArgs.Empty);
+            foreach (var child in TreeChildren.OfType<FrameworkElement>().ToList())
+            {
+                child.RaiseAncestorsChanged();
+            }
+        }
+
+        internal virtual void OnAncestorsChanged()
+        {
+            UpdateImplicitStyle();
         }
 
         // The host marks the root it shows (RootVisual, open popups and child windows) as loaded.
@@ -233,7 +374,8 @@ namespace System.Windows
                 return;
             }
             isLoaded = true;
-            foreach (var child in LogicalChildren.OfType<FrameworkElement>().ToList())
+            UpdateImplicitStyle();
+            foreach (var child in TreeChildren.OfType<FrameworkElement>().ToList())
             {
                 child.SetLoaded();
             }
@@ -248,7 +390,7 @@ namespace System.Windows
                 return;
             }
             isLoaded = false;
-            foreach (var child in LogicalChildren.OfType<FrameworkElement>().ToList())
+            foreach (var child in TreeChildren.OfType<FrameworkElement>().ToList())
             {
                 child.SetUnloaded();
             }
@@ -258,13 +400,60 @@ namespace System.Windows
         internal virtual void OnLoaded()
         {
         }
+
+        // The key of the implicit style this element takes when it has no Style of its own.
+        internal virtual object ImplicitStyleKey
+        {
+            get { return GetType(); }
+        }
+
+        private void UpdateImplicitStyle()
+        {
+            if (ReadLocalValue(StyleProperty) != DependencyProperty.UnsetValue)
+            {
+                return;
+            }
+            Style style = FindResource(Parent, GetType()) as Style;
+            if (style == null && !Equals(ImplicitStyleKey, GetType()))
+            {
+                style = FindResource(Parent, ImplicitStyleKey) as Style;
+            }
+            if (style != null && style != appliedStyle)
+            {
+                ApplyStyle(style);
+            }
+        }
+
+        private static void OnStyleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ((FrameworkElement)d).ApplyStyle((Style)e.NewValue);
+        }
+
+        private void ApplyStyle(Style style)
+        {
+            ClearStyleValues();
+            appliedStyle = style;
+            if (style == null)
+            {
+                return;
+            }
+            foreach (Setter setter in style.Setters.OfType<Setter>())
+            {
+                DependencyProperty dp = setter.ResolveProperty(GetType());
+                if (dp != null)
+                {
+                    SetStyleValue(dp, ValueConversion.ToType(setter.Value, dp.PropertyType));
+                }
+            }
+        }
     }
 
-    public class ResourceDictionary : Dictionary<object, object>
+    public delegate void SizeChangedEventHandler(object sender, SizeChangedEventArgs e);
+
+    public sealed class SizeChangedEventArgs : RoutedEventArgs
     {
-        public bool Contains(object key)
+        internal SizeChangedEventArgs()
         {
-            return ContainsKey(key);
         }
     }
 }

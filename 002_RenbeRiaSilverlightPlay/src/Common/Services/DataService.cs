@@ -12,14 +12,12 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using Microsoft.Practices.Prism.Events;
-using Microsoft.Threading.Tasks.Extensions;
 using RenbeRia.Silverlight.Play.Common.Events;
 using RenbeRia.Silverlight.Play.Common.Storage;
 using Wintellect.Sterling.Database;
 using Wintellect.Sterling.Indexes;
 using System.Collections.ObjectModel;
 using RenbeRia.Silverlight.Play.Common.Extensions;
-using Microsoft.Threading.Tasks;
 
 using RenbeRia.Silverlight.Play.Common.Logging.Bugsense;
 using RenbeRia.Silverlight.Play.Common.Models;

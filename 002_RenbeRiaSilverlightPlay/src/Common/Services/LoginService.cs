@@ -8,7 +8,6 @@ using System.Threading;
 using RenbeRia.Silverlight.Play.Common.Storage;
 using System.Linq;
 using System.Reactive.Threading.Tasks;
-using Microsoft.Threading.Tasks;
 
 namespace RenbeRia.Silverlight.Play.Common.Services
 {

@@ -29,6 +29,9 @@ namespace RenbeRia.Silverlight.Play.Common.TVChannels
             // Registered as object under a name so region navigation can resolve "TVChannelsView"
             // and get a new view each time.
             this.container.RegisterType<object, TVChannelsView>("TVChannelsView", new TransientLifetimeManager());
+            // Registered as object under the name FilterController shows it by in CommandRegion;
+            // one instance, like the other modules' category views.
+            this.container.RegisterType<object, EPGCategoriesView>("EPGCategoriesView", new ContainerControlledLifetimeManager());
         }
 
         public void Initialize()

@@ -33,6 +33,7 @@ namespace RenbeRia.Silverlight.Play.Common.Views
         DispatcherTimer timer;
         DateTime lastcheck;
         DisplayObject forBlackout;
+        DisplayObject playBlocked;
         public NextPlayer()
         {
             // Service lookups are skipped in the designer, so every field below stays null there.
@@ -182,6 +183,26 @@ namespace RenbeRia.Silverlight.Play.Common.Views
             }, () =>
             {
             });
+        }
+
+        /// <summary>
+        /// Stops the playback of an item under blackout; the block stays until it is released.
+        /// </summary>
+        public void AddPlayBlock(DisplayObject displayObject)
+        {
+            playBlocked = displayObject;
+            Stop();
+        }
+
+        /// <summary>
+        /// Lifts the block of the item, so that the next source may play.
+        /// </summary>
+        public void ReleasePlayBlock(DisplayObject displayObject)
+        {
+            if (displayObject.Equals(playBlocked))
+            {
+                playBlocked = null;
+            }
         }
     }
 }

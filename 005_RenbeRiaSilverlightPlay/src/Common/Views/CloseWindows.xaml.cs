@@ -2,7 +2,6 @@ namespace RenbeRia.Silverlight.Play.Common.Views {
     using System;
     using System.Windows;
     using System.Windows.Controls;
-    using System.Windows.Ink;
     using System.Windows.Input;
     using System.Windows.Media.Animation;
     using RenbeRia.Silverlight.Play.Common.Utils;

@@ -2,7 +2,6 @@ namespace RenbeRia.Silverlight.Play.Shell.Views {
     using RenbeRia.Silverlight.Play.Common.Views;
     using System.Windows;
     using System.Windows.Controls;
-    using System.Windows.Ink;
     using System.Windows.Media.Animation;
 
     public partial class Regulamin : UserControl {

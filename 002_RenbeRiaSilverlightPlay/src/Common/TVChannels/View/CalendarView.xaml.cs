@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
-using System.Windows.Ink;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using RenbeRia.Silverlight.Play.Common.Models;
@@ -16,6 +14,28 @@ using RenbeRia.Silverlight.Play.Common.Events;
 
 namespace RenbeRia.Silverlight.Play.Common.TVChannels.View
 {
+    /// <summary>
+    /// Hosts the reminder strip (CalendarPanel) under the programme guide.
+    /// </summary>
+    public partial class CalendarView : UserControl
+    {
+        public CalendarView()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Redraws the strip for the current EpgControl.Page, the same way the panel redraws
+        /// itself after a reminder is added or deleted.
+        /// </summary>
+        public void Refresh()
+        {
+            TimeLinePanel.InvalidateMeasure();
+            TimeLinePanel.InvalidateArrange();
+            TimeLinePanel.UpdateLayout();
+        }
+    }
+
     public class CalendarPanel : Panel
     {
         internal static double calTimeLineElemHeight;

@@ -227,7 +227,7 @@ namespace RenbeRia.Silverlight.Play.Logon.Views
             this.ViewModel.refreshData();
         }
 
-        [Microsoft.Practices.Unity.Dependency]
+        [Unity.Dependency]
         public LogonViewModel ViewModel
         {
             get

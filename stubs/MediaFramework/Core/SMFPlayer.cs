@@ -1,0 +1,131 @@
+// Stand-in for the Silverlight Media Framework (player): the player control. Setting its Playlist
+// takes the first item's source, loads a media plugin for it (OnMediaPluginLoaded is where the
+// program sets the licence challenge data) and plays it at a constant bit rate: nothing is fetched
+// or decoded. While playing it hands a VideoStartLog and then a VideoQualityLog every 5 seconds to
+// the log agents in Logger.LogAgents, on the UI thread.
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Threading;
+using Microsoft.SilverlightMediaFramework.Logging;
+using Microsoft.SilverlightMediaFramework.Plugins.Monitoring.Logs;
+using Microsoft.SilverlightMediaFramework.Plugins.SmoothStreaming;
+
+namespace Microsoft.SilverlightMediaFramework.Core
+{
+    public enum FeatureVisibility
+    {
+        Visible,
+        Disabled
+    }
+
+    public enum MediaPluginState
+    {
+        Stopped,
+        Playing
+    }
+
+    public class PlaylistItem
+    {
+        public Uri MediaSource { get; set; }
+    }
+
+    public class SMFPlayer : Control, IDisposable
+    {
+        public static readonly DependencyProperty PlaylistProperty =
+            DependencyProperty.Register("Playlist", typeof(ObservableCollection<PlaylistItem>), typeof(SMFPlayer), new PropertyMetadata(null, OnPlaylistChanged));
+
+        private static readonly TimeSpan QualityLogInterval = TimeSpan.FromSeconds(5);
+
+        private DispatcherTimer qualityTimer;
+        private PlaylistItem playingItem;
+        private Guid playbackId;
+
+        // Setting it plays its first item; an empty or null playlist stops the player.
+        public ObservableCollection<PlaylistItem> Playlist
+        {
+            get { return (ObservableCollection<PlaylistItem>)GetValue(PlaylistProperty); }
+            set { SetValue(PlaylistProperty, value); }
+        }
+
+        // Kept for the program to read back: the stand-in shows no playlist.
+        public FeatureVisibility PlaylistVisibility { get; set; }
+
+        public MediaPluginState PlayState { get; private set; }
+
+        // The plugin loaded for the source being played (a new one each time playback starts).
+        public SmoothStreamingMediaPlugin ActiveMediaPlugin { get; private set; }
+
+        public void Stop()
+        {
+            if (qualityTimer != null)
+            {
+                qualityTimer.Stop();
+                qualityTimer = null;
+            }
+            if (ActiveMediaPlugin != null)
+            {
+                ActiveMediaPlugin.Stop();
+            }
+            PlayState = MediaPluginState.Stopped;
+        }
+
+        public virtual void Dispose()
+        {
+            Stop();
+            ActiveMediaPlugin = null;
+            playingItem = null;
+        }
+
+        protected virtual void OnMediaPluginLoaded()
+        {
+        }
+
+        private static void OnPlaylistChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ((SMFPlayer)d).PlayFirstItem();
+        }
+
+        // Loads a plugin for the first item's source and plays it; the item already playing goes on.
+        private void PlayFirstItem()
+        {
+            PlaylistItem item = Playlist == null ? null : Playlist.FirstOrDefault();
+            if (item == null || item.MediaSource == null)
+            {
+                Stop();
+                return;
+            }
+            if (PlayState == MediaPluginState.Playing && item == playingItem)
+            {
+                return;
+            }
+            Stop();
+            playingItem = item;
+            ActiveMediaPlugin = new SmoothStreamingMediaPlugin();
+            OnMediaPluginLoaded();
+            ActiveMediaPlugin.Play();
+            PlayState = MediaPluginState.Playing;
+            playbackId = Guid.NewGuid();
+            SendLog(new VideoStartLog(playbackId));
+            qualityTimer = new DispatcherTimer();
+            qualityTimer.Interval = QualityLogInterval;
+            qualityTimer.Tick += OnQualityTimerTick;
+            qualityTimer.Start();
+        }
+
+        private void OnQualityTimerTick(object sender, EventArgs e)
+        {
+            SendLog(new VideoQualityLog(playbackId, playingItem.MediaSource.OriginalString, SmoothStreamingMediaPlugin.BitRate));
+        }
+
+        private static void SendLog(Log log)
+        {
+            foreach (ILogAgent agent in Logger.LogAgents.ToList())
+            {
+                agent.LogEntry(log);
+            }
+        }
+    }
+}
