@@ -65,24 +65,30 @@ namespace System.Windows.Markup
         }
 
         // "/Assembly;component/path" (or without the leading slash): the embedded resource whose name is
-        // 'path' in the loaded assembly with that simple name; null when the assembly or resource is missing.
+        // 'path' in the loaded assembly with that simple name; a plain "/path" is in the application's own
+        // assembly; null when the assembly or resource is missing.
         // Application.GetResourceStream reads resources through this as well.
         internal static Stream OpenResource(Uri uri)
         {
             string text = Uri.UnescapeDataString(uri.OriginalString).TrimStart('/');
             int marker = text.IndexOf(ComponentMarker, StringComparison.OrdinalIgnoreCase);
+            Assembly assembly;
+            string path = text;
             if (marker < 0)
             {
-                return null;
+                assembly = Application.Current == null ? null : Application.Current.GetType().Assembly;
             }
-            string assemblyName = text.Substring(0, marker);
-            int version = assemblyName.IndexOf(';');
-            if (version >= 0)
+            else
             {
-                assemblyName = assemblyName.Substring(0, version);
+                string assemblyName = text.Substring(0, marker);
+                int version = assemblyName.IndexOf(';');
+                if (version >= 0)
+                {
+                    assemblyName = assemblyName.Substring(0, version);
+                }
+                path = text.Substring(marker + ComponentMarker.Length).TrimStart('/');
+                assembly = XamlTypes.FindAssembly(assemblyName);
             }
-            string path = text.Substring(marker + ComponentMarker.Length).TrimStart('/');
-            Assembly assembly = XamlTypes.FindAssembly(assemblyName);
             if (assembly == null)
             {
                 return null;

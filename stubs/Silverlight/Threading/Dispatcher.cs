@@ -27,6 +27,8 @@ namespace System.Windows.Threading
         private readonly Queue<DispatcherOperation> queue = new Queue<DispatcherOperation>();
         private readonly Thread thread;
         private bool shutdown;
+        private bool executing;
+        private DateTime lastActivity = DateTime.UtcNow;
 
         public Dispatcher()
         {
@@ -85,26 +87,23 @@ namespace System.Windows.Threading
                         return;
                     }
                     operation = queue.Dequeue();
+                    executing = true;
                 }
                 Execute(operation);
+                lock (queue)
+                {
+                    executing = false;
+                    lastActivity = DateTime.UtcNow;
+                }
             }
         }
 
-        // Runs what is queued now and what that work queues, until the queue is empty.
-        public void ProcessQueue()
+        // For the host: nothing is queued or running, and nothing ran for the given time.
+        internal bool IsIdleFor(TimeSpan quiet)
         {
-            while (true)
+            lock (queue)
             {
-                DispatcherOperation operation;
-                lock (queue)
-                {
-                    if (queue.Count == 0)
-                    {
-                        return;
-                    }
-                    operation = queue.Dequeue();
-                }
-                Execute(operation);
+                return queue.Count == 0 && !executing && DateTime.UtcNow - lastActivity >= quiet;
             }
         }
 
