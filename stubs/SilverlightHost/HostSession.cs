@@ -23,6 +23,7 @@ namespace SilverlightHost
         private static readonly TimeSpan longestWait = TimeSpan.FromSeconds(30);
 
         private readonly Thread uiThread;
+        private readonly int idlePoolThreads = BusyPoolThreads();
         private Dispatcher dispatcher;
         private UIElement focused;
 
@@ -252,13 +253,23 @@ namespace SilverlightHost
             return result;
         }
 
+        // Idle: no HTTP request in flight, no more thread-pool threads at work than when the session
+        // began, and the dispatcher did nothing for a while.
         private void WaitForIdle()
         {
             var watch = Stopwatch.StartNew();
-            while (watch.Elapsed < longestWait && !(httpRequests.InFlight == 0 && dispatcher.IsIdleFor(quiet)))
+            while (watch.Elapsed < longestWait && !(httpRequests.InFlight == 0 && BusyPoolThreads() <= idlePoolThreads && dispatcher.IsIdleFor(quiet)))
             {
                 Thread.Sleep(20);
             }
+        }
+
+        private static int BusyPoolThreads()
+        {
+            int maxWorkers, maxIo, availableWorkers, availableIo;
+            ThreadPool.GetMaxThreads(out maxWorkers, out maxIo);
+            ThreadPool.GetAvailableThreads(out availableWorkers, out availableIo);
+            return maxWorkers - availableWorkers;
         }
     }
 }

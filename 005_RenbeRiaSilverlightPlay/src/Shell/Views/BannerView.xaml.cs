@@ -34,5 +34,30 @@ namespace RenbeRia.Silverlight.Play.Shell.Views
             // region.
             regionManager.RequestNavigate("ContentRegion", "SGView");
         }
+
+        void GoToTV(object sender, MouseButtonEventArgs e)
+        {
+            ViewModel.GoToTV();
+        }
+
+        void GoToCAM(object sender, MouseButtonEventArgs e)
+        {
+            ViewModel.GoToCAM();
+        }
+
+        void GoToProgramTV(object sender, MouseButtonEventArgs e)
+        {
+            ViewModel.GoToProgramTV();
+        }
+
+        void GoToFAV(object sender, MouseButtonEventArgs e)
+        {
+            ViewModel.GoToFAV();
+        }
+
+        void GoToSettings(object sender, MouseButtonEventArgs e)
+        {
+            ViewModel.GoToSettings();
+        }
     }
 }

@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using SilverlightHost;
+using TvServiceStandIn;
+using Wintellect.Sterling.IsolatedStorage;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace RenbeRia.Silverlight.Play.Tests
+{
+    // Starts the replacement server on a free loopback port, points the program's HTTP at it through
+    // the default proxy, keeps the local store and install state in a fresh folder, and starts the
+    // program on the plug-in host as a user would.
+    public sealed class TestHost : IDisposable
+    {
+        private TestHost(TvServer server, string folder)
+        {
+            Server = server;
+            Folder = folder;
+        }
+
+        public TvServer Server { get; private set; }
+
+        public string Folder { get; private set; }
+
+        public HostSession Session { get; private set; }
+
+        public string Screen { get; private set; }
+
+        public static TestHost Start(bool inBrowser = false)
+        {
+            var host = new TestHost(TvServer.Start("http://127.0.0.1:0"), Directory.CreateTempSubdirectory("play").FullName);
+            host.UseProxy(host.Server.Address);
+            host.Restart(inBrowser);
+            return host;
+        }
+
+        public void UseProxy(string address)
+        {
+            HttpClient.DefaultProxy = new WebProxy(address);
+            WebRequest.DefaultWebProxy = new WebProxy(address);
+        }
+
+        // Starts the program again on the same folder (the user quit and started it again).
+        public void Restart(bool inBrowser = false)
+        {
+            if (Session != null)
+            {
+                Session.Dispose();
+            }
+            IsolatedStorageDriver.RootFolder = Path.Combine(Folder, "store");
+            Session = new HostSession(inBrowser, Path.Combine(Folder, "install-state"));
+            Screen = Session.Screen();
+        }
+
+        public string Run(string command)
+        {
+            Screen = Session.Run(command);
+            return Screen;
+        }
+
+        public void Dispose()
+        {
+            Session.Dispose();
+            Server.Dispose();
+            Directory.Delete(Folder, true);
+        }
+    }
+}
