@@ -62,6 +62,17 @@ namespace RenbeRia.Silverlight.Play.Tests
             return Screen;
         }
 
+        // Signs in from the menu's logon view, as a user does, and waits out the success message.
+        public void SignIn(string login, string password)
+        {
+            Run("click MenuButton");
+            Run("click AddCodeButton");
+            Run("type LoginBox " + login);
+            Run("type PasswordBox " + password);
+            Run("click LoginButton");
+            Run("wait 2");
+        }
+
         public void Dispose()
         {
             Session.Dispose();

@@ -34,7 +34,9 @@ namespace RenbeRia.Silverlight.Play.Common {
             this.container = container;
             container.RegisterType<IMainNavigationItems, MainNavigationItems>(new ContainerControlledLifetimeManager());
             container.RegisterType<IDeviceService, DeviceService>(new ContainerControlledLifetimeManager());
-            container.RegisterType<ILoginService, LoginService>(new ContainerControlledLifetimeManager());
+            // One LoginService instance, whether asked for by the interface or by the class.
+            container.RegisterType<LoginService>(new ContainerControlledLifetimeManager());
+            container.RegisterType<ILoginService, LoginService>();
             container.RegisterType<DataService>(new ContainerControlledLifetimeManager());
             container.RegisterType<SterlingService>(new ContainerControlledLifetimeManager());            
             // Screens are registered as object under a string name so navigation can resolve them

@@ -145,6 +145,10 @@ namespace System.Windows.Controls
 {
     using System.Windows.Controls.Primitives;
 
+    public class CheckBox : ToggleButton
+    {
+    }
+
     public class Button : ButtonBase
     {
     }
