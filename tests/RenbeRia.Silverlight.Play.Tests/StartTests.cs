@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Windows.Threading;
 using Xunit;
 
 namespace RenbeRia.Silverlight.Play.Tests
@@ -60,6 +62,18 @@ namespace RenbeRia.Silverlight.Play.Tests
                 Assert.Contains("BannerMenuItem #CamTab \"Kamery\" {states: Enabled}", host.Screen);
                 Assert.Contains("BannerMenuItem #TVTab \"TV\" {states: Disabled}", host.Screen);
                 Assert.Contains("region WatchedItemsRegion: CamerasItemsView", host.Screen);
+            }
+        }
+
+        [Fact]
+        public void AnUnhandledExceptionOnTheUiThreadShowsTheProgramsApology()
+        {
+            using (var host = TestHost.Start())
+            {
+                Dispatcher.Main.BeginInvoke(new Action(() => { throw new InvalidOperationException("broken"); }));
+                host.Run("show");
+                Assert.Contains("MessageBox: Przepraszamy, wystąpił nieznany problem. Proszę ponownie uruchomić aplikację.", host.Screen);
+                Assert.Contains("region ContentRegion: SGView", host.Screen);
             }
         }
     }
