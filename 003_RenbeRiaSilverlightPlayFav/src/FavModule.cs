@@ -11,8 +11,8 @@ namespace RenbeRia.Silverlight.Play.Fav
 {
    
     /// <summary>
-    /// Registers the favourites views and view models as container singletons, so every resolve by
-    /// type or by name returns the same instance.
+    /// Registers the favourites views and view models as container singletons, so every resolve of
+    /// a view by its name, or of a view model by its type, returns the same instance.
     /// </summary>
     public class FavModule : IModule
     {

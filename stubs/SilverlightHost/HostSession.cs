@@ -19,11 +19,11 @@ namespace SilverlightHost
     public sealed class HostSession : IDisposable
     {
         private static readonly HttpRequestCounter httpRequests = new HttpRequestCounter();
-        private static readonly TimeSpan quiet = TimeSpan.FromMilliseconds(300);
+        private static readonly TimeSpan quiet = TimeSpan.FromMilliseconds(400);
         private static readonly TimeSpan longestWait = TimeSpan.FromSeconds(30);
 
         private readonly Thread uiThread;
-        private readonly int idlePoolThreads = BusyPoolThreads();
+        private int idlePoolThreads = BusyPoolThreads();
         private Dispatcher dispatcher;
         private UIElement focused;
 
@@ -31,6 +31,8 @@ namespace SilverlightHost
         public HostSession(bool inBrowser, string installStateFile)
         {
             HostBridge.Reset();
+            // A new plug-in run starts with no log agents of an earlier run's program.
+            Microsoft.SilverlightMediaFramework.Logging.Logger.LogAgents.Clear();
             HostBridge.IsRunningOutOfBrowser = !inBrowser;
             HostBridge.InstallStateFile = installStateFile;
             using (var started = new ManualResetEventSlim())
@@ -103,6 +105,8 @@ namespace SilverlightHost
                     return Select(args[0], int.Parse(args[1]));
                 case "check":
                     return Check(args[0]);
+                case "move":
+                    return Move(string.Join(" ", args));
                 case "key":
                     return PressKey((Key)Enum.Parse(typeof(Key), args[0]));
                 case "close":
@@ -155,6 +159,18 @@ namespace SilverlightHost
             return Select(list.Name, index);
         }
 
+        // Moves the mouse over the element: its MouseMove bubbles up to the root.
+        private string Move(string nameOrText)
+        {
+            UIElement element = Find(nameOrText);
+            if (element == null)
+            {
+                return "nothing named or showing '" + nameOrText + "'";
+            }
+            element.RaiseMouseMove();
+            return null;
+        }
+
         private string Type(string name, string text)
         {
             UIElement element = Find(name);
@@ -201,10 +217,11 @@ namespace SilverlightHost
             return toggle.PerformClick() ? null : "'" + name + "' is disabled";
         }
 
-        // Keys go to the element last acted on and bubble up to the root.
+        // Keys go to the element last acted on, while it is still on the screen, and bubble up to the root.
         private string PressKey(Key key)
         {
-            UIElement target = focused != null && ScreenWriter.IsShown(focused) ? focused : HostBridge.OpenRoots.LastOrDefault();
+            bool onScreen = focused != null && ScreenWriter.IsShown(focused) && HostBridge.OpenRoots.Any(root => ScreenWriter.Descendants(root).Contains(focused));
+            UIElement target = onScreen ? focused : HostBridge.OpenRoots.LastOrDefault();
             if (target == null)
             {
                 return "nothing is shown";
@@ -253,13 +270,21 @@ namespace SilverlightHost
             return result;
         }
 
-        // Idle: no HTTP request in flight, no more thread-pool threads at work than when the session
-        // began, and the dispatcher did nothing for a while.
+        // Idle: no HTTP request in flight, no more thread-pool threads at work than the fewest seen
+        // (threads that wait for good, like a test runner's, stay counted), no work queued for the
+        // pool (it waits there while the pool adds threads), and the dispatcher did nothing for a
+        // while.
         private void WaitForIdle()
         {
             var watch = Stopwatch.StartNew();
-            while (watch.Elapsed < longestWait && !(httpRequests.InFlight == 0 && BusyPoolThreads() <= idlePoolThreads && dispatcher.IsIdleFor(quiet)))
+            while (watch.Elapsed < longestWait)
             {
+                int busy = BusyPoolThreads();
+                idlePoolThreads = Math.Min(idlePoolThreads, busy);
+                if (httpRequests.InFlight == 0 && busy <= idlePoolThreads && ThreadPool.PendingWorkItemCount == 0 && dispatcher.IsIdleFor(quiet))
+                {
+                    return;
+                }
                 Thread.Sleep(20);
             }
         }

@@ -1,7 +1,8 @@
 // Part of the plug-in stand-in: the host's text screen. One shown element per line, indented by
-// depth: its type, #Name, its text or content in quotes, [disabled], [checked], [selected] and
-// {states: …}; a region host as "region Name: ViewType"; then the message boxes and browser links
-// since the last screen.
+// depth: its type, #Name, its text or content in quotes (a player's: its state and the source it
+// plays; an image's: the address it comes from, when it has one), [disabled], [checked],
+// [selected], {states: …} and its bindings' validation messages as {errors: …}; a region host as
+// "region Name: ViewType"; then the message boxes and browser links since the last screen.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,7 +10,9 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Media.Imaging;
 using Microsoft.Practices.Prism.Regions;
+using Microsoft.SilverlightMediaFramework.Core;
 
 namespace SilverlightHost
 {
@@ -81,6 +84,16 @@ namespace SilverlightHost
             {
                 return ((AutoCompleteBox)element).Text;
             }
+            var bitmap = element is Image ? ((Image)element).Source as BitmapImage : null;
+            if (bitmap != null && bitmap.UriSource != null)
+            {
+                return bitmap.UriSource.OriginalString;
+            }
+            var player = element as SMFPlayer;
+            if (player != null)
+            {
+                return player.PlayState == MediaPluginState.Playing ? "Playing " + player.Playlist.First().MediaSource.OriginalString : "Stopped";
+            }
             var control = element as ContentControl;
             if (control != null && control.Content != null && !(control.Content is UIElement) && control.ContentTemplate == null)
             {
@@ -129,6 +142,11 @@ namespace SilverlightHost
                 if (states.Any())
                 {
                     line.Append(" {states: ").Append(string.Join(", ", states)).Append('}');
+                }
+                var errors = element.GetValue(System.Windows.Data.BindingExpression.ErrorsProperty) as IList;
+                if (errors != null)
+                {
+                    line.Append(" {errors: ").Append(string.Join("; ", errors.Cast<object>())).Append('}');
                 }
             }
             screen.AppendLine(line.ToString());

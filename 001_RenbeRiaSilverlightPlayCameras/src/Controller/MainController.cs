@@ -19,6 +19,7 @@ namespace RenbeRia.Silverlight.Play.Cameras.Controller
         public MainController(IRegionManager regionManager, IUnityContainer container, DataService dataService, IEventAggregator eventAggregator, ILoginService loginService)
             : base(container, regionManager, dataService, eventAggregator, loginService)
         {
+            eventAggregator.GetEvent<ModulesShouldAddItsViewsEvent>().Subscribe(InitViews, ThreadOption.UIThread);
             eventAggregator.GetEvent<CurrentlyDisplayedObject>().Subscribe(showDetailsView, ThreadOption.UIThread);
             EventAggregator.GetEvent<MainContentTypeEvent>().Subscribe(ContentTypeChanged, ThreadOption.UIThread); // Wykrywanie zmiany widoku.
         }
@@ -35,7 +36,7 @@ namespace RenbeRia.Silverlight.Play.Cameras.Controller
                     // The view is a container-controlled singleton, so this is the same instance
                     // that navigation shows; the display object must be set before navigating so
                     // that OnNavigatedTo sees it.
-                    CAMDetailsItemsView CurIt = Container.Resolve<CAMDetailsItemsView>("CAMDetailsItemsView");
+                    CAMDetailsItemsView CurIt = (CAMDetailsItemsView)Container.Resolve<object>("CAMDetailsItemsView");
                     CurIt.ViewModel.DisplayObject = currentItem;
                     RegionManager.RequestNavigate("DescriptionRegion", "CAMDetailsItemsView");
                     break;
@@ -46,7 +47,7 @@ namespace RenbeRia.Silverlight.Play.Cameras.Controller
         {
             // This resolve creates the shared instance under its registered name before it is
             // placed in the region.
-            Container.Resolve<CamerasItemsView>("CamerasItemsView");
+            Container.Resolve<object>("CamerasItemsView");
             Utils.CreateViewAndActivate<CamerasItemsView>("CamerasItemsView", "WatchedItemsRegion");
         }
 

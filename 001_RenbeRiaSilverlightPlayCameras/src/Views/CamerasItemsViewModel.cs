@@ -155,7 +155,15 @@ namespace RenbeRia.Silverlight.Play.Cameras.Views{
 
         public bool IsDataLoading {
             get { return isDataLoading; }
-            set { isDataLoading = value; RaisePropertyChanged(() => IsDataLoading); }
+            set { isDataLoading = value; RaisePropertyChanged(() => IsDataLoading); RaisePropertyChanged(() => VisualState); }
+        }
+
+        /// <summary>
+        /// The view's state for IsDataLoading; CamerasItemsView binds it to
+        /// VisualStates.CurrentState, which moves the view to the named state.
+        /// </summary>
+        public string VisualState {
+            get { return isDataLoading ? "DataLoadedingState" : "DataLoadedState"; }
         }
 
         public ICommand GoToDetails { get; set; }

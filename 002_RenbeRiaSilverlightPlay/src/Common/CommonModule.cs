@@ -76,10 +76,10 @@ namespace RenbeRia.Silverlight.Play.Common {
             container.RegisterType<PromotionCodeViewModel>(new TransientLifetimeManager());                        
             container.RegisterType<object, Pakiety>("Pakiety", new ContainerControlledLifetimeManager());            
             container.RegisterType<PacketListViewModel>(new ContainerControlledLifetimeManager());
-            // The Package passed here is created once, at registration, and Unity hands that same
-            // instance to every PacketViewModel it builds, even though each view model is
-            // transient. Anything that writes to it is seen by all of them.
-            container.RegisterType<PacketViewModel>(new TransientLifetimeManager(), new InjectionConstructor(new Package()));
+            // Built with the parameterless constructor: the container has no package to give (an
+            // empty Package has no price, which PacketViewModel(Package) reads), so the cards of
+            // real packages are made by PacketListViewModel from the server's list.
+            container.RegisterType<PacketViewModel>(new TransientLifetimeManager(), new InjectionConstructor());
             container.RegisterType<BuyProcessController>(new ContainerControlledLifetimeManager());
             container.RegisterType<object, Plus18Page>("Plus18Page", new TransientLifetimeManager());
             container.RegisterType<object, EmptyView>("EmptyView", new TransientLifetimeManager());            
@@ -95,6 +95,9 @@ namespace RenbeRia.Silverlight.Play.Common {
             // StartSterling has to run first, because the delete is called on what it returns.
             // This runs at module start-up, before any screen reads local storage.
             this.SterlingService.StartSterling().DeleteRefreshedItemsFromMainDatabase();            
+            // The players hand their logs to the registered agents, so the playback statistics
+            // reach the server.
+            Logger.LogAgents.Add(this.container.Resolve<ILogAgent>());
         }
 
     }

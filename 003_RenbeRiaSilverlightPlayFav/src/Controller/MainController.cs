@@ -18,7 +18,8 @@ namespace RenbeRia.Silverlight.Play.Fav.Controller
         public MainController(IRegionManager regionManager, IUnityContainer container, DataService dataService, IEventAggregator eventAggregator, ILoginService loginService)
             : base(container, regionManager, dataService, eventAggregator, loginService)
         {
-            // Marshalled to the UI thread because the handler drives region navigation.
+            // Marshalled to the UI thread because the handlers drive region navigation.
+            EventAggregator.GetEvent<ModulesShouldAddItsViewsEvent>().Subscribe(InitViews, ThreadOption.UIThread);
             EventAggregator.GetEvent<MainContentTypeEvent>().Subscribe(ContentTypeChanged, ThreadOption.UIThread);
         }
 
@@ -26,7 +27,7 @@ namespace RenbeRia.Silverlight.Play.Fav.Controller
         {
             // Resolving the view first creates the singleton instance before navigation looks it
             // up by the same name.
-            Container.Resolve<FavItemsView>("FavItemsView");
+            Container.Resolve<object>("FavItemsView");
             RegionManager.RequestNavigate("WatchedItemsRegion", "FavItemsView");
         }
         public void ContentTypeChanged(MainContentTypeEventIdentifier data)

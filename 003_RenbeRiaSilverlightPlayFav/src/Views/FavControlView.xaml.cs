@@ -7,11 +7,12 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
 {
     public partial class FavControlView : UserControl, IRegionMemberLifetime
     {
-        private FavControlViewModel viewModel;
-
         public FavControlView()
         {
             InitializeComponent();
+            // The category bars create this control from their XAML, not through Unity, so the
+            // view model is taken here.
+            ViewModel = ServiceLocator.Current.GetInstance<FavControlViewModel>();
         }
 
         [Dependency]
@@ -19,13 +20,11 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
         {
             get
             {
-                // Each read asks the shared service locator for a FavControlViewModel, so what
-                // comes back depends on how that type is registered.
-                return ServiceLocator.Current.GetInstance<FavControlViewModel>();
+                return DataContext as FavControlViewModel;
             }
             set
             {
-                viewModel = value;
+                DataContext = value;
             }
         }
 

@@ -8,6 +8,7 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
     using System.Windows.Input;
     using RenbeRia.Silverlight.Play.Common.Services;
     using RenbeRia.Silverlight.Play.Common.Events;
+    using RenbeRia.Silverlight.Play.Common.Utils;
 
     /// <summary>
     /// Toolbar-side view model that opens the favourites page.
@@ -27,12 +28,12 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
         public ICommand ShowFavCommand { get; private set; }
 
         /// <summary>
-        /// Navigates the main content region to the view registered under the name "FavItemsView".
+        /// Opens the favourites as the banner's favourites tab does, so the one FavItemsView
+        /// stays in the list region.
         /// </summary>
         private void showFav()
         {
-            IRegion contentRegion = RegionManager.Regions[RegionsNames.MainContentRegion];
-            contentRegion.RequestNavigate("FavItemsView");
+            EventAggregator.GetEvent<MainContentTypeEvent>().Publish(new MainContentTypeEventIdentifier() { View = MainViewTypes.FAVVIEW });
         }
     }
 }

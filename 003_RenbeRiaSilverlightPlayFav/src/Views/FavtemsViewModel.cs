@@ -45,7 +45,6 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
    
         private readonly DelegateCommand<string> playCommand;
 
-        private IRegionNavigationService navigationService;
         public FavtemsViewModel(IRegionManager regionManager, DataService dataService, IEventAggregator eventAggregator, ILoginService loginService)
             :base(regionManager, dataService, eventAggregator, loginService)
         {
@@ -286,22 +285,30 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
         {
             get { return LoginService.IsUserLogged(); }
         }
+
+        /// <summary>
+        /// The view's state for IsFavVisible; FavItemsView binds it to VisualStates.CurrentState,
+        /// which shows the list or the lock.
+        /// </summary>
+        public string VisualState
+        {
+            get { return IsFavVisible ? "FAVVisible" : "FAVInvisible"; }
+        }
         public ICommand GoBack { get; set; }
         
+        /// <summary>
+        /// The list region that shows the favourites holds no main content view, so back opens
+        /// the live TV list the program starts with.
+        /// </summary>
         private void goBack()
         {
-            navigationService.RequestNavigate(RegionsNames.MainContentView);
+            EventAggregator.GetEvent<MainContentTypeEvent>().Publish(new MainContentTypeEventIdentifier() { View = MainViewTypes.LIVEVIEW });
 
             this.EventAggregator.GetEvent<CloseFav>().Publish(null);
         }
 
-        /// <summary>
-        /// The navigation service is kept for goBack, so GoBack works only after this view has been
-        /// navigated to.
-        /// </summary>
         public void OnNavigatedTo(NavigationContext navigationContext)
         {
-            navigationService = navigationContext.NavigationService;
             refreshFavs();    
         }
 
@@ -315,6 +322,9 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
             var getNewDataObservable = DataService.GetALLAllowdFAVs().Select(item => GetFavDisplayObject(item));
 
             Items.AddRange(getNewDataObservable);
+            RaisePropertyChanged(() => NoItemsVisible);
+            RaisePropertyChanged(() => IsFavVisible);
+            RaisePropertyChanged(() => VisualState);
         }
 
         /// <summary>

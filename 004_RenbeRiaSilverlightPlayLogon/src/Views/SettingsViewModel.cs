@@ -62,6 +62,15 @@ namespace RenbeRia.Silverlight.Play.Logon.Views
                 get { return LoginService.IsUserLogged(); }
             }
 
+            /// <summary>
+            /// Visual state of the codes table: CodesInfoVisible when a user is signed in,
+            /// CodesinfoInvisible otherwise.
+            /// </summary>
+            public string CodesInfoState
+            {
+                get { return IsCodesInfoVisible ? "CodesInfoVisible" : "CodesinfoInvisible"; }
+            }
+
             private void ToggleSpecialChannel(bool checkedStatus)
             {
                 DataService.SetHideSpecialChannel(!checkedStatus);
@@ -98,6 +107,7 @@ namespace RenbeRia.Silverlight.Play.Logon.Views
                 // Codes are reloaded on every navigation here, so the list follows the current
                 // login state.
                 Codes = new ObservableCollection<CodeInfo>(LoginService.GetActivesCodesInfo());
+                RaisePropertyChanged(() => CodesInfoState);
             }
 
             public bool IsNavigationTarget(NavigationContext navigationContext)

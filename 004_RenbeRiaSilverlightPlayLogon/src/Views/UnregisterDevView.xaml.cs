@@ -73,6 +73,12 @@ namespace RenbeRia.Silverlight.Play.Logon.Views
                 this.DialogResult = this.ViewModel.UnregDevResult;
                 this.Close();
             }
+            else
+            {
+                // After a failure the user may try again or close the window.
+                this.YesBtn.IsEnabled = true;
+                this.NoBtn.IsEnabled = true;
+            }
 
 
         }

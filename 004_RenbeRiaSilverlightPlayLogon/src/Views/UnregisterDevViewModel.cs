@@ -30,7 +30,7 @@ namespace RenbeRia.Silverlight.Play.Logon.Views
         /// </summary>
         public async Task unregOK()
         {
-            this.StatusInfo = "Trawa wylogowywanie z systemu...";
+            this.StatusInfo = "Trwa wylogowywanie z systemu...";
             
 
             try

@@ -34,7 +34,7 @@ namespace RenbeRia.Silverlight.Play.TV.Controller
         {
             // Resolving first creates the singleton view, so the navigation below finds an
             // existing instance.
-            Container.Resolve<ItemsInCategoryView>("ItemsInCategoryView");
+            Container.Resolve<object>("ItemsInCategoryView");
             RegionManager.RequestNavigate("WatchedItemsRegion", "ItemsInCategoryView");
         }
 
@@ -54,7 +54,7 @@ namespace RenbeRia.Silverlight.Play.TV.Controller
                     // DetailsItemsView is a container singleton, so this resolves the same
                     // instance the region will show, and setting DisplayObject before navigating
                     // updates what it displays.
-                    DetailsItemsView view = Container.Resolve<DetailsItemsView>("DetailsItemsView");
+                    DetailsItemsView view = (DetailsItemsView)Container.Resolve<object>("DetailsItemsView");
                     view.ViewModel.DisplayObject = currentItem;
                     RegionManager.RequestNavigate("DescriptionRegion", "DetailsItemsView");
                     break;

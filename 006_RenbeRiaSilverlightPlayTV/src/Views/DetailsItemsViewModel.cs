@@ -21,7 +21,7 @@ namespace RenbeRia.Silverlight.Play.TV.Views
 {
 	/// <summary>
 	/// View model for the details screen: shows the forwarded display object, toggles its favourite
-	/// state, lists its upcoming guide entries and keeps a filtered list of VOD favourites.
+	/// state, lists its upcoming guide entries and keeps a filtered list of live favourites.
 	/// </summary>
 	public class DetailsItemsViewModel : CommonViewModel, INavigationAware
 	{
@@ -259,7 +259,17 @@ namespace RenbeRia.Silverlight.Play.TV.Views
 			{
 				showEpg = value;
 				RaisePropertyChanged(() => ShowEpg);
+				RaisePropertyChanged(() => EpgVisualState);
 			}
+		}
+
+		/// <summary>
+		/// The view's state for ShowEpg; DetailsItemsView binds it to VisualStates.CurrentState,
+		/// which moves the view to the named state.
+		/// </summary>
+		public string EpgVisualState
+		{
+			get { return showEpg ? "ShowEpg" : "Main"; }
 		}
 
 		private void DetailsEpgClose()
@@ -431,8 +441,8 @@ namespace RenbeRia.Silverlight.Play.TV.Views
 		private void refreshFavs()
 		{
 			favItems.Clear();
-			// Only VOD items are kept; the paged view filters them further.
-			var allFavs = DataService.GetALLAllowdFAVs().Where(item => item.ContentType == ContentType.VOD);
+			// Only live channels are kept; the paged view filters them further.
+			var allFavs = DataService.GetALLAllowdFAVs().Where(item => item.ContentType == ContentType.LIVE);
 			FavItems.AddRange(allFavs);
 		}
 

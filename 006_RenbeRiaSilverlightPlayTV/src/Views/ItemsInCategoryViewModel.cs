@@ -170,7 +170,7 @@ namespace RenbeRia.Silverlight.Play.TV.Views
                 // The hidden-package check looks at the item's first package only and needs at
                 // least one package on the item.
                 if (doSelected && hideChannelsXXXFilterStatus.HasFlag(FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED))
-                    doSelected = !dobj.Pakiet.First().IsExtra;
+                    doSelected = !dobj.Pakiet.First().isXXX;
 
                 if (doSelected && curentlyEnteredFilter.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED))
                     doSelected = DataService.IsAccessAllowed(dobj);
@@ -306,7 +306,17 @@ namespace RenbeRia.Silverlight.Play.TV.Views
             {
                 isDataLoading = value;
                 RaisePropertyChanged(()=>IsDataLoading);
+                RaisePropertyChanged(()=>VisualState);
             }
+        }
+
+        /// <summary>
+        /// The view's state for IsDataLoading; ItemsInCategoryView binds it to
+        /// VisualStates.CurrentState, which moves the view to the named state.
+        /// </summary>
+        public string VisualState
+        {
+            get { return isDataLoading ? "DataLoadedingState" : "DataLoadedState"; }
         }
     }
 }

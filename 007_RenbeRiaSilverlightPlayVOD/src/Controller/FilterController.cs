@@ -18,13 +18,13 @@ namespace RenbeRia.Silverlight.Play.VOD.Controller
         public FilterController(IUnityContainer container, IRegionManager regionManager,IEventAggregator eventAggregator,DataService dataService,ILoginService loginService)
             : base(container, regionManager,dataService,eventAggregator,loginService)
         {
-            
+            EventAggregator.GetEvent<MainContentTypeEvent>().Subscribe(ContentTypeChanged, ThreadOption.UIThread);
         }
         #endregion
         #region Public Methods
         public void ContentTypeChanged(MainContentTypeEventIdentifier data)
         {
-            // Only View_2_3 shows VOD content; any other view type leaves the regions untouched.
+            // Only VODVIEW shows VOD content; any other view type leaves the regions untouched.
             if (data.View == MainViewTypes.VODVIEW)
             {
                 Common.Utils.Utils.CreateViewAndActivate<VodCategoriesView>("VodCategoriesView", "CommandRegion");    

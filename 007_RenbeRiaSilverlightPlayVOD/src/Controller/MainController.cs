@@ -20,6 +20,9 @@ namespace RenbeRia.Silverlight.Play.VOD.Controller
         public MainController(IRegionManager regionManager, IUnityContainer container,DataService dataService,IEventAggregator eventAggregator,ILoginService loginService)
             : base(container,regionManager,dataService,eventAggregator,loginService)
         {
+            eventAggregator.GetEvent<ModulesShouldAddItsViewsEvent>().Subscribe(InitViews, ThreadOption.UIThread);
+            eventAggregator.GetEvent<CurrentlyDisplayedObject>().Subscribe(showDetailsView, ThreadOption.UIThread);
+            EventAggregator.GetEvent<MainContentTypeEvent>().Subscribe(ContentTypeChanged, ThreadOption.UIThread);
         }
         #endregion
         #region Public Methods
@@ -30,7 +33,7 @@ namespace RenbeRia.Silverlight.Play.VOD.Controller
             {
                 // The details view is resolved by name before navigation so its view model carries
                 // the item when navigation shows it.
-                VODDetailsItemsView view = Container.Resolve<VODDetailsItemsView>("VODDetailsItemsView");
+                VODDetailsItemsView view = (VODDetailsItemsView)Container.Resolve<object>("VODDetailsItemsView");
                 view.ViewModel.DisplayObject = currentItem;
                 RegionManager.RequestNavigate("DescriptionRegion", "VODDetailsItemsView");
             }
@@ -39,16 +42,17 @@ namespace RenbeRia.Silverlight.Play.VOD.Controller
         {
             // The resolved instance is not used further; the view shown comes from
             // CreateViewAndActivate.
-            VodItemsView view = Container.Resolve<VodItemsView>("VodItemsView");            
+            VodItemsView view = (VodItemsView)Container.Resolve<object>("VodItemsView");            
             Common.Utils.Utils.CreateViewAndActivate<VodItemsView>("VodItemsView", "WatchedItemsRegion");            
         }
         public void ContentTypeChanged(MainContentTypeEventIdentifier data)
         {
             if (data.View == MainViewTypes.VODVIEW)
             {
-                // Only View_2_3 reactivates the item list; other view types leave the region as
+                // Only VODVIEW reactivates the item list; other view types leave the region as
                 // is.
                 Common.Utils.Utils.CreateViewAndActivate<VodItemsView>("VodItemsView", "WatchedItemsRegion");                              
+                RegionManager.RequestNavigate("ContentRegion", "SGView");
             }
         }
         #endregion

@@ -57,8 +57,23 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
             FavoriteBackground = new SolidColorBrush(Color.FromArgb(255, 89, 57, 138));
             FavoriteLabel = "Ulubiona stacja";
         }
+        /// <summary>
+        /// Adds the film to the stored favourites or removes it, as the webcam details do.
+        /// </summary>
         private void ToggleFavorite()
         {
+            if (displayObject.IsFav)
+            {
+                DataService.RemoveWatchedItemFromFav(displayObject);
+                displayObject.IsFav = false;
+                SetRemove();
+            }
+            else
+            {
+                DataService.SaveWatchedItemToFav(displayObject);
+                displayObject.IsFav = true;
+                SetAdd();
+            }
         }
         /// <summary>
         /// Requires DisplayObject to be set; a null object throws here before any style is applied.

@@ -6,8 +6,10 @@
 // (INotifyPropertyChanged, or a dependency property's change) and so is the source itself (DataContext
 // changes, the target joining a tree), and the target follows; a change that arrives off the UI thread
 // is applied on it. The value goes through Converter and is then converted to the target property's
-// type (a path that cannot be read, or a value that cannot be converted, gives the property's
-// default). A TwoWay binding writes the target's changes back to the last step of the path.
+// type (a path that cannot be read, a getter that throws included, or a value that cannot be
+// converted, gives the property's default). A TwoWay binding writes the target's changes back to the last step of the path. With
+// ValidatesOnNotifyDataErrors, the errors the last step's owner (INotifyDataErrorInfo) reports for that
+// property are kept on the target, for the host's screen, and follow its ErrorsChanged.
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
@@ -68,7 +70,6 @@ namespace System.Windows.Data
 
         public object ConverterParameter { get; set; }
 
-        // Accepted from XAML; errors are not shown (there is nothing drawn to show them on).
         public bool ValidatesOnNotifyDataErrors { get; set; }
     }
 
@@ -102,6 +103,10 @@ namespace System.Windows.Data
     public sealed class BindingExpression : BindingExpressionBase
     {
         private static readonly Dictionary<KeyValuePair<Type, string>, PropertyInfo> properties = new Dictionary<KeyValuePair<Type, string>, PropertyInfo>();
+
+        // The validation messages of the target's bindings (a list of strings; null when none).
+        internal static readonly DependencyProperty ErrorsProperty =
+            DependencyProperty.RegisterAttached("ValidationErrors", typeof(Collections.IList), typeof(BindingExpression), new PropertyMetadata(null));
 
         private readonly DependencyObject target;
         private readonly DependencyProperty targetProperty;
@@ -225,6 +230,10 @@ namespace System.Windows.Data
                     leafObject = owner;
                     leafProperty = FindProperty(owner.GetType(), steps[i]);
                     leafDependencyProperty = owner is DependencyObject ? DependencyProperty.FromName(owner.GetType(), steps[i]) : null;
+                    if (binding.ValidatesOnNotifyDataErrors && owner is INotifyDataErrorInfo)
+                    {
+                        WatchErrors((INotifyDataErrorInfo)owner, steps[i]);
+                    }
                 }
             }
             object targetValue = resolved ? ConvertToTarget(value) : targetProperty.GetMetadata(target.GetType()).DefaultValue;
@@ -349,12 +358,56 @@ namespace System.Windows.Data
             }
         }
 
+        // Keeps the owner's errors for the property on the target, now and on each ErrorsChanged.
+        private void WatchErrors(INotifyDataErrorInfo owner, string name)
+        {
+            Action show = () =>
+            {
+                Collections.IEnumerable errors = owner.GetErrors(name);
+                var messages = new List<string>();
+                if (errors != null)
+                {
+                    foreach (object error in errors)
+                    {
+                        messages.Add(Convert.ToString(error, CultureInfo.CurrentCulture));
+                    }
+                }
+                target.SetValue(ErrorsProperty, messages.Count == 0 ? null : messages);
+            };
+            EventHandler<DataErrorsChangedEventArgs> changed = (s, e) =>
+            {
+                if (!detached && (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == name))
+                {
+                    if (target.CheckAccess())
+                    {
+                        show();
+                    }
+                    else
+                    {
+                        target.Dispatcher.BeginInvoke(show);
+                    }
+                }
+            };
+            owner.ErrorsChanged += changed;
+            sourceWatches.Add(() => owner.ErrorsChanged -= changed);
+            show();
+        }
+
         private static bool TryRead(object owner, string name, out object value)
         {
             PropertyInfo property = FindProperty(owner.GetType(), name);
             if (property != null && property.GetGetMethod() != null)
             {
-                value = property.GetValue(owner);
+                try
+                {
+                    value = property.GetValue(owner);
+                }
+                catch (TargetInvocationException)
+                {
+                    // A getter that throws leaves the path unread, as Silverlight's binding does.
+                    value = null;
+                    return false;
+                }
                 return true;
             }
             var dependencyObject = owner as DependencyObject;

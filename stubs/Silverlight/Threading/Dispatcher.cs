@@ -49,6 +49,18 @@ namespace System.Windows.Threading
         // Raised on the UI thread when queued work throws; Application turns it into UnhandledException.
         public static event EventHandler<UnhandledExceptionEventArgs> UnhandledException;
 
+        // True once the run ended: the loop runs nothing more.
+        internal bool HasShutdownStarted
+        {
+            get
+            {
+                lock (queue)
+                {
+                    return shutdown;
+                }
+            }
+        }
+
         public bool CheckAccess()
         {
             return Thread.CurrentThread == thread;

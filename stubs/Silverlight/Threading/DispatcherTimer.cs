@@ -1,6 +1,7 @@
 // Stand-in for the Silverlight 5 runtime: a timer that ticks on the UI thread. A thread-pool timer
 // posts each tick to the UI thread's dispatcher (the one of the run that made the timer); a tick still
-// waiting there is not posted twice, and a tick that arrives after Stop (or after a restart) is dropped.
+// waiting there is not posted twice, and a tick that arrives after Stop (or after a restart) is dropped;
+// once that dispatcher has shut down (the run ended) the timer stops.
 using System.Threading;
 
 namespace System.Windows.Threading
@@ -56,6 +57,12 @@ namespace System.Windows.Threading
             Dispatcher target = dispatcher ?? Dispatcher.Main;
             lock (gate)
             {
+                if (target != null && target.HasShutdownStarted)
+                {
+                    StopTimer();
+                    IsEnabled = false;
+                    return;
+                }
                 if (started != generation || tickPending || target == null)
                 {
                     return;

@@ -381,6 +381,10 @@ namespace System.Windows
             }
             OnLoaded();
             Loaded?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
+            if (!IsMeasureValid)
+            {
+                InvalidateMeasure();
+            }
         }
 
         internal void SetUnloaded()

@@ -1,8 +1,10 @@
 // Stand-in for the Silverlight 5 runtime: UIElement, the base of everything shown. It holds the
 // visibility and opacity, the keyboard and mouse events (key and button events bubble up the parent
 // chain until handled; enter and leave stay on the element) which the host raises through the
-// internal Raise… methods, and the layout calls, which do no layout here: Measure asks the element
-// for its size and remembers it, the Invalidate… calls and UpdateLayout have nothing to redo.
+// internal Raise… methods, and the layout calls, with no positions here: Measure asks the element
+// for its size and remembers it; an element whose measure is invalidated (or that is loaded before
+// its first measure) is measured again on the dispatcher, or at once by UpdateLayout, with the size
+// it was last given (unbounded before that); InvalidateArrange has nothing to redo.
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
@@ -51,6 +53,9 @@ namespace System.Windows
         internal static readonly RoutedEvent MouseLeaveEvent = new RoutedEvent("MouseLeave", false);
 
         private Dictionary<RoutedEvent, List<Handler>> handlers;
+        private bool measureValid;
+        private bool measurePending;
+        private Size lastAvailableSize = new Size(double.PositiveInfinity, double.PositiveInfinity);
 
         public Visibility Visibility
         {
@@ -144,6 +149,8 @@ namespace System.Windows
 
         public void Measure(Size availableSize)
         {
+            measureValid = true;
+            lastAvailableSize = availableSize;
             DesiredSize = MeasureCore(availableSize);
         }
 
@@ -152,9 +159,15 @@ namespace System.Windows
             ArrangeCore(finalRect);
         }
 
-        // There is no layout pass to schedule: these have nothing to redo.
         public void InvalidateMeasure()
         {
+            measureValid = false;
+            if (measurePending || Dispatcher == null)
+            {
+                return;
+            }
+            measurePending = true;
+            Dispatcher.BeginInvoke(new Action(UpdateLayout));
         }
 
         public void InvalidateArrange()
@@ -163,6 +176,16 @@ namespace System.Windows
 
         public void UpdateLayout()
         {
+            measurePending = false;
+            if (!measureValid)
+            {
+                Measure(lastAvailableSize);
+            }
+        }
+
+        internal bool IsMeasureValid
+        {
+            get { return measureValid; }
         }
 
         internal virtual Size MeasureCore(Size availableSize)

@@ -9,6 +9,7 @@ namespace RenbeRia.Silverlight.Play.Common.MenuBar
         public About2View()
         {
             InitializeComponent();
+            VersionText.Text = "Wersja " + AppVer.Version;
         }
 
         /// <summary>

@@ -4,6 +4,7 @@ using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
 using CommonServiceLocator;
 using RenbeRia.Silverlight.Play.Common.Services;
+using RenbeRia.Silverlight.Play.TV.Events;
 
 namespace RenbeRia.Silverlight.Play.Common.MenuBar
 {
@@ -31,6 +32,7 @@ namespace RenbeRia.Silverlight.Play.Common.MenuBar
             // Resolves the shared menu view at construction so its close request can be heard.
             menuView = ServiceLocator.Current.GetInstance<MenuView>();
             menuView.ViewModel.CloseMenu += CloseMenuListener;
+            eventAggregator.GetEvent<ShowMenu>().Subscribe(ShowMenu);
         }
 
         internal void CloseMenuListener(object sender, EventArgs e)

@@ -39,6 +39,9 @@ namespace RenbeRia.Silverlight.Play.Common.MenuBar
             AddCodeCommand = new DelegateCommand(AddCode);
             // Starts with the menu hidden by publishing false on ShowMenu.
             EventAggregator.GetEvent<ShowMenu>().Publish(false);
+            // The logout item follows every sign-in and sign-out.
+            EventAggregator.GetEvent<UserLogonCompletedEvent>().Subscribe(refreshLogoffState, ThreadOption.UIThread);
+            EventAggregator.GetEvent<UserLogoutCompletedEvent>().Subscribe(refreshLogoffState, ThreadOption.UIThread);
 
         }
 
@@ -69,9 +72,9 @@ namespace RenbeRia.Silverlight.Play.Common.MenuBar
         private async void LoginAndLogout()
         {
             fireCloseMenulisteners();
-            // Logout runs only when IsLogged is false; the menu is asked to close before and after
-            // the await so it is shut whatever happened meanwhile.
-            if (!IsLogged) {
+            // Logout runs only when a user is signed in; the menu is asked to close before and
+            // after the await so it is shut whatever happened meanwhile.
+            if (IsLogged) {
                 fireCloseMenulisteners();
                 await LoginService.Logout();
                 fireCloseMenulisteners();
@@ -112,17 +115,31 @@ namespace RenbeRia.Silverlight.Play.Common.MenuBar
             get { return LoginService.IsUserLogged(); }
         }
 
+        /// <summary>
+        /// Visual state of the logout item: EnableLogoff when a user is signed in, DisableLogoff
+        /// otherwise.
+        /// </summary>
+        public string LogoffState
+        {
+            get { return IsLogged ? "EnableLogoff" : "DisableLogoff"; }
+        }
+
+        private void refreshLogoffState(object obj)
+        {
+            RaisePropertyChanged(() => LogoffState);
+        }
+
         internal void ShowDownloads()
         {
             EventAggregator.GetEvent<ShowMenu>().Publish(false);
-            RegionManager.RequestNavigate("MainContentRegion", "SettingsView");
+            RegionManager.RequestNavigate("WatchedItemsRegion", "SettingsView");
             RegionManager.RequestNavigate("ContentRegion", "SGView");
         }
 
         internal void ShowPackets()
         {
             EventAggregator.GetEvent<ShowMenu>().Publish(false);
-            RegionManager.RequestNavigate("MainContentRegion", "SettingsView");
+            RegionManager.RequestNavigate("WatchedItemsRegion", "SettingsView");
             RegionManager.RequestNavigate("ContentRegion", "SGView");
         }
     }

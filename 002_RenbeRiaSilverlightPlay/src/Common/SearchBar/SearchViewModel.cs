@@ -54,6 +54,7 @@ namespace RenbeRia.Silverlight.Play.Common.SearchBar
                 // The list is rebuilt before Phrase is raised, so listeners reacting to Phrase see
                 // the new list.
                 SetSource();
+                RaisePropertyChanged(() => Items);
                 RaisePropertyChanged(() => Phrase);
             }
         }

@@ -637,21 +637,21 @@ namespace RenbeRia.Silverlight.Play.Common.Services
         ObservableCollection<DisplayObject> _recommended = new ObservableCollection<DisplayObject>();
         /// <summary>
         /// Items flagged as recommended are added first, then topped up to three from the start of
-        /// the list. Example: one flagged item adds the first two items of displayObjects; three or
-        /// more flagged adds nothing more.
+        /// the list, skipping items already in it. Example: one flagged item adds the first two
+        /// other items of displayObjects; three or more flagged adds nothing more.
         /// </summary>
         private void SetRecommended(List<DisplayObject> displayObjects)
         {
             foreach (var item in displayObjects)
             {
-                if (item.IsRecommended)
+                if (item.IsRecommended && !_recommended.Contains(item))
                 {
                     _recommended.Add(item); 
                 }
             }
             if(_recommended.Count < 3 )
             {
-                var items = displayObjects.Take(3 - _recommended.Count);
+                var items = displayObjects.Where(item => !_recommended.Contains(item)).Take(3 - _recommended.Count).ToList();
                 foreach (var item in items)
                 {
                     _recommended.Add(item);
@@ -880,6 +880,10 @@ namespace RenbeRia.Silverlight.Play.Common.Services
                 {
                     AllDisplayObjectsObservable.OnNext(camItem);
                 }
+                foreach (var vodItem in GetDisplayObjectsForType(ContentType.VOD))
+                {
+                    AllDisplayObjectsObservable.OnNext(vodItem);
+                }
                 AllDisplayObjectsObservable.OnCompleted();
             });
         }
@@ -970,6 +974,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
             await Task.Factory.StartNew(() =>
             {
                 sterlingService.MainDatabase.Delete<CalendarItem>(item);
+                sterlingService.MainDatabase.Flush();
             });
             eventAggregator.GetEvent<EventDeletedFromCalendar>().Publish(item);
         }

@@ -50,8 +50,8 @@ namespace RenbeRia.Silverlight.Play.Common.Views
                         if (displayObject != null && !displayObject.IsDemo)
                         {
                             // Only the first package code of the item is used; demo items get no
-                            // custom data.
-                            currentCustomData = _loginService.GetAuthXMLForPackageCode(displayObject.Pakiet[0].code).CustomerData;
+                            // custom data, nor does a package the user has no licence data for.
+                            currentCustomData = _loginService.GetAuthXMLForPackageCode(displayObject.Pakiet[0].code)?.CustomerData;
                         }
                     }, err =>
                     {

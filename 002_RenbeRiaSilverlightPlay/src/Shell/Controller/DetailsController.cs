@@ -34,9 +34,8 @@ namespace RenbeRia.Silverlight.Play.Shell.Controller
         /// </summary>
         public void GoBack(object obj)
         {
-            IRegion contentRegion = RegionManager.Regions["ContentRegion"];
-            object detailsView = contentRegion.GetView("Details2View");
-            if (detailsView == null || !contentRegion.ActiveViews.Contains(detailsView))
+            // Navigation adds the view without a name, so it is found by its type.
+            if (!RegionManager.Regions["ContentRegion"].ActiveViews.OfType<Details2View>().Any())
             {
                 return;
             }

@@ -3,6 +3,8 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reactive.Subjects;
 using System.Windows;
+using System.Windows.Input;
+using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
 using Microsoft.SilverlightMediaFramework.Core;
@@ -28,6 +30,17 @@ namespace RenbeRia.Silverlight.Play.Shell.Views
         public Details2ViewModel(IRegionManager regionManager, DataService dataService, IEventAggregator eventAggregator, ILoginService loginService)
             : base(regionManager, dataService, eventAggregator, loginService)
         {
+            GoBack = new DelegateCommand(goBack);
+        }
+
+        /// <summary>
+        /// Back to the lists, as Escape does; DetailsController stops the player.
+        /// </summary>
+        public ICommand GoBack { get; private set; }
+
+        private void goBack()
+        {
+            EventAggregator.GetEvent<GoToDetailsReturnEvent>().Publish("return");
         }
 
         /// <summary>

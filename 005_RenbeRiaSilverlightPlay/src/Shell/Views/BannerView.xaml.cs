@@ -40,6 +40,11 @@ namespace RenbeRia.Silverlight.Play.Shell.Views
             ViewModel.GoToTV();
         }
 
+        void GoToVOD(object sender, MouseButtonEventArgs e)
+        {
+            ViewModel.GoToVOD();
+        }
+
         void GoToCAM(object sender, MouseButtonEventArgs e)
         {
             ViewModel.GoToCAM();

@@ -13,6 +13,7 @@ namespace RenbeRia.Silverlight.Play.Shell.Views {
         /// its view type.
         /// </summary>
         private ViewTypeObject _TVViewTypeObject = new ViewTypeObject() { ViewType = MainViewTypes.LIVEVIEW };
+        private ViewTypeObject _VodViewTypeObject = new ViewTypeObject() { ViewType = MainViewTypes.VODVIEW };
         private ViewTypeObject _CamViewTypeObject = new ViewTypeObject() { ViewType = MainViewTypes.CAMVIEW };
         private ViewTypeObject _EpgTypeObject = new ViewTypeObject() { ViewType = MainViewTypes.EPGVIEW };
         private ViewTypeObject _FavViewTypeObject = new ViewTypeObject() { ViewType = MainViewTypes.FAVVIEW };
@@ -40,6 +41,9 @@ namespace RenbeRia.Silverlight.Play.Shell.Views {
                 case MainViewTypes.LIVEVIEW:
                     this.CurrentViewTypeObject = new ViewTypeObject() { ViewType = data.View };
                     break;
+                case MainViewTypes.VODVIEW:
+                    this.CurrentViewTypeObject = new ViewTypeObject() { ViewType = data.View };
+                    break;
                 case MainViewTypes.CAMVIEW:
                     this.CurrentViewTypeObject = new ViewTypeObject() { ViewType = data.View };
                     break;
@@ -60,6 +64,12 @@ namespace RenbeRia.Silverlight.Play.Shell.Views {
         public ViewTypeObject TVViewTypeObject {
             get {
                 return _TVViewTypeObject;
+            }
+        }
+
+        public ViewTypeObject VodViewTypeObject {
+            get {
+                return _VodViewTypeObject;
             }
         }
 
@@ -106,6 +116,9 @@ namespace RenbeRia.Silverlight.Play.Shell.Views {
         /// </summary>
         public void GoToTV() {
             _eventAggregator.GetEvent<MainContentTypeEvent>().Publish(new MainContentTypeEventIdentifier() { View = MainViewTypes.LIVEVIEW });
+        }
+        public void GoToVOD() {
+            _eventAggregator.GetEvent<MainContentTypeEvent>().Publish(new MainContentTypeEventIdentifier() { View = MainViewTypes.VODVIEW });
         }
         public void GoToCAM() {
             _eventAggregator.GetEvent<MainContentTypeEvent>().Publish(new MainContentTypeEventIdentifier() { View = MainViewTypes.CAMVIEW });

@@ -179,6 +179,9 @@ namespace RenbeRia.Silverlight.Play.Common.BuyProcess.View
                 case PACKAGE_CATEGORY.XXX:
                     InBasicPackage = InExtendedPackage = InFullPackage = InSpecialPackage = true;
                     break;
+                // No code (BuyProcessController sends an empty one) marks no package.
+                case PACKAGE_CATEGORY.NONE:
+                    break;
                 default:
                     // Otherwise each flag follows the codes included in the selected one; for
                     // example, included codes TV_303 and TV_304 set basic and extended, leaving

@@ -392,7 +392,7 @@ namespace Play.PagedScreens.ViewModel
         {
                 string SelectedCodeCode;
 
-            SelectedCodeCode = navigationContext.Parameters["SelectedCodeToExtend"];
+            SelectedCodeCode = navigationContext.Parameters["SelectedCode"];
             // The code is resolved before loading so refreshPackageData can match it even while a
             // fetch is still in flight.
             codeSelectedOnEntry = Package.GetPackageIdentifier(SelectedCodeCode);
@@ -415,6 +415,8 @@ namespace Play.PagedScreens.ViewModel
 
 
                     LoadData(packageList);
+                    // Loaded may have refreshed the list before the packages arrived.
+                    refreshPackageData();
                 }
                 catch (Exception exception)
                 {
