@@ -36,10 +36,11 @@ namespace RenbeRia.Silverlight.Play.Tests
             host.Run("show");
         }
 
-        // The packages list as BuyProcessController.ShowPackagesList shows it (no menu item calls it).
+        // The packages list from the menu's "Packets".
         private static void OpenPackagesList(TestHost host)
         {
-            OnUiThread(host, () => ServiceLocator.Current.GetInstance<BuyProcessController>().ShowPackagesList());
+            host.Run("click MenuButton");
+            host.Run("click Packets");
         }
 
         // From the packages list: a package's details, then Activate (a phone number page, or the adult gate).

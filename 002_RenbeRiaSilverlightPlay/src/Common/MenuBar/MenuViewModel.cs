@@ -139,8 +139,7 @@ namespace RenbeRia.Silverlight.Play.Common.MenuBar
         internal void ShowPackets()
         {
             EventAggregator.GetEvent<ShowMenu>().Publish(false);
-            RegionManager.RequestNavigate("WatchedItemsRegion", "SettingsView");
-            RegionManager.RequestNavigate("ContentRegion", "SGView");
+            CommonServiceLocator.ServiceLocator.Current.GetInstance<BuyProcess.Controller.BuyProcessController>().ShowPackagesList();
         }
     }
 }

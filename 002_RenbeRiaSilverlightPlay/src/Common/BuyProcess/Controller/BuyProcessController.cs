@@ -86,7 +86,7 @@ namespace RenbeRia.Silverlight.Play.Common.BuyProcess.Controller
         }
 
         /// <summary>
-        /// No event is subscribed to this method here; it navigates the same region to "Pakiety".
+        /// The menu's "Packets" calls this; it navigates the same region to "Pakiety".
         /// </summary>
         public void ShowPackagesList()
         {
