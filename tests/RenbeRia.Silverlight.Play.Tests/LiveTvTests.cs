@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using System.Threading.Tasks;
 using System.Windows.Threading;
 using CommonServiceLocator;
 using RenbeRia.Silverlight.Play.Common.Models;
@@ -290,19 +289,22 @@ namespace RenbeRia.Silverlight.Play.Tests
         }
 
         [Fact]
-        public async Task TheReminderWindowListsTheProgrammesStartingWithinFifteenMinutes()
+        public void TheReminderWindowListsTheProgrammesStartingWithinFifteenMinutes()
         {
             using (var host = Start())
             {
                 var data = ServiceLocator.Current.GetInstance<DataService>();
-                DateTime now = DateTime.Now;
-                await data.SaveCalendarItem(new CalendarItem { StartTime = now.AddMinutes(10), StopTime = now.AddMinutes(40), ChannelId = "1", Title = "Za dziesięć minut" });
-                await data.SaveCalendarItem(new CalendarItem { StartTime = now.AddMinutes(20), StopTime = now.AddMinutes(50), ChannelId = "2", Title = "Za dwadzieścia minut" });
-
-                // The 15-minute check of the channel list, run now instead of in 15 minutes.
                 var timer = (DispatcherTimer)typeof(ItemsInCategoryViewModel).GetField("reminderTimer", BindingFlags.NonPublic | BindingFlags.Instance)
                     .GetValue(ServiceLocator.Current.GetInstance<ItemsInCategoryViewModel>());
-                Dispatcher.Main.BeginInvoke(new Action(() => { timer.Interval = TimeSpan.FromSeconds(1); timer.Start(); }));
+                DateTime now = DateTime.Now;
+                Dispatcher.Main.BeginInvoke(new Action(async () =>
+                {
+                    await data.SaveCalendarItem(new CalendarItem { StartTime = now.AddMinutes(10), StopTime = now.AddMinutes(40), ChannelId = "1", Title = "Za dziesięć minut" });
+                    await data.SaveCalendarItem(new CalendarItem { StartTime = now.AddMinutes(20), StopTime = now.AddMinutes(50), ChannelId = "2", Title = "Za dwadzieścia minut" });
+                    // The channel list's 15-minute check, run now instead of in 15 minutes.
+                    timer.Interval = TimeSpan.FromSeconds(1);
+                    timer.Start();
+                }));
                 WaitFor(host, "EventReminder");
                 string window = host.Screen.Substring(host.Screen.IndexOf("EventReminder"));
                 Assert.Contains("TextBlock \"Wiadomości 24\"", window);
