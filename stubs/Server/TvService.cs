@@ -275,8 +275,11 @@ namespace TvServiceStandIn
             return new PackagesAnswer { error = null, packagesdata = list };
         }
 
-        /// <summary>E15. One stream per account: the first hash to lock holds it until it unlocks (or the device is removed).</summary>
-        private ErrorAnswer LockStream(string hash)
+        /// <summary>
+        /// E15/E16. One stream per account: the first hash to lock holds it until it unlocks (or the device is
+        /// removed); unlocking releases it if this hash holds it (or nobody does).
+        /// </summary>
+        private ErrorAnswer SetStreamLock(string hash, bool locked)
         {
             lock (sync)
             {
@@ -290,27 +293,14 @@ namespace TvServiceStandIn
                 {
                     return new ErrorAnswer { error = "STREAM_LOCKED_BY_DIFFERENT_DEVICE" };
                 }
-                streamLocks[session.Account.login] = hash;
-                return new ErrorAnswer { error = null };
-            }
-        }
-
-        /// <summary>E16. Releases the account's stream if this hash holds it (or nobody does).</summary>
-        private ErrorAnswer UnlockStream(string hash)
-        {
-            lock (sync)
-            {
-                Session session = FindSession(hash);
-                if (session == null)
+                if (locked)
                 {
-                    return new ErrorAnswer { error = "USER_NOT_FOUND" };
+                    streamLocks[session.Account.login] = hash;
                 }
-                string holder;
-                if (streamLocks.TryGetValue(session.Account.login, out holder) && holder != hash)
+                else
                 {
-                    return new ErrorAnswer { error = "STREAM_LOCKED_BY_DIFFERENT_DEVICE" };
+                    streamLocks.Remove(session.Account.login);
                 }
-                streamLocks.Remove(session.Account.login);
                 return new ErrorAnswer { error = null };
             }
         }

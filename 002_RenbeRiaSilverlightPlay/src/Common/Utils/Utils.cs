@@ -21,7 +21,7 @@ namespace RenbeRia.Silverlight.Play.Common.Utils
         /// </summary>
         public static T CreateViewAndActivate<T>(string viewName, string regionName)
         {
-            IRegion region = ServiceLocator.Current.GetInstance<IRegionManager>().Regions[regionName];
+            IRegion region = Region(regionName);
             object view = GetOrAddView<T>(region, viewName);
             region.Activate(view);
             return (T)view;
@@ -32,7 +32,7 @@ namespace RenbeRia.Silverlight.Play.Common.Utils
         /// </summary>
         public static T CreateViewButDoneActivate<T>(string viewName, string regionName)
         {
-            IRegion region = ServiceLocator.Current.GetInstance<IRegionManager>().Regions[regionName];
+            IRegion region = Region(regionName);
             return (T)GetOrAddView<T>(region, viewName);
         }
 
@@ -41,7 +41,7 @@ namespace RenbeRia.Silverlight.Play.Common.Utils
         /// </summary>
         public static void DeactivateView(string regionName)
         {
-            IRegion region = ServiceLocator.Current.GetInstance<IRegionManager>().Regions[regionName];
+            IRegion region = Region(regionName);
             foreach (object view in region.ActiveViews.ToList())
             {
                 region.Deactivate(view);
@@ -53,12 +53,17 @@ namespace RenbeRia.Silverlight.Play.Common.Utils
         /// </summary>
         public static void DeactivateView<T>(string regionName, string viewName)
         {
-            IRegion region = ServiceLocator.Current.GetInstance<IRegionManager>().Regions[regionName];
+            IRegion region = Region(regionName);
             object view = region.GetView(viewName);
             if (view is T && region.ActiveViews.Contains(view))
             {
                 region.Deactivate(view);
             }
+        }
+
+        private static IRegion Region(string regionName)
+        {
+            return ServiceLocator.Current.GetInstance<IRegionManager>().Regions[regionName];
         }
 
         private static object GetOrAddView<T>(IRegion region, string viewName)
