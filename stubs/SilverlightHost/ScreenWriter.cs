@@ -92,7 +92,11 @@ namespace SilverlightHost
             var player = element as SMFPlayer;
             if (player != null)
             {
-                return player.PlayState == MediaPluginState.Playing ? "Playing " + player.Playlist.First().MediaSource.OriginalString : "Stopped";
+                if (player.PlayState == MediaPluginState.Stopped)
+                {
+                    return "Stopped";
+                }
+                return (player.PlayState == MediaPluginState.Playing ? "Playing " : "Licence refused ") + player.Playlist.First().MediaSource.OriginalString;
             }
             var control = element as ContentControl;
             if (control != null && control.Content != null && !(control.Content is UIElement) && control.ContentTemplate == null)

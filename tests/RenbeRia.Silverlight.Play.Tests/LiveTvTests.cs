@@ -1,8 +1,10 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Windows.Threading;
 using CommonServiceLocator;
+using Microsoft.SilverlightMediaFramework.Plugins.SmoothStreaming;
 using RenbeRia.Silverlight.Play.Common.Models;
 using RenbeRia.Silverlight.Play.Common.Services;
 using RenbeRia.Silverlight.Play.TV.Views;
@@ -147,11 +149,10 @@ namespace RenbeRia.Silverlight.Play.Tests
         {
             using (var host = Start())
             {
-                // Anonymous, a paid channel: no licence data, played all the same.
-                host.Run("click Wiadomości 24");
+                host.Run("click Bajkowo");
                 Assert.Contains("region ContentRegion: Details2View", host.Screen);
-                Assert.Contains("NextPlayer #Player \"Playing http://media.tvservice.example/live/1/manifest\"", host.Screen);
-                Assert.Contains("TextBlock #ChannelTitle \"Wiadomości 24\"", host.Screen);
+                Assert.Contains("NextPlayer #Player \"Playing http://media.tvservice.example/live/6/manifest\"", host.Screen);
+                Assert.Contains("TextBlock #ChannelTitle \"Bajkowo\"", host.Screen);
                 Assert.Contains("TextBlock \"Po Północy\"", host.Screen.Substring(host.Screen.IndexOf("WatchedItemsList")));
                 Assert.DoesNotContain("Przepraszamy", host.Screen);
 
@@ -170,6 +171,25 @@ namespace RenbeRia.Silverlight.Play.Tests
                 host.Run("click BackBtn");
                 Assert.Contains("region ContentRegion: SGView", host.Screen);
                 Assert.Contains("region WatchedItemsRegion: ItemsInCategoryView", host.Screen);
+            }
+        }
+
+        [Fact]
+        public void AChannelGetsTheLicenceDataOfItsOwnPackageAndIsRefusedADemoChannelPlaysWithout()
+        {
+            using (var host = Start())
+            {
+                SignIn(host, "nocny", "nocny123");
+                Func<string> licenceData = () => Encoding.UTF8.GetString(Convert.FromBase64String(SmoothStreamingMediaPlugin.MediaElementLastInstance.LicenseAcquirer.ChallengeCustomData));
+                host.Run("click Wiadomości 24");
+                Assert.StartsWith("licence;account=nocny;packages=TV_303;", licenceData());
+                host.Run("select WatchedItemsList 6");
+                Assert.Contains("NextPlayer #Player \"Licence refused http://media.tvservice.example/live/7/manifest\"", host.Screen);
+                Assert.StartsWith("licence;account=nocny;packages=TV_XXX;", licenceData());
+
+                host.Run("select WatchedItemsList 5");
+                Assert.Contains("NextPlayer #Player \"Playing http://media.tvservice.example/live/6/manifest\"", host.Screen);
+                Assert.Null(SmoothStreamingMediaPlugin.MediaElementLastInstance.LicenseAcquirer);
             }
         }
 
@@ -221,8 +241,8 @@ namespace RenbeRia.Silverlight.Play.Tests
                 Assert.Contains("jest w tej chwili niedostępna ze względów licencyjnych.", host.Screen);
 
                 host.Run("click CloseBtn");
-                host.Run("select WatchedItemsList 0");
-                Assert.Contains("NextPlayer #Player \"Playing http://media.tvservice.example/live/1/manifest\"", host.Screen);
+                host.Run("select WatchedItemsList 5");
+                Assert.Contains("NextPlayer #Player \"Playing http://media.tvservice.example/live/6/manifest\"", host.Screen);
                 Assert.DoesNotContain("Z7Page", host.Screen);
             }
         }
@@ -318,13 +338,13 @@ namespace RenbeRia.Silverlight.Play.Tests
         {
             using (var host = Start())
             {
-                host.Run("click Wiadomości 24");
+                host.Run("click Bajkowo");
                 // Quality logs every 5 seconds, batched every 10.
                 for (int i = 0; i < 15 && !host.Server.SavedStats.Any(); i++)
                 {
                     host.Run("wait 1");
                 }
-                Assert.Contains(host.Server.SavedStats, stat => stat["contentName"] == "1" && stat["transmissionQuality"] == "2000000" && stat["networkType"] == "desktop");
+                Assert.Contains(host.Server.SavedStats, stat => stat["contentName"] == "6" && stat["transmissionQuality"] == "2000000" && stat["networkType"] == "desktop");
             }
         }
     }

@@ -1,8 +1,9 @@
 // Stand-in for the Silverlight Media Framework (player): the player control. Setting its Playlist
-// takes the first item's source, loads a media plugin for it (OnMediaPluginLoaded is where the
-// program sets the licence challenge data) and plays it at a constant bit rate: nothing is fetched
-// or decoded. While playing it hands a VideoStartLog and then a VideoQualityLog every 5 seconds to
-// the log agents in Logger.LogAgents, on the UI thread.
+// opens the first item's source asynchronously: on a later dispatcher pass it loads a media plugin
+// for it (OnMediaPluginLoaded is where the program sets the licence acquirer) and plays it at a
+// constant bit rate: nothing is fetched or decoded. A plugin with a licence acquirer never plays:
+// the licence server's stand-in refuses every licence. While playing it hands a VideoStartLog and
+// then a VideoQualityLog every 5 seconds to the log agents in Logger.LogAgents, on the UI thread.
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -24,7 +25,8 @@ namespace Microsoft.SilverlightMediaFramework.Core
     public enum MediaPluginState
     {
         Stopped,
-        Playing
+        Playing,
+        LicenseRefused
     }
 
     public class PlaylistItem
@@ -83,9 +85,11 @@ namespace Microsoft.SilverlightMediaFramework.Core
         {
         }
 
+        // The source opens two passes on, after the work the program queues with the new playlist.
         private static void OnPlaylistChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ((SMFPlayer)d).PlayFirstItem();
+            var player = (SMFPlayer)d;
+            player.Dispatcher.BeginInvoke(() => player.Dispatcher.BeginInvoke(player.PlayFirstItem));
         }
 
         // Loads a plugin for the first item's source and plays it; the item already playing goes on.
@@ -105,6 +109,11 @@ namespace Microsoft.SilverlightMediaFramework.Core
             playingItem = item;
             ActiveMediaPlugin = new SmoothStreamingMediaPlugin();
             OnMediaPluginLoaded();
+            if (ActiveMediaPlugin.LicenseAcquirer != null && !ActiveMediaPlugin.LicenseAcquirer.AcquireLicense())
+            {
+                PlayState = MediaPluginState.LicenseRefused;
+                return;
+            }
             ActiveMediaPlugin.Play();
             PlayState = MediaPluginState.Playing;
             playbackId = Guid.NewGuid();

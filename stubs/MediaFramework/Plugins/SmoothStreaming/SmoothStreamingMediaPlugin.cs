@@ -16,12 +16,12 @@ namespace Microsoft.SilverlightMediaFramework.Plugins.SmoothStreaming
 
         internal SmoothStreamingMediaPlugin()
         {
-            LicenseAcquirer = new LicenseAcquirer();
             MediaElementLastInstance = this;
         }
 
         public static SmoothStreamingMediaPlugin MediaElementLastInstance { get; private set; }
 
+        // Set by the program for a protected stream; none for an open one.
         public LicenseAcquirer LicenseAcquirer { get; set; }
 
         public long TotalBytesDownloaded
