@@ -280,6 +280,21 @@ namespace RenbeRia.Silverlight.Play.Tests
         }
 
         [Fact]
+        public void TheHeartOfAFavouriteTakesItOffAlsoAfterARestart()
+        {
+            using (var host = Start())
+            {
+                host.Run("click Bajkowo");
+                host.Run("click FavoriteButton");
+                Restart(host);
+                host.Run("click Bajkowo");
+                Assert.Contains("TextBlock \"Ulubiona stacja\"", host.Screen);
+                host.Run("click FavoriteButton");
+                Assert.Contains("TextBlock \"Dodaj do ulubionych\"", host.Screen);
+            }
+        }
+
+        [Fact]
         public void AReminderIsStoredTakenOffAgainAndShownOnTheGuidesTimeline()
         {
             using (var host = Start())

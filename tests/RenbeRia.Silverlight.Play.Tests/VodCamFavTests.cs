@@ -170,22 +170,44 @@ namespace RenbeRia.Silverlight.Play.Tests
         }
 
         [Fact]
-        public void TheFilmsBarsFavouritesButtonOpensTheLockWithItsShopLinkUntilSignIn()
+        public void SignedOutTheFavouritesShowTheLockWithItsShopLinkAndTheBarsHideTheirFavouritesButton()
         {
             using (var host = TestHost.Start())
             {
                 host.Run("click VodTab");
-                host.Run("click ShowFavButton");
-                Assert.Contains("BannerMenuItem #FavTab \"Ulubione\" {states: Enabled}", host.Screen);
+                Assert.Contains("{states: TwojePakietyDisabledState, AllSelected, TwojPakietUnSelectedState, FavNotVisibleState}", host.Screen);
+                Assert.DoesNotContain("ShowFavButton", host.Screen);
+                host.Run("click TVTab");
+                Assert.DoesNotContain("ShowFavButton", host.Screen);
+
+                host.Run("click FavTab");
                 Assert.Contains("region WatchedItemsRegion: FavItemsView", host.Screen);
                 Assert.Contains("{states: FAVInvisible}", host.Screen);
-
                 host.Run("click BuyBackageButton");
                 Assert.Contains("browser: http://www.tvpackages.example/aktywuj-pakiet#pakiet-optymalny", host.Screen);
 
                 host.SignIn("pelny", "pelny123");
-                host.Run("click FavTab");
+                host.Run("click VodTab");
+                host.Run("click ShowFavButton");
+                Assert.Contains("BannerMenuItem #FavTab \"Ulubione\" {states: Enabled}", host.Screen);
                 Assert.Contains("{states: FAVVisible}", host.Screen);
+            }
+        }
+
+        [Fact]
+        public void AChannelFromTheRecommendedStripAfterSignInBecomesAFavourite()
+        {
+            using (var host = TestHost.Start())
+            {
+                host.SignIn("pelny", "pelny123");
+                // The strip takes the recommendations again every 20 seconds.
+                host.Run("wait 22");
+                host.Run("click Kino Domowe");
+                host.Run("click FavoriteButton");
+                host.Run("click FavTab");
+                string favourites = host.Screen.Substring(host.Screen.IndexOf("FavItemsView"));
+                Assert.Contains("TextBlock \"Kino Domowe\"", favourites);
+                Assert.DoesNotContain("NoItemsText", favourites);
             }
         }
     }

@@ -139,7 +139,15 @@ namespace RenbeRia.Silverlight.Play.Cameras.Views
         public bool AllSelected
         {
             get { return allSelected; }
-            set { allSelected = value; RaisePropertyChanged(() => AllSelected); }
+            set { allSelected = value; RaisePropertyChanged(() => AllSelected); RaisePropertyChanged(() => VisualState); }
+        }
+
+        /// <summary>
+        /// The view's state for AllSelected; CamCategoriesView binds it to VisualStates.CurrentState.
+        /// </summary>
+        public string VisualState
+        {
+            get { return AllSelected ? "AllSelected" : "AllDeselected"; }
         }
 
         public bool IsTwojPakietSelected

@@ -101,10 +101,10 @@ namespace RenbeRia.Silverlight.Play.TV.Views
 		// toggle fav add/remove
 		private void FavoriteAdd(DisplayObject displayObject)
 		{
-			// Matching is by Id, not by reference, so a different instance of the same item still
-			// counts as a favourite and gets removed.
+			// The heart follows IsFav. The list entry is matched by Id, not by reference, so a
+			// different instance of the same item is removed from the list too.
 			var existingItem = favItems.FirstOrDefault(fitem => fitem.Id == displayObject.Id);
-			if (existingItem == null)
+			if (!displayObject.IsFav)
 			{				
 				FavItems.Add(displayObject);
 				// Adding returns early after SetAdd; only the remove branch reaches SetRemove

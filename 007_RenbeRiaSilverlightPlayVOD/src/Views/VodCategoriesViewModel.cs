@@ -290,7 +290,7 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
         public bool IsTwojePakietyEnabled
         {
             get { return isTwojePakietyEnabled; }
-            set { isTwojePakietyEnabled = value; RaisePropertyChanged(() => IsTwojePakietyEnabled); }
+            set { isTwojePakietyEnabled = value; RaisePropertyChanged(() => IsTwojePakietyEnabled); RaisePropertyChanged(() => VisualState); }
         }
         FilteredCategoriesObject selectedItem = null;
         #endregion
@@ -304,20 +304,35 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
         public bool AllSelected
         {
             get { return allSelected; }
-            set { allSelected = value; RaisePropertyChanged(() => AllSelected); }
+            set { allSelected = value; RaisePropertyChanged(() => AllSelected); RaisePropertyChanged(() => VisualState); }
         }
 
         public bool IsTwojPakietSelected
         {
             get { return isTwojPakietSelected; }
-            set { isTwojPakietSelected = value; RaisePropertyChanged(() => IsTwojPakietSelected); }
+            set { isTwojPakietSelected = value; RaisePropertyChanged(() => IsTwojPakietSelected); RaisePropertyChanged(() => VisualState); }
         }
 
 
         public bool IsFavVisible
         {
             get { return isFavVisible; }
-            set { isFavVisible = value; RaisePropertyChanged(() => IsFavVisible); }
+            set { isFavVisible = value; RaisePropertyChanged(() => IsFavVisible); RaisePropertyChanged(() => VisualState); }
+        }
+
+        /// <summary>
+        /// The view's states for IsTwojePakietyEnabled, AllSelected, IsTwojPakietSelected and
+        /// IsFavVisible; VodCategoriesView binds it to VisualStates.CurrentState.
+        /// </summary>
+        public string VisualState
+        {
+            get
+            {
+                return (IsTwojePakietyEnabled ? "TwojePakietyEnabledState" : "TwojePakietyDisabledState")
+                    + (AllSelected ? ",AllSelected" : ",AllDeselected")
+                    + (IsTwojPakietSelected ? ",TwojPakietSelectedState" : ",TwojPakietUnSelectedState")
+                    + (IsFavVisible ? ",FavVisibleState" : ",FavNotVisibleState");
+            }
         }
 
         /// <summary>

@@ -892,8 +892,9 @@ namespace RenbeRia.Silverlight.Play.Common.Services
             if (AllDisplayObjectsObservable != null)
             {
                 // The old subject has completed, so subscribing replays it. Each item's grab timer
-                // is stopped, and on completion the cached display objects are dropped.
-                AllDisplayObjectsObservable.Subscribe(dispObj => { dispObj.stopImageGrabDownloadTimer(); }, ex => { }, () => { caschedDisplayObjects.Clear(); });
+                // is stopped, and on completion the cached display objects and the recommendations
+                // built from them are dropped.
+                AllDisplayObjectsObservable.Subscribe(dispObj => { dispObj.stopImageGrabDownloadTimer(); }, ex => { }, () => { caschedDisplayObjects.Clear(); _recommended = new ObservableCollection<DisplayObject>(); });
             }
         }
         #endregion SERVICE4MVVM

@@ -7,7 +7,8 @@ namespace RenbeRia.Silverlight.Play.Common.Utils
     public static class VisualStates
     {
         /// <summary>
-        /// Setting this attached property on a control moves it to the named visual state.
+        /// Setting this attached property on a control moves it to the named visual state; a value
+        /// may name one state of each of several groups, separated by commas.
         /// </summary>
         public static readonly DependencyProperty CurrentStateProperty = DependencyProperty.RegisterAttached("CurrentState", typeof(string), typeof(VisualStates), new PropertyMetadata(TransitionToState));
 
@@ -28,7 +29,8 @@ namespace RenbeRia.Silverlight.Play.Common.Utils
             Control control = sender as Control;
             if (control != null)
             {
-                VisualStateManager.GoToState(control, (string)args.NewValue, true);
+                foreach (string state in ((string)args.NewValue ?? String.Empty).Split(','))
+                    VisualStateManager.GoToState(control, state, true);
             }
             else
             {
