@@ -101,7 +101,7 @@ namespace TvServiceStandIn
         }
 
         /// <summary>
-        /// E8 (in the client's URL builder, not called today). The dates are culture-formatted short dates, which
+        /// E8 (the programme guide asks for its days). The dates are culture-formatted short dates, which
         /// may themselves contain "/", so everything between "startDate" and "endDate" is one date.
         /// </summary>
         private EpgListAnswer GuideForDates(string hash, string[] segments)

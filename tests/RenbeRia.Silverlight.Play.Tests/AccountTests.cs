@@ -18,11 +18,6 @@ namespace RenbeRia.Silverlight.Play.Tests
     {
         private const string Unlocked = "Button #TwojPakietBtn \"Twój pakiet\"\n";
 
-        private static string Screen(TestHost host)
-        {
-            return host.Screen.Replace("\r", "");
-        }
-
         private static int Locked(TestHost host)
         {
             return host.Screen.Split("\"Poza Twoim pakietem\"").Length - 1;
@@ -42,7 +37,7 @@ namespace RenbeRia.Silverlight.Play.Tests
                 Dispatcher.Main.BeginInvoke(new Action(() => menuBar.ViewModel.MenuView.RaiseMouseLeave()));
                 host.Run("show");
                 Assert.DoesNotContain("AddCodeButton", host.Screen);
-                Assert.Contains("ToggleButton #MenuButton \"Menu\"\n", Screen(host));
+                Assert.Contains("ToggleButton #MenuButton \"Menu\"\n", host.Screen);
 
                 host.SignIn("pelny", "pelny123");
                 host.Run("click MenuButton");
@@ -59,7 +54,7 @@ namespace RenbeRia.Silverlight.Play.Tests
                 int lockedAnonymous = Locked(host);
 
                 host.SignIn("pelny", "pelny123");
-                Assert.Contains("region SecondaryRegion: \n", Screen(host));
+                Assert.Contains("region SecondaryRegion: \n", host.Screen);
                 // Only the two adult channels stay outside the account's package.
                 Assert.Equal(2, Locked(host));
                 Assert.True(lockedAnonymous > 2);
@@ -91,7 +86,7 @@ namespace RenbeRia.Silverlight.Play.Tests
                 Assert.Contains("TextBlock #LoginStatus \"Kod logowania jest już aktywny\"", host.Screen);
 
                 host.Run("click ExitButton");
-                Assert.Contains("region SecondaryRegion: \n", Screen(host));
+                Assert.Contains("region SecondaryRegion: \n", host.Screen);
             }
         }
 
@@ -108,7 +103,7 @@ namespace RenbeRia.Silverlight.Play.Tests
 
                 host.SignIn("pelny", "pelny123");
                 Assert.Contains("TextBlock #LoginStatus \"Kod logowania jest przypisany do innego urządzenia.", host.Screen);
-                Assert.DoesNotContain(Unlocked, Screen(host));
+                Assert.DoesNotContain(Unlocked, host.Screen);
             }
         }
 
@@ -126,7 +121,7 @@ namespace RenbeRia.Silverlight.Play.Tests
                 host.Run("wait 2");
 
                 host.Restart();
-                Assert.Contains(Unlocked, Screen(host));
+                Assert.Contains(Unlocked, host.Screen);
                 Assert.Equal(2, host.Server.Requests.Count(r => r.Contains("/auth/login/login/pelny/")));
             }
         }
@@ -147,14 +142,14 @@ namespace RenbeRia.Silverlight.Play.Tests
 
                 host.Run("click MenuButton");
                 host.Run("click LogoutButton");
-                Assert.DoesNotContain(Unlocked, Screen(host));
+                Assert.DoesNotContain(Unlocked, host.Screen);
                 Assert.Equal(anonymousLoads + 1, host.Server.Requests.Count(r => r.Contains("/nxtgetpubchnlist")));
                 host.Run("click MenuButton");
                 Assert.Contains("{states: DisableLogoff}", host.Screen);
                 Assert.Contains("Button #AddCodeButton \"Zaloguj\"", host.Screen);
 
                 host.Restart();
-                Assert.DoesNotContain(Unlocked, Screen(host));
+                Assert.DoesNotContain(Unlocked, host.Screen);
             }
         }
 
@@ -168,7 +163,7 @@ namespace RenbeRia.Silverlight.Play.Tests
                 Assert.Contains("region WatchedItemsRegion: SettingsView", host.Screen);
                 Assert.Contains("region CommandRegion: EmptyView", host.Screen);
                 Assert.Contains("PlayToggleButton #ValueStartFav [checked]", host.Screen);
-                Assert.Contains("PlayToggleButton #ValueHideSpecial\n", Screen(host));
+                Assert.Contains("PlayToggleButton #ValueHideSpecial\n", host.Screen);
                 Assert.DoesNotContain("theTable", host.Screen);
 
                 host.Run("check ValueStartFav");
@@ -186,7 +181,7 @@ namespace RenbeRia.Silverlight.Play.Tests
 
                 host.Restart();
                 host.Run("click SettingsTab");
-                Assert.Contains("PlayToggleButton #ValueStartFav\n", Screen(host));
+                Assert.Contains("PlayToggleButton #ValueStartFav\n", host.Screen);
                 Assert.Contains("PlayToggleButton #ValueHideSpecial [checked]", host.Screen);
             }
         }
@@ -205,14 +200,14 @@ namespace RenbeRia.Silverlight.Play.Tests
                 Assert.Contains("TextBlock \"Urządzenie wylogowane poprawnie.\"", host.Screen);
                 host.Run("wait 3");
                 Assert.DoesNotContain("UnregisterDevView", host.Screen);
-                Assert.DoesNotContain(Unlocked, Screen(host));
+                Assert.DoesNotContain(Unlocked, host.Screen);
                 Assert.Contains(host.Server.Requests, r => r.Contains("/auth/removeequipment/"));
 
                 host.Session.Dispose();
                 Directory.Delete(Path.Combine(host.Folder, "store"), true);
                 host.Restart();
                 host.SignIn("pelny", "pelny123");
-                Assert.Contains(Unlocked, Screen(host));
+                Assert.Contains(Unlocked, host.Screen);
             }
         }
 
@@ -225,8 +220,8 @@ namespace RenbeRia.Silverlight.Play.Tests
                 host.Run("click UnregDevButton");
                 host.Run("click Tak");
                 Assert.Contains("TextBlock \"Wystąpił błąd. Spróbuj ponownie później.\"", host.Screen);
-                Assert.Contains("Button #YesBtn \"Tak\"\n", Screen(host));
-                Assert.Contains("Button #NoBtn \"Nie\"\n", Screen(host));
+                Assert.Contains("Button #YesBtn \"Tak\"\n", host.Screen);
+                Assert.Contains("Button #NoBtn \"Nie\"\n", host.Screen);
 
                 host.Run("click Nie");
                 Assert.DoesNotContain("UnregisterDevView", host.Screen);
@@ -245,7 +240,7 @@ namespace RenbeRia.Silverlight.Play.Tests
                 Assert.DoesNotContain("AddCodeButton", host.Screen);
 
                 host.Run("click CloseBtn");
-                Assert.Contains("region SecondaryRegion: \n", Screen(host));
+                Assert.Contains("region SecondaryRegion: \n", host.Screen);
             }
         }
 

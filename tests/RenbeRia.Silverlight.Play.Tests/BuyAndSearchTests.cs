@@ -1,13 +1,4 @@
-using System;
 using System.Linq;
-using System.Windows.Threading;
-using CommonServiceLocator;
-using Microsoft.Practices.Prism.Events;
-using RenbeRia.Silverlight.Play.Common.BuyProcess.Controller;
-using RenbeRia.Silverlight.Play.Common.Events;
-using RenbeRia.Silverlight.Play.Common.Models;
-using RenbeRia.Silverlight.Play.Common.Services;
-using RenbeRia.Silverlight.Play.Common.Utils;
 using Xunit;
 
 namespace RenbeRia.Silverlight.Play.Tests
@@ -18,22 +9,10 @@ namespace RenbeRia.Silverlight.Play.Tests
     {
         private const string Shop = "browser: http://www.tvpackages.example/aktywuj-pakiet#pakiet-";
 
-        private static string Screen(TestHost host)
-        {
-            return host.Screen.Replace("\r", "");
-        }
-
         // The screen up to the given line (e.g. the search bar and the main page: up to "region ContentRegion").
         private static string Before(TestHost host, string line)
         {
-            return Screen(host).Split(line)[0];
-        }
-
-        // Runs the action on the program's UI thread, then lets the program settle.
-        private static void OnUiThread(TestHost host, Action action)
-        {
-            Dispatcher.Main.BeginInvoke(action);
-            host.Run("show");
+            return host.Screen.Split(line)[0];
         }
 
         // The packages list from the menu's "Packets".
@@ -65,24 +44,7 @@ namespace RenbeRia.Silverlight.Play.Tests
                 host.Run("click PakietPelny");
                 Assert.Contains(Shop + "namaxa", host.Screen);
                 host.Run("click CloseBtn");
-                Assert.Contains("region SecondaryRegion: \n", Screen(host));
-            }
-        }
-
-        [Fact]
-        public void BuyingForAChannelOpensTheShopPageOfItsPackage()
-        {
-            using (var host = TestHost.Start())
-            {
-                // What the logon view's buy button publishes when it was shown for a channel (nothing
-                // in the program shows it so: NotLoggedUserAccessEvent has no publisher).
-                OnUiThread(host, () =>
-                {
-                    DisplayObject channel = ServiceLocator.Current.GetInstance<DataService>().GetDisplayObjectsForType(ContentType.LIVE).First(item => item.PackietCode == "TV_304");
-                    ServiceLocator.Current.GetInstance<IEventAggregator>().GetEvent<ExtendPackagePropositionEvent>().Publish(channel);
-                });
-                Assert.Contains(Shop + "optymalny", host.Screen);
-                Assert.Contains("region SecondaryRegion: \n", Screen(host));
+                Assert.Contains("region SecondaryRegion: \n", host.Screen);
             }
         }
 
@@ -94,9 +56,9 @@ namespace RenbeRia.Silverlight.Play.Tests
                 host.SignIn("pelny", "pelny123");
                 OpenPackagesList(host);
                 Assert.Equal(5, host.Screen.Split('\n').Count(line => line.Contains("ImageButton #imageButton")));
-                Assert.Contains("ImageButton #imageButton \"Pakiet Pełny\"\n" + new string(' ', 24) + "TextBlock \"39,99\"", Screen(host));
+                Assert.Contains("ImageButton #imageButton \"Pakiet Pełny\"\n" + new string(' ', 24) + "TextBlock \"39,99\"", host.Screen);
                 Assert.Contains("TextBlock #activationInfo \"Pierwszy miesiąc gratis!\"", host.Screen);
-                Assert.Equal(14, Screen(host).Split("region SecondaryRegion")[1].Split('\n').Count(line => line.Trim() == "Image"));
+                Assert.Equal(14, host.Screen.Split("region SecondaryRegion")[1].Split('\n').Count(line => line.Trim() == "Image"));
                 Assert.DoesNotContain("PacketDetail", host.Screen);
 
                 host.Run("click PacketItems 2");
@@ -107,7 +69,7 @@ namespace RenbeRia.Silverlight.Play.Tests
                 Assert.Contains("TextBlock #detailsInfo \"Kanały informacyjne, rozrywkowe i dla dzieci.\"", host.Screen);
                 host.Run("click detailActiveButton");
                 Assert.Contains("region SecondaryRegion: Z3Page", host.Screen);
-                Assert.Contains("TextBlock \"Pakiet Podstawowy\"\n" + new string(' ', 16) + "TextBlock \"19,99\"", Screen(host));
+                Assert.Contains("TextBlock \"Pakiet Podstawowy\"\n" + new string(' ', 16) + "TextBlock \"19,99\"", host.Screen);
             }
         }
 
@@ -203,7 +165,7 @@ namespace RenbeRia.Silverlight.Play.Tests
                 host.Run("click PakietSpecjalny");
                 Assert.Contains(Shop + "erotyczny", host.Screen);
                 host.Run("click CloseBtn");
-                Assert.Contains("region SecondaryRegion: \n", Screen(host));
+                Assert.Contains("region SecondaryRegion: \n", host.Screen);
             }
         }
 
@@ -225,7 +187,7 @@ namespace RenbeRia.Silverlight.Play.Tests
                 host.Run("type AutoComplete ar");
                 host.Run("click Arena Sport 2");
                 Assert.Contains("region ContentRegion: Details2View", host.Screen);
-                Assert.Contains("AutoCompleteBox #AutoComplete\n", Screen(host));
+                Assert.Contains("AutoCompleteBox #AutoComplete\n", host.Screen);
             }
         }
 
@@ -278,7 +240,7 @@ namespace RenbeRia.Silverlight.Play.Tests
                 Assert.Contains("TextBlock #VersionText \"Wersja " + RenbeRia.Silverlight.Play.Common.AppVer.Version + "\"", host.Screen);
 
                 host.Run("click CloseBtn");
-                Assert.Contains("region SecondaryRegion: \n", Screen(host));
+                Assert.Contains("region SecondaryRegion: \n", host.Screen);
             }
         }
     }

@@ -306,7 +306,12 @@ namespace RenbeRia.Silverlight.Play.Tests
 
                 host.Run("click EpgTab");
                 Assert.Contains("region CommandRegion: EPGCategoriesView", host.Screen);
-                Assert.Contains("region WatchedItemsRegion: TVChannelsView", host.Screen);
+                // The guide's rows: each channel with its programmes of the page's four hours.
+                string guide = host.Screen.Substring(host.Screen.IndexOf("region WatchedItemsRegion: TVChannelsView"));
+                int news = guide.IndexOf("TextBlock \"Wiadomości 24\""), sport = guide.IndexOf("TextBlock \"Arena Sport\"");
+                Assert.True(news > 0 && sport > news);
+                Assert.All(new[] { "Serwis informacyjny", "Pogoda", "Rozmowa dnia" }, title => Assert.Contains("TextBlock #ProgramTitle \"" + title + "\"", guide.Substring(news, sport - news)));
+                Assert.Contains("TextBlock #ProgramTitle \"Magazyn sportowy\"", guide.Substring(sport));
                 Assert.Contains("TextBlock \"(1)\"", host.Screen.Substring(host.Screen.IndexOf("CalendarView #ReminderTimeLine")));
 
                 Restart(host);

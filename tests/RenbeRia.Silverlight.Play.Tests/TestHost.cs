@@ -16,6 +16,8 @@ namespace RenbeRia.Silverlight.Play.Tests
     // program on the plug-in host as a user would.
     public sealed class TestHost : IDisposable
     {
+        private string screen;
+
         private TestHost(TvServer server, string folder)
         {
             Server = server;
@@ -28,7 +30,12 @@ namespace RenbeRia.Silverlight.Play.Tests
 
         public HostSession Session { get; private set; }
 
-        public string Screen { get; private set; }
+        // With "\n" line ends on every system, as the tests match whole lines.
+        public string Screen
+        {
+            get { return screen; }
+            private set { screen = value.Replace("\r", ""); }
+        }
 
         public static TestHost Start(bool inBrowser = false)
         {

@@ -119,8 +119,9 @@ namespace RenbeRia.Silverlight.Play.Cameras.Views{
             }
         }
         /// <summary>
-        /// With a category chosen, only the first one is matched; Extra hides items whose first
-        /// package is extra, and Plus keeps only items the viewer may access.
+        /// With a category chosen, only the first one is matched; SPECIAL_PACKAGE_XXX_HIDE_ENABLED
+        /// hides items whose first package is extra, and TWOJ_PAKIET_ENABLED keeps only items the
+        /// viewer may access.
         /// </summary>
         private bool FilterData(object obj) {
             var itemToCheck = obj as DisplayObject;
@@ -130,8 +131,8 @@ namespace RenbeRia.Silverlight.Play.Cameras.Views{
                     && (curentlyEnteredFilter.HasFlag(FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED) ? !itemToCheck.Pakiet.First().IsExtra : true)
                     && (curentlyEnteredFilter.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED) ? DataService.IsAccessAllowed(itemToCheck) : true);
             
-            // Without a category, items show only when the All flag is set, then the same Extra
-            // and Plus checks apply; otherwise nothing passes.
+            // Without a category, items show only when the WSZYSTKO_ENABLED flag is set, then the
+            // same two checks apply; otherwise nothing passes.
             if (curentlyEnteredFilter.HasFlag(FilterNames.WSZYSTKO_ENABLED)) {
                 bool tmpExtra = true;
                 if (curentlyEnteredFilter.HasFlag(FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED)) {

@@ -81,7 +81,7 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
             {
                 prepareViewModelAndData();
 
-                // Movie items are followed by Panorama items, and only those marked as favourites
+                // Live items are followed by camera items, and only those marked as favourites
                 // are kept; results are handled on the UI dispatcher.
                 var getNewDataObservable = (from dispObject in DataService.GetDisplayObjectsForTypeObservable(ContentType.LIVE).Concat(DataService.GetDisplayObjectsForTypeObservable(ContentType.CAM))
                                             where dispObject.IsFav
@@ -187,7 +187,7 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
             get { return playCommand; }
         }
         /// <summary>
-        /// Panorama maps to a camera entry and Movie to a live entry; any other content type gives
+        /// CAM maps to a camera entry and LIVE to a live entry; any other content type gives
         /// null.
         /// </summary>
         private CommonDisplayObject GetFavDisplayObject(DisplayObject dispObject)
@@ -345,8 +345,8 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
             FilterNames filterVal = ShowXXXMapper.setHideXXXFilter(state);
           
 
-            // Any value other than HIDE_XXX collapses to NO_FILTER, so FilterData only has to test
-            // one case.
+            // Any value other than SPECIAL_PACKAGE_XXX_HIDE_ENABLED collapses to NONE_SELECTED, so
+            // FilterData only has to test one case.
             hideChannelsXXXFilterStatus = filterVal == FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED ? FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED : FilterNames.NONE_SELECTED;
 
         }

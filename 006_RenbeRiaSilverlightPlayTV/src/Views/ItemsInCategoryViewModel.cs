@@ -170,7 +170,7 @@ namespace RenbeRia.Silverlight.Play.TV.Views
                 // The hidden-package check looks at the item's first package only and needs at
                 // least one package on the item.
                 if (doSelected && hideChannelsXXXFilterStatus.HasFlag(FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED))
-                    doSelected = !dobj.Pakiet.First().isXXX;
+                    doSelected = !dobj.Pakiet.First().IsExtra;
 
                 if (doSelected && curentlyEnteredFilter.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED))
                     doSelected = DataService.IsAccessAllowed(dobj);
@@ -178,7 +178,7 @@ namespace RenbeRia.Silverlight.Play.TV.Views
                 return doSelected;
             }
 
-            // Without a category, items pass only when the AllCategories flag is set; otherwise
+            // Without a category, items pass only when the WSZYSTKO_ENABLED flag is set; otherwise
             // every item is rejected.
             if (curentlyEnteredFilter.HasFlag(FilterNames.WSZYSTKO_ENABLED))
             {
@@ -266,8 +266,8 @@ namespace RenbeRia.Silverlight.Play.TV.Views
 
         private void setHideXXXFilter(bool state)
         {
-            // Only the HideChannelsXXX result hides packages; any other mapped value clears the
-            // flag.
+            // Only the SPECIAL_PACKAGE_XXX_HIDE_ENABLED result hides packages; any other mapped
+            // value clears the flag.
             if(ShowXXXMapper.setHideXXXFilter(state) == FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED)
             {
                 hideChannelsXXXFilterStatus = FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED;

@@ -168,9 +168,10 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
 
         /// <summary>
         /// With a category selected, a film must contain the first selected category; only that
-        /// first one is checked. The Extra flag then keeps only films whose first package is not
-        /// extra, and Vipe keeps only films the data service allows. Without categories, the same
-        /// Extra and Vipe checks apply only under the Vod flag; otherwise the film is hidden.
+        /// first one is checked. The SPECIAL_PACKAGE_XXX_HIDE_ENABLED flag then keeps only films
+        /// whose first package is not extra, and TWOJ_PAKIET_ENABLED keeps only films the data
+        /// service allows. Without categories, the same two checks apply only under the
+        /// WSZYSTKO_ENABLED flag; otherwise the film is hidden.
         /// </summary>
         private bool FilterData(object obj)
         {

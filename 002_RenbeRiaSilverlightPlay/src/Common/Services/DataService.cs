@@ -975,7 +975,6 @@ namespace RenbeRia.Silverlight.Play.Common.Services
             await Task.Factory.StartNew(() =>
             {
                 sterlingService.MainDatabase.Delete<CalendarItem>(item);
-                sterlingService.MainDatabase.Flush();
             });
             eventAggregator.GetEvent<EventDeletedFromCalendar>().Publish(item);
         }

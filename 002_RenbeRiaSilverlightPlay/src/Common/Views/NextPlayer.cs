@@ -33,7 +33,6 @@ namespace RenbeRia.Silverlight.Play.Common.Views
         DispatcherTimer timer;
         DateTime lastcheck;
         DisplayObject forBlackout;
-        DisplayObject playBlocked;
         public NextPlayer()
         {
             // Service lookups are skipped in the designer, so every field below stays null there.
@@ -186,23 +185,19 @@ namespace RenbeRia.Silverlight.Play.Common.Views
         }
 
         /// <summary>
-        /// Stops the playback of an item under blackout; the block stays until it is released.
+        /// Stops the playback of the item under blackout.
         /// </summary>
         public void AddPlayBlock(DisplayObject displayObject)
         {
-            playBlocked = displayObject;
             Stop();
         }
 
         /// <summary>
-        /// Lifts the block of the item, so that the next source may play.
+        /// Called when another item is chosen: the stopped item holds nothing to release, and the
+        /// next source plays when it is set.
         /// </summary>
         public void ReleasePlayBlock(DisplayObject displayObject)
         {
-            if (displayObject.Equals(playBlocked))
-            {
-                playBlocked = null;
-            }
         }
     }
 }

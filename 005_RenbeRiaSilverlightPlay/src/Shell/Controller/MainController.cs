@@ -138,8 +138,8 @@ namespace RenbeRia.Silverlight.Play.Shell.Controller
         private IList<DisplayObject> checkXXXFilter(IList<DisplayObject> favs) {
             DataService storageService = _container.Resolve<DataService>();
             bool hideSpecialChannels = storageService.GetHideSpecialChannel();
-            // Items with package code "TV_XXX" are dropped only when the mapper yields HideXXX.
-            // Otherwise the same list comes back unchanged.
+            // Items with package code "TV_XXX" are dropped only when the mapper yields
+            // SPECIAL_PACKAGE_XXX_HIDE_ENABLED. Otherwise the same list comes back unchanged.
             if (ShowXXXMapper.setHideXXXFilter(hideSpecialChannels) == FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED)
             {
                 return favs.Where(item => !item.PackietCode.Equals("TV_XXX")).ToList();

@@ -13,10 +13,11 @@ using RenbeRia.Silverlight.Play.Common.Services;
 namespace RenbeRia.Silverlight.Play.Common.BuyProcess.View
 {
     /// <summary>
-    /// What the two input steps of the SMS activation (Z3Page, Z4Page) share: the field validation
-    /// of PromotionCodeViewModel, the error page and Exit.
+    /// What the pages of the SMS activation (Z3Page, Z4Page and the error page Z7Page) share: the
+    /// field validation of PromotionCodeViewModel, the error page, Exit and a new instance for
+    /// every navigation.
     /// </summary>
-    public abstract class ActivationStepViewModel : CommonViewModel, INotifyDataErrorInfo
+    public abstract class ActivationStepViewModel : CommonViewModel, INotifyDataErrorInfo, INavigationAware
     {
         private readonly IDictionary<string, List<string>> _validationErrors = new Dictionary<string, List<string>>();
 
@@ -95,5 +96,25 @@ namespace RenbeRia.Silverlight.Play.Common.BuyProcess.View
 
             return isValid;
         }
+
+        #region INavigationAware Members
+
+        /// <summary>
+        /// Returning false makes Prism create a new instance for every navigation here, so nothing
+        /// typed or shown carries over between visits.
+        /// </summary>
+        public bool IsNavigationTarget(NavigationContext navigationContext)
+        {
+            return false;
+        }
+
+        public void OnNavigatedFrom(NavigationContext navigationContext)
+        {
+            // Nothing to keep: the next visit gets a new instance.
+        }
+
+        public abstract void OnNavigatedTo(NavigationContext navigationContext);
+
+        #endregion
     }
 }

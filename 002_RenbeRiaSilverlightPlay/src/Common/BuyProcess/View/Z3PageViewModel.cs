@@ -16,7 +16,7 @@ namespace RenbeRia.Silverlight.Play.Common.BuyProcess.View
     /// server to send the SMS token (ActivatePackageStep1) and goes on to Z4Page with the number and
     /// the operation key step 2 needs.
     /// </summary>
-    public class Z3PageViewModel : ActivationStepViewModel, INavigationAware
+    public class Z3PageViewModel : ActivationStepViewModel
     {
         #region Fields
 
@@ -26,13 +26,12 @@ namespace RenbeRia.Silverlight.Play.Common.BuyProcess.View
         private string phoneNumber;
         private PacketDescDuringActivationViewModel packetDescDuringActivationViewModel;
         private bool isPackageDetailsEnabled;
-        private bool isActivating;
 
         #endregion // Fields
 
         public Z3PageViewModel(IRegionManager regionManager, DataService dataService, IEventAggregator eventAggregator, ILoginService loginService) : base(regionManager, dataService, eventAggregator, loginService)
         {
-            Next = new DelegateCommand(next, canNext);
+            Next = new DelegateCommand(next);
         }
 
         /// <summary>
@@ -90,20 +89,6 @@ namespace RenbeRia.Silverlight.Play.Common.BuyProcess.View
 
         public DelegateCommand Next { get; private set; }
 
-        private bool canNext()
-        {
-            return !isActivating;
-        }
-
-        /// <summary>
-        /// Kept true while step 1 is under way, so a second press cannot ask for a second SMS.
-        /// </summary>
-        private void setActivating(bool value)
-        {
-            isActivating = value;
-            Next.RaiseCanExecuteChanged();
-        }
-
         /// <summary>
         /// The package code from the packages list or the adult gate, otherwise the promotion code.
         /// </summary>
@@ -126,18 +111,15 @@ namespace RenbeRia.Silverlight.Play.Common.BuyProcess.View
 
             string msisdn = PhoneNumber.Trim();
             string operationKey;
-            setActivating(true);
             try
             {
                 operationKey = await DataService.ActivatePackageStep1(msisdn, codeToActivate());
             }
             catch (Exception exception)
             {
-                setActivating(false);
                 goToErrorPage(exception.Message);
                 return;
             }
-            setActivating(false);
 
             // An answer with neither an error DataService knows nor a key cannot go on to step 2.
             if (string.IsNullOrEmpty(operationKey))
@@ -177,24 +159,10 @@ namespace RenbeRia.Silverlight.Play.Common.BuyProcess.View
         #region INavigationAware Members
 
         /// <summary>
-        /// Returning false makes Prism create a new instance for every navigation here, so no
-        /// number or code carries over between visits.
-        /// </summary>
-        public bool IsNavigationTarget(NavigationContext navigationContext)
-        {
-            return false;
-        }
-
-        public void OnNavigatedFrom(NavigationContext navigationContext)
-        {
-            // Nothing to keep: Z3Page is not kept alive and the next visit gets a new instance.
-        }
-
-        /// <summary>
         /// PacketViewModel and Plus18PageViewModel send SelectedCode plus the Package as navigation
         /// data; PromotionCodeViewModel sends only ActivationCode.
         /// </summary>
-        public void OnNavigatedTo(NavigationContext navigationContext)
+        public override void OnNavigatedTo(NavigationContext navigationContext)
         {
             selectedCode = navigationContext.Parameters["SelectedCode"];
             activationCode = navigationContext.Parameters["ActivationCode"];

@@ -13,20 +13,19 @@ namespace RenbeRia.Silverlight.Play.Common.BuyProcess.View
     /// (ActivatePackageStep2) with the number and operation key Z3Page sent, then shows Z6Page, or
     /// Z7Page with the error text.
     /// </summary>
-    public class Z4PageViewModel : ActivationStepViewModel, INavigationAware
+    public class Z4PageViewModel : ActivationStepViewModel
     {
         #region Fields
 
         private string msisdn;
         private string operationKey;
         private string token;
-        private bool isActivating;
 
         #endregion // Fields
 
         public Z4PageViewModel(IRegionManager regionManager, DataService dataService, IEventAggregator eventAggregator, ILoginService loginService) : base(regionManager, dataService, eventAggregator, loginService)
         {
-            Next = new DelegateCommand(next, canNext);
+            Next = new DelegateCommand(next);
         }
 
         /// <summary>
@@ -59,20 +58,6 @@ namespace RenbeRia.Silverlight.Play.Common.BuyProcess.View
 
         public DelegateCommand Next { get; private set; }
 
-        private bool canNext()
-        {
-            return !isActivating;
-        }
-
-        /// <summary>
-        /// Kept true while step 2 is under way, so the token cannot be sent twice.
-        /// </summary>
-        private void setActivating(bool value)
-        {
-            isActivating = value;
-            Next.RaiseCanExecuteChanged();
-        }
-
         /// <summary>
         /// An empty token stays on this page with the Required message. The activation counts as
         /// done only when step 2 returns without an exception; any exception carries the text to
@@ -85,18 +70,15 @@ namespace RenbeRia.Silverlight.Play.Common.BuyProcess.View
                 return;
             }
 
-            setActivating(true);
             try
             {
                 await DataService.ActivatePackageStep2(Msisdn, operationKey, Token.Trim());
             }
             catch (Exception exception)
             {
-                setActivating(false);
                 goToErrorPage(exception.Message);
                 return;
             }
-            setActivating(false);
             goToSuccessPage();
         }
 
@@ -111,24 +93,10 @@ namespace RenbeRia.Silverlight.Play.Common.BuyProcess.View
         #region INavigationAware Members
 
         /// <summary>
-        /// Returning false makes Prism create a new instance for every navigation here, so a token
-        /// typed for one operation key is never sent with another.
-        /// </summary>
-        public bool IsNavigationTarget(NavigationContext navigationContext)
-        {
-            return false;
-        }
-
-        public void OnNavigatedFrom(NavigationContext navigationContext)
-        {
-            // Nothing to keep: the page is transient and the next visit gets a new instance.
-        }
-
-        /// <summary>
         /// Z3PageViewModel sends Msisdn and OperationKey, what ActivatePackageStep1 was called with
         /// and returned.
         /// </summary>
-        public void OnNavigatedTo(NavigationContext navigationContext)
+        public override void OnNavigatedTo(NavigationContext navigationContext)
         {
             Msisdn = navigationContext.Parameters["Msisdn"];
             operationKey = navigationContext.Parameters["OperationKey"];

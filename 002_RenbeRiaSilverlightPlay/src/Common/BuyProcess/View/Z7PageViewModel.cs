@@ -1,5 +1,3 @@
-using System.Windows.Input;
-using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
 using RenbeRia.Silverlight.Play.Common.Services;
@@ -10,13 +8,12 @@ namespace RenbeRia.Silverlight.Play.Common.BuyProcess.View
     /// Error page shown in the SecondaryRegion as "Z7Page?message=..." by the SMS activation,
     /// the packages list and the player's blackout check.
     /// </summary>
-    public class Z7PageViewModel : CommonViewModel, INavigationAware
+    public class Z7PageViewModel : ActivationStepViewModel
     {
         private string message;
 
         public Z7PageViewModel(IRegionManager regionManager, DataService dataService, IEventAggregator eventAggregator, ILoginService loginService) : base(regionManager, dataService, eventAggregator, loginService)
         {
-            Exit = new DelegateCommand(exit);
         }
 
         /// <summary>
@@ -32,30 +29,9 @@ namespace RenbeRia.Silverlight.Play.Common.BuyProcess.View
             }
         }
 
-        public ICommand Exit { get; set; }
-
-        private void exit()
-        {
-            Common.Utils.Utils.DeactivateView("SecondaryRegion");
-        }
-
         #region INavigationAware Members
 
-        /// <summary>
-        /// Returning false makes Prism create a new instance for every navigation here, so each
-        /// error gets its own page with its own message.
-        /// </summary>
-        public bool IsNavigationTarget(NavigationContext navigationContext)
-        {
-            return false;
-        }
-
-        public void OnNavigatedFrom(NavigationContext navigationContext)
-        {
-            // Nothing to keep: the page is transient and the next error gets a new instance.
-        }
-
-        public void OnNavigatedTo(NavigationContext navigationContext)
+        public override void OnNavigatedTo(NavigationContext navigationContext)
         {
             Message = navigationContext.Parameters["message"];
         }
