@@ -13,9 +13,6 @@ namespace TvServiceStandIn
         private sealed class Session
         {
             public Account Account;
-            public string EquipmentId;
-            public string System;
-            public DateTime LastSeen;
         }
 
         /// <summary>Tier ranks, as the client has them: a main package of weight w also gives every tier ranked below w.</summary>
@@ -33,7 +30,7 @@ namespace TvServiceStandIn
         /// E1. Checks login and password, binds the account to the first device that signs in with it (until
         /// removeequipment), and issues a new login hash on each success.
         /// </summary>
-        private LoginAnswer SignIn(string login, string password, string equipmentId, string system)
+        private LoginAnswer SignIn(string login, string password, string equipmentId)
         {
             if (login.Length == 0 || equipmentId.Length == 0)
             {
@@ -61,7 +58,7 @@ namespace TvServiceStandIn
                 }
                 boundEquipment[account.login] = equipmentId;
                 string hash = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
-                sessions[hash] = new Session { Account = account, EquipmentId = equipmentId, System = system, LastSeen = Clock() };
+                sessions[hash] = new Session { Account = account };
                 return new LoginAnswer
                 {
                     error = null,
@@ -108,7 +105,6 @@ namespace TvServiceStandIn
                 {
                     return new ErrorAnswer { error = "USER_NOT_FOUND" };
                 }
-                session.LastSeen = Clock();
                 return new ErrorAnswer { error = null };
             }
         }
