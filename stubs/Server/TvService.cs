@@ -232,8 +232,7 @@ namespace TvServiceStandIn
         }
 
         /// <summary>
-        /// E9 (with a package), E10 (without: for all the account's codes). Licence challenge data for a package the
-        /// account may stream; PACKAGE_NOT_FOUND for any other code.
+        /// E9. Licence challenge data for a package the account may stream; PACKAGE_NOT_FOUND for any other code.
         /// </summary>
         private CustomerDataAnswer LicenceData(string hash, string package)
         {
@@ -244,12 +243,11 @@ namespace TvServiceStandIn
                 return new CustomerDataAnswer { error = error ?? "USER_NOT_FOUND" };
             }
             List<string> codes = StreamCodes(session.Account);
-            if (package != null && !codes.Contains(package))
+            if (!codes.Contains(package))
             {
                 return new CustomerDataAnswer { error = "PACKAGE_NOT_FOUND" };
             }
-            string scope = package ?? string.Join(",", codes);
-            string text = "licence;account=" + session.Account.login + ";packages=" + scope + ";session=" + hash;
+            string text = "licence;account=" + session.Account.login + ";packages=" + package + ";session=" + hash;
             return new CustomerDataAnswer { error = null, customerdata = Convert.ToBase64String(Encoding.UTF8.GetBytes(text)) };
         }
 
