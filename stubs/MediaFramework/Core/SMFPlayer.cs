@@ -18,7 +18,6 @@ namespace Microsoft.SilverlightMediaFramework.Core
 {
     public enum FeatureVisibility
     {
-        Visible,
         Disabled
     }
 

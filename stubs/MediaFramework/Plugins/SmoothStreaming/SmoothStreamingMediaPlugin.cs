@@ -3,7 +3,6 @@
 // downloaded grow with playing time at a constant bit rate. The last plugin loaded is kept in
 // MediaElementLastInstance, where the program reads the byte count for its statistics.
 using System.Diagnostics;
-using Microsoft.SilverlightMediaFramework.Plugins;
 
 namespace Microsoft.SilverlightMediaFramework.Plugins.SmoothStreaming
 {
@@ -43,6 +42,6 @@ namespace Microsoft.SilverlightMediaFramework.Plugins.SmoothStreaming
     // A trace event of the plugin; Data1 names what happened (e.g. "RebufferingDueToUnderflow").
     public class SmoothStreamingEvent
     {
-        public string Data1 { get; private set; }
+        public string Data1 { get; }
     }
 }
