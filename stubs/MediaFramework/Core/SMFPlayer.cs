@@ -51,7 +51,7 @@ namespace Microsoft.SilverlightMediaFramework.Core
             set { SetValue(PlaylistProperty, value); }
         }
 
-        // Kept for the program to read back: the stand-in shows no playlist.
+        // Set by the program; the stand-in shows no playlist.
         public FeatureVisibility PlaylistVisibility { get; set; }
 
         public MediaPluginState PlayState { get; private set; }
