@@ -20,26 +20,6 @@ namespace Microsoft.Practices.Prism.Commands
         private static readonly DependencyProperty ClickCommandBehaviorProperty =
             DependencyProperty.RegisterAttached("ClickCommandBehavior", typeof(ButtonClickCommandBehavior), typeof(Click), new PropertyMetadata(null));
 
-        public static ICommand GetCommand(ButtonBase buttonBase)
-        {
-            return (ICommand)buttonBase.GetValue(CommandProperty);
-        }
-
-        public static void SetCommand(ButtonBase buttonBase, ICommand command)
-        {
-            buttonBase.SetValue(CommandProperty, command);
-        }
-
-        public static object GetCommandParameter(ButtonBase buttonBase)
-        {
-            return buttonBase.GetValue(CommandParameterProperty);
-        }
-
-        public static void SetCommandParameter(ButtonBase buttonBase, object parameter)
-        {
-            buttonBase.SetValue(CommandParameterProperty, parameter);
-        }
-
         private static void OnCommandChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ButtonClickCommandBehavior behavior = GetOrCreateBehavior(d);

@@ -5,7 +5,7 @@
 // OnNavigatedFrom on the active views, activates the target and calls OnNavigatedTo with the query
 // in NavigationContext.Parameters, on the view and on its DataContext. Navigation runs at once.
 // A failure (no such region, nothing registered under the name, an exception) reaches the
-// callback as a failed NavigationResult and is written to standard error; without a callback
+// callback as a NavigationResult and is written to standard error; without a callback
 // nothing else happens, as in Prism.
 using System;
 using System.Collections.Generic;
@@ -26,7 +26,6 @@ namespace Microsoft.Practices.Prism.Regions
 
     public interface IRegionNavigationService
     {
-        void RequestNavigate(string target);
     }
 
     public class NavigationContext
@@ -34,15 +33,12 @@ namespace Microsoft.Practices.Prism.Regions
         internal NavigationContext(IRegionNavigationService navigationService, Uri uri)
         {
             NavigationService = navigationService;
-            Uri = uri;
             string target = uri.OriginalString;
             int question = target.IndexOf('?');
             Parameters = new UriQuery(question < 0 ? null : target.Substring(question + 1));
         }
 
         public IRegionNavigationService NavigationService { get; private set; }
-
-        public Uri Uri { get; private set; }
 
         public UriQuery Parameters { get; private set; }
     }
@@ -51,13 +47,7 @@ namespace Microsoft.Practices.Prism.Regions
     {
         internal NavigationResult(bool result, Exception error)
         {
-            Result = result;
-            Error = error;
         }
-
-        public bool? Result { get; private set; }
-
-        public Exception Error { get; private set; }
     }
 
     internal class RegionNavigationService : IRegionNavigationService
@@ -67,11 +57,6 @@ namespace Microsoft.Practices.Prism.Regions
         public RegionNavigationService(Region region)
         {
             this.region = region;
-        }
-
-        public void RequestNavigate(string target)
-        {
-            RequestNavigate(new Uri(target, UriKind.RelativeOrAbsolute), null);
         }
 
         public void RequestNavigate(Uri target, Action<NavigationResult> navigationCallback)

@@ -19,25 +19,15 @@ namespace Microsoft.Practices.Prism.Regions
 {
     public interface IRegion
     {
-        string Name { get; }
-
-        IEnumerable<object> Views { get; }
-
         IEnumerable<object> ActiveViews { get; }
 
-        void Add(object view);
-
         void Add(object view, string viewName);
-
-        void Remove(object view);
 
         void Activate(object view);
 
         void Deactivate(object view);
 
         object GetView(string viewName);
-
-        void RequestNavigate(string target);
     }
 
     internal class Region : IRegion
@@ -206,11 +196,6 @@ namespace Microsoft.Practices.Prism.Regions
         {
             object view;
             return viewName != null && namedViews.TryGetValue(viewName, out view) ? view : null;
-        }
-
-        public void RequestNavigate(string target)
-        {
-            navigationService.RequestNavigate(target);
         }
 
         // Where a view goes among the shown views: before the first view with no hint or a

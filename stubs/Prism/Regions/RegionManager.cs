@@ -6,7 +6,6 @@
 // older one (last wins). Regions["Name"] throws KeyNotFoundException for an unknown name, as in
 // Prism; RequestNavigate to an unknown region does nothing but report a failed result.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Windows;
 
@@ -18,14 +17,10 @@ namespace Microsoft.Practices.Prism.Regions
 
         void RequestNavigate(string regionName, string source);
 
-        void RequestNavigate(string regionName, string source, Action<NavigationResult> navigationCallback);
-
         void RequestNavigate(string regionName, Uri source);
-
-        void RequestNavigate(string regionName, Uri source, Action<NavigationResult> navigationCallback);
     }
 
-    public interface IRegionCollection : IEnumerable<IRegion>
+    public interface IRegionCollection
     {
         IRegion this[string regionName] { get; }
     }
@@ -190,19 +185,6 @@ namespace Microsoft.Practices.Prism.Regions
                         regions.Remove(region.Name);
                     }
                 }
-            }
-
-            public IEnumerator<IRegion> GetEnumerator()
-            {
-                lock (regions)
-                {
-                    return new List<IRegion>(regions.Values).GetEnumerator();
-                }
-            }
-
-            IEnumerator IEnumerable.GetEnumerator()
-            {
-                return GetEnumerator();
             }
         }
     }
