@@ -4,9 +4,8 @@
 // resolves object by the name Name from the container (ServiceLocator) and adds it. Then it calls
 // OnNavigatedFrom on the active views, activates the target and calls OnNavigatedTo with the query
 // in NavigationContext.Parameters, on the view and on its DataContext. Navigation runs at once.
-// A failure (no such region, nothing registered under the name, an exception) reaches the
-// callback as a NavigationResult and is written to standard error; without a callback
-// nothing else happens, as in Prism.
+// A failure (no such region, nothing registered under the name, an exception) is written to
+// standard error; nothing else happens, as in Prism.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -45,9 +44,6 @@ namespace Microsoft.Practices.Prism.Regions
 
     public class NavigationResult
     {
-        internal NavigationResult(bool result, Exception error)
-        {
-        }
     }
 
     internal class RegionNavigationService : IRegionNavigationService
@@ -59,30 +55,24 @@ namespace Microsoft.Practices.Prism.Regions
             this.region = region;
         }
 
-        public void RequestNavigate(Uri target, Action<NavigationResult> navigationCallback)
+        public void RequestNavigate(Uri target)
         {
-            NavigationResult result;
             try
             {
-                result = Navigate(target);
+                Navigate(target);
             }
             catch (Exception e)
             {
-                result = Fail("navigation to '" + target.OriginalString + "' in region '" + region.Name + "' failed: " + e, e);
-            }
-            if (navigationCallback != null)
-            {
-                navigationCallback(result);
+                Fail("navigation to '" + target.OriginalString + "' in region '" + region.Name + "' failed: " + e);
             }
         }
 
-        internal static NavigationResult Fail(string message, Exception error)
+        internal static void Fail(string message)
         {
             Console.Error.WriteLine("prism: " + message);
-            return new NavigationResult(false, error ?? new InvalidOperationException(message));
         }
 
-        private NavigationResult Navigate(Uri target)
+        private void Navigate(Uri target)
         {
             var context = new NavigationContext(this, target);
             string name = target.OriginalString;
@@ -100,7 +90,8 @@ namespace Microsoft.Practices.Prism.Regions
                 view = ServiceLocator.Current.GetInstance<object>(name);
                 if (view == null || view.GetType() == typeof(object))
                 {
-                    return Fail("navigation to '" + target.OriginalString + "' in region '" + region.Name + "' failed: nothing is registered as object under the name '" + name + "'.", null);
+                    Fail("navigation to '" + target.OriginalString + "' in region '" + region.Name + "' failed: nothing is registered as object under the name '" + name + "'.");
+                    return;
                 }
             }
 
@@ -120,7 +111,6 @@ namespace Microsoft.Practices.Prism.Regions
             {
                 aware.OnNavigatedTo(context);
             }
-            return new NavigationResult(true, null);
         }
 
         // The view decides if it is INavigationAware; otherwise its DataContext; otherwise yes.

@@ -72,24 +72,14 @@ namespace Microsoft.Practices.Prism.Regions
 
         public void RequestNavigate(string regionName, string source)
         {
-            RequestNavigate(regionName, source, null);
-        }
-
-        public void RequestNavigate(string regionName, string source, Action<NavigationResult> navigationCallback)
-        {
             if (source == null)
             {
                 throw new ArgumentNullException("source");
             }
-            RequestNavigate(regionName, new Uri(source, UriKind.RelativeOrAbsolute), navigationCallback);
+            RequestNavigate(regionName, new Uri(source, UriKind.RelativeOrAbsolute));
         }
 
         public void RequestNavigate(string regionName, Uri source)
-        {
-            RequestNavigate(regionName, source, null);
-        }
-
-        public void RequestNavigate(string regionName, Uri source, Action<NavigationResult> navigationCallback)
         {
             if (source == null)
             {
@@ -98,14 +88,10 @@ namespace Microsoft.Practices.Prism.Regions
             Region region = regions.Find(regionName);
             if (region == null)
             {
-                NavigationResult result = RegionNavigationService.Fail("navigation to '" + source.OriginalString + "' failed: there is no region '" + regionName + "'.", null);
-                if (navigationCallback != null)
-                {
-                    navigationCallback(result);
-                }
+                RegionNavigationService.Fail("navigation to '" + source.OriginalString + "' failed: there is no region '" + regionName + "'.");
                 return;
             }
-            region.Navigation.RequestNavigate(source, navigationCallback);
+            region.Navigation.RequestNavigate(source);
         }
 
         private static void OnRegionNameChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
