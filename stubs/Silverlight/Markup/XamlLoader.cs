@@ -13,10 +13,6 @@ namespace System.Windows.Markup
 {
     public class XamlParseException : Exception
     {
-        public XamlParseException()
-        {
-        }
-
         public XamlParseException(string message)
             : base(message)
         {

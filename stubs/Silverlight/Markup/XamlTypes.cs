@@ -112,18 +112,6 @@ namespace System.Windows.Markup
             }
         }
 
-        internal static bool IsOrDerivesFrom(Type type, string fullName)
-        {
-            for (Type current = type; current != null; current = current.BaseType)
-            {
-                if (current.FullName == fullName)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         // The name of the property that child elements go into, or null.
         internal static string ContentPropertyName(Type type)
         {

@@ -118,7 +118,6 @@ namespace System.Windows
         public ResourceDictionary Resources
         {
             get { return resources; }
-            set { resources = value ?? new ResourceDictionary(); }
         }
 
         public bool IsRunningOutOfBrowser

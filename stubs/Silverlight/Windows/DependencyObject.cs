@@ -53,13 +53,12 @@ namespace System.Windows
     {
         public static readonly object UnsetValue = new object();
 
-        private DependencyProperty(string name, Type propertyType, Type ownerType, PropertyMetadata metadata, bool attached)
+        private DependencyProperty(string name, Type propertyType, Type ownerType, PropertyMetadata metadata)
         {
             Name = name;
             PropertyType = propertyType;
             OwnerType = ownerType;
             Metadata = metadata ?? new PropertyMetadata(null);
-            IsAttached = attached;
             if (Metadata.DefaultValue == null && propertyType.IsValueType && Nullable.GetUnderlyingType(propertyType) == null)
             {
                 Metadata.DefaultValue = Activator.CreateInstance(propertyType);
@@ -74,8 +73,6 @@ namespace System.Windows
 
         internal PropertyMetadata Metadata { get; private set; }
 
-        internal bool IsAttached { get; private set; }
-
         public PropertyMetadata GetMetadata(Type forType)
         {
             return Metadata;
@@ -83,17 +80,12 @@ namespace System.Windows
 
         public static DependencyProperty Register(string name, Type propertyType, Type ownerType, PropertyMetadata typeMetadata)
         {
-            return new DependencyProperty(name, propertyType, ownerType, typeMetadata, false);
+            return new DependencyProperty(name, propertyType, ownerType, typeMetadata);
         }
 
         public static DependencyProperty RegisterAttached(string name, Type propertyType, Type ownerType, PropertyMetadata defaultMetadata)
         {
-            return new DependencyProperty(name, propertyType, ownerType, defaultMetadata, true);
-        }
-
-        public override string ToString()
-        {
-            return OwnerType.Name + "." + Name;
+            return new DependencyProperty(name, propertyType, ownerType, defaultMetadata);
         }
 
         // The static field '<name>Property' of the type or its base types: how a style's setter, a
@@ -163,14 +155,6 @@ namespace System.Windows
                 ClearBinding(dp);
             }
             SetLocalValue(dp, value);
-        }
-
-        public void ClearValue(DependencyProperty dp)
-        {
-            ClearBinding(dp);
-            object oldValue = GetValue(dp);
-            values.Remove(dp);
-            OnValueChanged(dp, oldValue, GetValue(dp));
         }
 
         // The binding engine writes the target through this, so the binding stays.
@@ -266,12 +250,6 @@ namespace System.Windows
                 bindings = new Dictionary<DependencyProperty, BindingExpressionBase>();
             }
             bindings[dp] = binding;
-        }
-
-        internal BindingExpressionBase GetBindingExpressionBase(DependencyProperty dp)
-        {
-            BindingExpressionBase binding;
-            return bindings != null && bindings.TryGetValue(dp, out binding) ? binding : null;
         }
 
         private void ClearBinding(DependencyProperty dp)

@@ -53,9 +53,6 @@ namespace System.Windows
         public static readonly DependencyProperty NameProperty =
             DependencyProperty.Register("Name", typeof(string), typeof(FrameworkElement), new PropertyMetadata(null));
 
-        public static readonly DependencyProperty TagProperty =
-            DependencyProperty.Register("Tag", typeof(object), typeof(FrameworkElement), new PropertyMetadata(null));
-
         public static readonly DependencyProperty WidthProperty =
             DependencyProperty.Register("Width", typeof(double), typeof(FrameworkElement), new PropertyMetadata(double.NaN));
 
@@ -98,12 +95,6 @@ namespace System.Windows
         {
             get { return (string)GetValue(NameProperty); }
             set { SetValue(NameProperty, value); }
-        }
-
-        public object Tag
-        {
-            get { return GetValue(TagProperty); }
-            set { SetValue(TagProperty, value); }
         }
 
         public object DataContext
@@ -170,19 +161,6 @@ namespace System.Windows
                 }
                 return resources;
             }
-            set
-            {
-                resources = value;
-                if (resources != null)
-                {
-                    resources.Owner = this;
-                }
-            }
-        }
-
-        internal bool IsLoaded
-        {
-            get { return isLoaded; }
         }
 
         internal NameScope NameScope { get; set; }
@@ -203,11 +181,6 @@ namespace System.Windows
         internal override UIElement ParentElement
         {
             get { return Parent as UIElement; }
-        }
-
-        public BindingExpressionBase SetBinding(DependencyProperty dp, Binding binding)
-        {
-            return BindingOperations.SetBinding(this, dp, binding);
         }
 
         public object FindName(string name)

@@ -14,10 +14,6 @@ namespace System.Windows
         // The element whose Resources these are (null for the application's).
         internal FrameworkElement Owner
         {
-            get
-            {
-                return owner;
-            }
             set
             {
                 owner = value;

@@ -14,20 +14,12 @@ namespace System.Windows
 {
     public sealed class RoutedEvent
     {
-        internal RoutedEvent(string name, bool bubbles)
+        internal RoutedEvent(bool bubbles)
         {
-            Name = name;
             Bubbles = bubbles;
         }
 
-        internal string Name { get; private set; }
-
         internal bool Bubbles { get; private set; }
-
-        public override string ToString()
-        {
-            return Name;
-        }
     }
 
     public abstract class UIElement : DependencyObject
@@ -38,19 +30,19 @@ namespace System.Windows
         public static readonly DependencyProperty OpacityProperty =
             DependencyProperty.Register("Opacity", typeof(double), typeof(UIElement), new PropertyMetadata(1.0));
 
-        public static readonly RoutedEvent KeyDownEvent = new RoutedEvent("KeyDown", true);
+        public static readonly RoutedEvent KeyDownEvent = new RoutedEvent(true);
 
-        internal static readonly RoutedEvent KeyUpEvent = new RoutedEvent("KeyUp", true);
+        internal static readonly RoutedEvent KeyUpEvent = new RoutedEvent(true);
 
-        internal static readonly RoutedEvent MouseLeftButtonDownEvent = new RoutedEvent("MouseLeftButtonDown", true);
+        internal static readonly RoutedEvent MouseLeftButtonDownEvent = new RoutedEvent(true);
 
-        internal static readonly RoutedEvent MouseLeftButtonUpEvent = new RoutedEvent("MouseLeftButtonUp", true);
+        internal static readonly RoutedEvent MouseLeftButtonUpEvent = new RoutedEvent(true);
 
-        internal static readonly RoutedEvent MouseMoveEvent = new RoutedEvent("MouseMove", true);
+        internal static readonly RoutedEvent MouseMoveEvent = new RoutedEvent(true);
 
-        internal static readonly RoutedEvent MouseEnterEvent = new RoutedEvent("MouseEnter", false);
+        internal static readonly RoutedEvent MouseEnterEvent = new RoutedEvent(false);
 
-        internal static readonly RoutedEvent MouseLeaveEvent = new RoutedEvent("MouseLeave", false);
+        internal static readonly RoutedEvent MouseLeaveEvent = new RoutedEvent(false);
 
         private Dictionary<RoutedEvent, List<Handler>> handlers;
         private bool measureValid;
@@ -61,18 +53,6 @@ namespace System.Windows
         {
             get { return (Visibility)GetValue(VisibilityProperty); }
             set { SetValue(VisibilityProperty, value); }
-        }
-
-        public double Opacity
-        {
-            get { return (double)GetValue(OpacityProperty); }
-            set { SetValue(OpacityProperty, value); }
-        }
-
-        public event KeyEventHandler KeyDown
-        {
-            add { AddHandler(KeyDownEvent, value, false); }
-            remove { RemoveHandler(KeyDownEvent, value); }
         }
 
         public event KeyEventHandler KeyUp
@@ -227,11 +207,6 @@ namespace System.Windows
         internal void RaiseMouseMove()
         {
             RaiseEvent(MouseMoveEvent, new MouseEventArgs { OriginalSource = this });
-        }
-
-        internal void RaiseMouseEnter()
-        {
-            RaiseEvent(MouseEnterEvent, new MouseEventArgs { OriginalSource = this });
         }
 
         internal void RaiseMouseLeave()

@@ -65,17 +65,11 @@ namespace System.Windows
     public enum GridUnitType
     {
         Auto,
-        Pixel,
         Star
     }
 
     public struct GridLength
     {
-        public GridLength(double pixels)
-            : this(pixels, GridUnitType.Pixel)
-        {
-        }
-
         public GridLength(double value, GridUnitType type)
             : this()
         {
@@ -95,15 +89,12 @@ namespace System.Windows
 
     public enum HorizontalAlignment
     {
-        Left,
-        Center,
         Right,
         Stretch
     }
 
     public enum VerticalAlignment
     {
-        Top,
         Center,
         Bottom,
         Stretch
