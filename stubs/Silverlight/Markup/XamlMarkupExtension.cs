@@ -1,6 +1,6 @@
 // Stands in for the markup-extension syntax of Silverlight's XAML parser: an attribute value
 // "{Name positional, Key=Value, Key={Nested …}}" split into its name, positional and named arguments.
-// The XAML loader gives them meaning (Binding, StaticResource, RelativeSource, TemplateBinding, x:Null, x:Type).
+// The XAML loader gives them meaning (Binding, StaticResource, RelativeSource, x:Null).
 using System.Collections.Generic;
 using System.Text;
 

@@ -521,10 +521,6 @@ namespace System.Windows.Markup
                 {
                     return null;
                 }
-                if (local == "Type")
-                {
-                    return ResolveTypeName(Argument(extension, "TypeName"), element);
-                }
                 throw new NotSupportedException("the markup extension {" + name + "} is not supported");
             }
             switch (local)
@@ -533,8 +529,6 @@ namespace System.Windows.Markup
                     return FindResource(Argument(extension, "ResourceKey"));
                 case "Binding":
                     return CreateBinding(extension, element);
-                case "TemplateBinding":
-                    return CreateTemplateBinding(extension, element);
                 case "RelativeSource":
                     return CreateRelativeSource(extension, element);
                 default:
@@ -574,17 +568,6 @@ namespace System.Windows.Markup
             {
                 SetExtensionProperty(binding, named.Key, named.Value, element);
             }
-            return binding;
-        }
-
-        // {TemplateBinding Content}: a binding to the templated control's property.
-        private object CreateTemplateBinding(XamlMarkupExtension extension, XElement element)
-        {
-            var binding = new Binding();
-            SetExtensionProperty(binding, "Path", Argument(extension, "Property"), element);
-            var relativeSource = new RelativeSource();
-            SetExtensionProperty(relativeSource, "Mode", "TemplatedParent", element);
-            binding.RelativeSource = relativeSource;
             return binding;
         }
 
@@ -652,7 +635,7 @@ namespace System.Windows.Markup
                 : null;
         }
 
-        // "local:Foo" or "Button", as in TargetType, AncestorType and {x:Type}.
+        // "local:Foo" or "Button", as in TargetType and AncestorType.
         private Type ResolveTypeName(string text, XElement element)
         {
             int colon = text.IndexOf(':');

@@ -1,7 +1,7 @@
 // Stands in for the type converters of Silverlight's XAML parser: an attribute's text becomes a value of
 // the property's type (numbers and dates in the invariant culture, enums, Uri, TimeSpan, and the
 // Silverlight value types the XAML uses: Thickness, GridLength, Color, brushes, Duration, KeyTime,
-// PropertyPath, image sources, fonts). The Silverlight types are reached through their public constructors
+// PropertyPath, image sources). The Silverlight types are reached through their public constructors
 // and static members by name, so this table compiles whatever part of the stand-in exists.
 using System.Collections.Generic;
 using System.Globalization;
@@ -15,18 +15,10 @@ namespace System.Windows.Markup
         private static readonly Dictionary<string, Func<string, Type, object>> converters = new Dictionary<string, Func<string, Type, object>>
         {
             { "System.Windows.Thickness", ToThicknessLike },
-            { "System.Windows.CornerRadius", ToThicknessLike },
             { "System.Windows.GridLength", ToGridLength },
-            { "System.Windows.Point", ToPoint },
             { "System.Windows.Duration", ToDuration },
             { "System.Windows.Media.Animation.KeyTime", ToKeyTime },
-            { "System.Windows.Media.Animation.RepeatBehavior", (text, type) => KnownValue(type, text, null) },
             { "System.Windows.PropertyPath", (text, type) => Activator.CreateInstance(type, text) },
-            { "System.Windows.Media.FontFamily", (text, type) => Activator.CreateInstance(type, text) },
-            { "System.Windows.FontWeight", (text, type) => KnownValue(type, text, "System.Windows.FontWeights") },
-            { "System.Windows.FontStyle", (text, type) => KnownValue(type, text, "System.Windows.FontStyles") },
-            { "System.Windows.FontStretch", (text, type) => KnownValue(type, text, "System.Windows.FontStretches") },
-            { "System.Windows.Input.Cursor", (text, type) => KnownValue(type, text, "System.Windows.Input.Cursors") },
             { "System.Windows.Media.Color", ToColor },
             { "System.Windows.Media.Brush", ToBrush },
             { "System.Windows.Media.SolidColorBrush", ToBrush },
@@ -129,13 +121,7 @@ namespace System.Windows.Markup
             throw new FormatException("'" + text + "' is not a " + type.Name);
         }
 
-        private static object ToPoint(string text, Type type)
-        {
-            double[] numbers = ToDoubles(text);
-            return Activator.CreateInstance(type, numbers[0], numbers[1]);
-        }
-
-        // "Auto", "*", "2*" or a number of pixels.
+        // "Auto", "*" or "2*".
         private static object ToGridLength(string text, Type type)
         {
             if (string.Equals(text, "Auto", StringComparison.OrdinalIgnoreCase))
@@ -149,7 +135,7 @@ namespace System.Windows.Markup
                 object star = Enum.Parse(withUnit.GetParameters()[1].ParameterType, "Star");
                 return withUnit.Invoke(new[] { factor.Length == 0 ? 1.0 : ToDouble(factor), star });
             }
-            return Activator.CreateInstance(type, ToDouble(text));
+            throw new FormatException("'" + text + "' is not a " + type.Name);
         }
 
         private static object ToDuration(string text, Type type)
