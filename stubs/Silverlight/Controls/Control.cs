@@ -302,13 +302,6 @@ namespace System.Windows.Controls
             owner.RemoveLogicalChild(item);
         }
 
-        protected override void SetItem(int index, UIElement item)
-        {
-            owner.RemoveLogicalChild(this[index]);
-            base.SetItem(index, item);
-            owner.AddLogicalChild(item);
-        }
-
         protected override void ClearItems()
         {
             List<UIElement> items = this.ToList();

@@ -241,13 +241,6 @@ namespace System.Windows.Controls
             Refresh();
         }
 
-        protected override void SetItem(int index, object item)
-        {
-            CheckWritable();
-            base.SetItem(index, item);
-            Refresh();
-        }
-
         protected override void ClearItems()
         {
             CheckWritable();
@@ -285,18 +278,6 @@ namespace System.Windows.Controls
         {
             var generated = owner.Generated;
             return index >= 0 && index < generated.Count ? generated[index].Value : null;
-        }
-
-        public DependencyObject ContainerFromItem(object item)
-        {
-            foreach (var pair in owner.Generated)
-            {
-                if (Equals(pair.Key, item))
-                {
-                    return pair.Value;
-                }
-            }
-            return null;
         }
     }
 

@@ -60,15 +60,15 @@ namespace System.Windows.Data
 
         public BindingMode Mode { get; set; }
 
-        public object Source { get; set; }
+        public object Source { get; }
 
-        public string ElementName { get; set; }
+        public string ElementName { get; }
 
         public RelativeSource RelativeSource { get; set; }
 
         public IValueConverter Converter { get; set; }
 
-        public object ConverterParameter { get; set; }
+        public object ConverterParameter { get; }
 
         public bool ValidatesOnNotifyDataErrors { get; set; }
     }

@@ -35,35 +35,10 @@ namespace System.ComponentModel
             base.InsertItem(index, item);
             Changed?.Invoke(this, EventArgs.Empty);
         }
-
-        protected override void RemoveItem(int index)
-        {
-            base.RemoveItem(index);
-            Changed?.Invoke(this, EventArgs.Empty);
-        }
-
-        protected override void SetItem(int index, SortDescription item)
-        {
-            base.SetItem(index, item);
-            Changed?.Invoke(this, EventArgs.Empty);
-        }
-
-        protected override void ClearItems()
-        {
-            base.ClearItems();
-            Changed?.Invoke(this, EventArgs.Empty);
-        }
     }
 
     public interface ICollectionView : IEnumerable, INotifyCollectionChanged
     {
-        bool CanFilter { get; }
-
-        Predicate<object> Filter { get; set; }
-
-        SortDescriptionCollection SortDescriptions { get; }
-
-        void Refresh();
     }
 }
 
@@ -110,11 +85,6 @@ namespace System.Windows.Data
                 filter = value;
                 Refresh();
             }
-        }
-
-        public SortDescriptionCollection SortDescriptions
-        {
-            get { return sortDescriptions; }
         }
 
         public void Refresh()

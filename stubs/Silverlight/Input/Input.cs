@@ -1,5 +1,5 @@
 // Stand-in for the Silverlight 5 runtime: keyboard and mouse event data. The host raises the events
-// (UIElement.RaiseKeyDown and the others); handlers may mark key and button events handled.
+// (UIElement.RaiseKeyDown and the others); handlers may mark button events handled.
 namespace System.Windows.Input
 {
     public enum Key
@@ -19,7 +19,7 @@ namespace System.Windows.Input
 
         public Key Key { get; private set; }
 
-        public bool Handled { get; set; }
+        public bool Handled { get; }
     }
 
     public delegate void MouseEventHandler(object sender, MouseEventArgs e);

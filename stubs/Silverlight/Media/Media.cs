@@ -1,6 +1,5 @@
-// Stand-in for the Silverlight 5 runtime: colours and brushes (values only: nothing is painted), the
-// tree walk of VisualTreeHelper (over the element tree: there is no separate visual tree), and the
-// licence data a media element sends with its licence request.
+// Stand-in for the Silverlight 5 runtime: colours and brushes (values only: nothing is painted) and the
+// tree walk of VisualTreeHelper (over the element tree: there is no separate visual tree).
 using System.Linq;
 
 namespace System.Windows.Media
@@ -18,11 +17,6 @@ namespace System.Windows.Media
         public static Color FromArgb(byte a, byte r, byte g, byte b)
         {
             return new Color { A = a, R = r, G = g, B = b };
-        }
-
-        public override string ToString()
-        {
-            return "#" + A.ToString("X2") + R.ToString("X2") + G.ToString("X2") + B.ToString("X2");
         }
     }
 
@@ -89,10 +83,5 @@ namespace System.Windows.Media
             }
             return element.LogicalChildren.ElementAt(childIndex);
         }
-    }
-
-    public sealed class LicenseAcquirer
-    {
-        public string ChallengeCustomData { get; set; }
     }
 }
