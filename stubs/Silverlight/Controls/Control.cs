@@ -36,8 +36,6 @@ namespace System.Windows.Controls
 
         private bool lastEnabled = true;
 
-        public event DependencyPropertyChangedEventHandler IsEnabledChanged;
-
         // Effective value: false when set false, when a control above is disabled, or (for a button)
         // when its command cannot execute.
         public bool IsEnabled
@@ -134,9 +132,7 @@ namespace System.Windows.Controls
 
         private static void OnIsEnabledChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var control = (Control)d;
-            control.IsEnabledChanged?.Invoke(d, e);
-            UpdateControlsBelow(control);
+            UpdateControlsBelow((Control)d);
         }
 
         private static void UpdateControlsBelow(FrameworkElement element)

@@ -1,6 +1,5 @@
 // Stand-in for the Silverlight 5 runtime (and the SDK's AutoCompleteBox): text entry. TextBox and
-// PasswordBox hold what the user typed (the host's "type" sets Text or Password) and raise their
-// change events. An AutoCompleteBox's item text is its ValueMemberPath property (else ToString()):
+// PasswordBox hold what the user typed (the host's "type" sets Text or Password). An AutoCompleteBox's item text is its ValueMemberPath property (else ToString()):
 // typing the text of one of its items selects that item; selecting an item puts its text in the box.
 // While the typed text starts the text of some items (case-insensitive, the SDK's default filter), a
 // drop-down list below the box shows those items through ItemTemplate; a mouse press on one selects
@@ -12,52 +11,27 @@ using System.Linq;
 
 namespace System.Windows.Controls
 {
-    public delegate void TextChangedEventHandler(object sender, TextChangedEventArgs e);
-
-    public class TextChangedEventArgs : RoutedEventArgs
-    {
-        internal TextChangedEventArgs()
-        {
-        }
-    }
-
     public class TextBox : Control
     {
         public static readonly DependencyProperty TextProperty =
-            DependencyProperty.Register("Text", typeof(string), typeof(TextBox), new PropertyMetadata(string.Empty, OnTextChanged));
-
-        public event TextChangedEventHandler TextChanged;
+            DependencyProperty.Register("Text", typeof(string), typeof(TextBox), new PropertyMetadata(string.Empty));
 
         public string Text
         {
             get { return (string)GetValue(TextProperty); }
             set { SetValue(TextProperty, value); }
         }
-
-        private static void OnTextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            var box = (TextBox)d;
-            box.TextChanged?.Invoke(box, new TextChangedEventArgs { OriginalSource = box });
-        }
     }
 
     public sealed class PasswordBox : Control
     {
         public static readonly DependencyProperty PasswordProperty =
-            DependencyProperty.Register("Password", typeof(string), typeof(PasswordBox), new PropertyMetadata(string.Empty, OnPasswordChanged));
-
-        public event RoutedEventHandler PasswordChanged;
+            DependencyProperty.Register("Password", typeof(string), typeof(PasswordBox), new PropertyMetadata(string.Empty));
 
         public string Password
         {
             get { return (string)GetValue(PasswordProperty); }
             set { SetValue(PasswordProperty, value); }
-        }
-
-        private static void OnPasswordChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            var box = (PasswordBox)d;
-            box.PasswordChanged?.Invoke(box, new RoutedEventArgs { OriginalSource = box });
         }
     }
 

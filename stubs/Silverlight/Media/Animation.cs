@@ -1,13 +1,12 @@
 // Stand-in for the Silverlight 5 runtime: storyboards. There is no animation timing: Begin puts each
-// animation's end value (the last key frame's value, or To) on its target at once, and raises
-// Completed on the UI thread; Stop takes the values off again, so the targets show their own values.
+// animation's end value (the last key frame's value, or To) on its target at once; Stop takes the
+// values off again, so the targets show their own values.
 // A target is found by Storyboard.TargetName in the name scope of the element the storyboard belongs
 // to (the element whose resources hold it, or the element holding the visual state), and its
 // property by Storyboard.TargetProperty ("Opacity", "(UIElement.Visibility)").
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Data;
-using System.Windows.Threading;
 
 namespace System.Windows.Media.Animation
 {
@@ -25,15 +24,8 @@ namespace System.Windows.Media.Animation
     {
         public Duration Duration { get; set; }
 
-        public event EventHandler Completed;
-
         // The value the animation leaves on its target; UnsetValue when it sets none.
         internal abstract object EndValue { get; }
-
-        internal void RaiseCompleted()
-        {
-            Completed?.Invoke(this, EventArgs.Empty);
-        }
     }
 
     public sealed class TimelineCollection : Collection<Timeline>
@@ -120,11 +112,6 @@ namespace System.Windows.Media.Animation
                 }
                 target.SetAnimatedValue(dp, ValueConversion.ToType(value, dp.PropertyType), this);
                 applied.Add(new KeyValuePair<DependencyObject, DependencyProperty>(target, dp));
-            }
-            Dispatcher dispatcher = Dispatcher.Main;
-            if (dispatcher != null)
-            {
-                dispatcher.BeginInvoke(new Action(RaiseCompleted));
             }
         }
 
