@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -58,6 +60,10 @@ namespace RenbeRia.Silverlight.Play.Tests
                 // Only the two adult channels stay outside the account's package.
                 Assert.Equal(2, Locked(host));
                 Assert.True(lockedAnonymous > 2);
+
+                // A password with characters that have a meaning in a web address.
+                host.SignIn("znaki", "tv/2030?#100%");
+                Assert.Contains("region SecondaryRegion: \n", host.Screen);
             }
         }
 
@@ -255,12 +261,12 @@ namespace RenbeRia.Silverlight.Play.Tests
                 host.SignIn("podstawowy", "podst123");
                 Assert.Equal(new[] { "XXX", "pelny", "podstawowy" }, host.Server.RunCodes);
 
-                // The keep-alive timer (first after 5 minutes) is made due now.
-                var timer = (Timer)typeof(LoginService).GetField("refreshSessionTimer", BindingFlags.NonPublic | BindingFlags.Instance)
+                // The keep-alive timers (first after 5 minutes), one for each code, are made due now.
+                var timers = (List<Timer>)typeof(LoginService).GetField("refreshSessionTimers", BindingFlags.NonPublic | BindingFlags.Instance)
                     .GetValue(ServiceLocator.Current.GetInstance<ILoginService>());
-                timer.Change(TimeSpan.Zero, Timeout.InfiniteTimeSpan);
+                timers.ForEach(timer => timer.Change(TimeSpan.Zero, Timeout.InfiniteTimeSpan));
                 host.Run("wait 1");
-                Assert.Contains(host.Server.Requests, r => r.Contains("/auth/extendsession/loginhash/"));
+                Assert.Equal(2, host.Server.Requests.Count(r => r.Contains("/auth/extendsession/loginhash/")));
             }
         }
 
@@ -275,7 +281,10 @@ namespace RenbeRia.Silverlight.Play.Tests
 
                 host.Restart();
                 host.SignIn("pelny", "pelny123");
+                // The window waits for the unlock request before it closes.
+                var watch = Stopwatch.StartNew();
                 host.Run("close");
+                Assert.True(watch.Elapsed >= TimeSpan.FromSeconds(2));
                 Assert.True(host.Session.HasExited);
                 Assert.Contains(host.Server.Requests, r => r.Contains("/auth/unlockstream/loginhash/"));
             }

@@ -340,6 +340,8 @@ namespace RenbeRia.Silverlight.Play.Tests
                 Dispatcher.Main.BeginInvoke(new Action(async () =>
                 {
                     await data.SaveCalendarItem(new CalendarItem { StartTime = now.AddMinutes(10), StopTime = now.AddMinutes(40), ChannelId = "1", Title = "Za dziesięć minut" });
+                    // The same channel and time a day later is a reminder of its own.
+                    await data.SaveCalendarItem(new CalendarItem { StartTime = now.AddDays(1).AddMinutes(10), StopTime = now.AddDays(1).AddMinutes(40), ChannelId = "1", Title = "Jutro" });
                     await data.SaveCalendarItem(new CalendarItem { StartTime = now.AddMinutes(20), StopTime = now.AddMinutes(50), ChannelId = "2", Title = "Za dwadzieścia minut" });
                     // The channel list's 15-minute check, run now instead of in 15 minutes.
                     timer.Interval = TimeSpan.FromSeconds(1);

@@ -74,6 +74,7 @@ namespace RenbeRia.Silverlight.Play.Tests
                 host.Run("show");
                 Assert.Contains("MessageBox: Przepraszamy, wystąpił nieznany problem. Proszę ponownie uruchomić aplikację.", host.Screen);
                 Assert.Contains("region ContentRegion: SGView", host.Screen);
+                Assert.Contains("POST http://www.bugsense.com/api/errors", host.Server.Requests);
             }
         }
     }

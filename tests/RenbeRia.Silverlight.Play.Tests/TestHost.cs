@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
 using SilverlightHost;
 using TvServiceStandIn;
 using Wintellect.Sterling.IsolatedStorage;
@@ -16,6 +17,10 @@ namespace RenbeRia.Silverlight.Play.Tests
     // program on the plug-in host as a user would.
     public sealed class TestHost : IDisposable
     {
+        // One loopback port for every test's server: the program's one long-lived client (crash
+        // reports) takes the proxy setting once, at its first request.
+        private static readonly int Port = FreePort();
+
         private string screen;
 
         private TestHost(TvServer server, string folder)
@@ -39,10 +44,19 @@ namespace RenbeRia.Silverlight.Play.Tests
 
         public static TestHost Start(bool inBrowser = false)
         {
-            var host = new TestHost(TvServer.Start("http://127.0.0.1:0"), Directory.CreateTempSubdirectory("play").FullName);
+            var host = new TestHost(TvServer.Start("http://127.0.0.1:" + Port), Directory.CreateTempSubdirectory("play").FullName);
             host.UseProxy(host.Server.Address);
             host.Restart(inBrowser);
             return host;
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
         }
 
         public void UseProxy(string address)

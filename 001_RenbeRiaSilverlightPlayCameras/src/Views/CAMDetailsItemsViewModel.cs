@@ -67,6 +67,9 @@ namespace RenbeRia.Silverlight.Play.Cameras.Views
             get { return displayObject; }
             set
             {
+                // The object shown before is no longer listened to.
+                if (displayObject != null)
+                    displayObject.PropertyChanged -= DisplayObjectPropertyChanged;
                 displayObject = value;
                 RaisePropertyChanged(() => DisplayObject);
             }
@@ -184,9 +187,8 @@ namespace RenbeRia.Silverlight.Play.Cameras.Views
         public void OnNavigatedTo(NavigationContext navigationContext)
         {
             FavRefresh();// Środki ostrożnosci, serce zawsza powinno pasować po pojawieniu się okna.
-            // A handler is added on every navigation and never removed in OnNavigatedFrom, so
-            // returning to the same object adds it again; each handler only redraws the same
-            // state.
+            // A handler is added on every navigation; setting DisplayObject removes it from the
+            // object shown before.
             displayObject.PropertyChanged += new PropertyChangedEventHandler(DisplayObjectPropertyChanged);
         }
         private void DisplayObjectPropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -63,22 +63,26 @@ namespace RenbeRia.Silverlight.Play.Cameras.Views{
                 .Subscribe(subscribeLoadNewData);
         }
         /// <summary>
-        /// Each new-data signal starts a fresh load; the previous load subscription is overwritten,
-        /// not disposed.
+        /// Each new-data signal starts a fresh load; the previous load subscription is disposed
+        /// first.
         /// </summary>
         private void subscribeLoadNewData(bool isNewData) {
+            if (newDataLoadSubscription != null)
+                newDataLoadSubscription.Dispose();
             prepareViewModelAndData();
             newDataLoadSubscription = DataService.GetDisplayObjectsForTypeObservable(ContentType.CAM)
                 .ObserveOnDispatcher()
                 .Subscribe(dispObject => {
                     initializeDisplayObjecy(dispObject);
-                }, (ex) => { }, () => {
+                }, (ex) => { IsDataLoading = false; }, () => {
                     // Items arrive unsorted into a buffer and are added once, in DisplayOrder,
                     // only when the stream completes.
                     items.AddRange(itemsTmp.OrderBy(item => item.DisplayOrder));
                     if (ItemsPaged != null) {
                         ItemsPaged.Refresh();
                     }
+                    // The filter cleared for the load applies again.
+                    FilterDataInCategory(new FilterData() { Categories = scelectedCategoryInFilter ?? new List<Category>(), FilterCode = curentlyEnteredFilter });
                     IsDataLoading = false;
                 });
         }
@@ -88,7 +92,7 @@ namespace RenbeRia.Silverlight.Play.Cameras.Views{
             itemsTmp = new List<DisplayObject>();
             Items.Clear();
             // The filter is cleared before reloading, but the stored category and filter code are
-            // kept.
+            // kept and applied again once the load completes.
             itemsPaged.Filter = null;
         }
 
@@ -149,7 +153,7 @@ namespace RenbeRia.Silverlight.Play.Cameras.Views{
         private void goToDetails(DisplayObject dObject) {
             var detailsItem = new SelectedDetailsItems() {
                 ActiveDisplayObject = dObject,
-                FilteredDisplayObjet = items
+                FilteredDisplayObjet = itemsPaged
             };
             EventAggregator.GetEvent<GoToDetailsEvent>().Publish(detailsItem);
         }

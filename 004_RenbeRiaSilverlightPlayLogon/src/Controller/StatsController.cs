@@ -24,8 +24,8 @@ namespace RenbeRia.Silverlight.Play.Logon.Controller
             if (data is UserLogonEventDataExt)
             {
                 var uled = (UserLogonEventDataExt)data;
-                // ConfigureAwait(false) keeps the continuation off the UI thread; an exception
-                // here is unobserved because the method is async void.
+                // ConfigureAwait(false) keeps the continuation off the UI thread; SendCountStats
+                // returns false on a failed send instead of throwing.
                 await DataService.SendCountStats(uled.Login, false).ConfigureAwait(false);
             }
         }

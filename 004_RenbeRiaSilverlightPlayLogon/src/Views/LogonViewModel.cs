@@ -139,6 +139,7 @@ namespace RenbeRia.Silverlight.Play.Logon.Views
 				LoginStatusInfo = LoginResource.login_in_progress;
 				canLogin = false;
 				LoginCommand.RaiseCanExecuteChanged();
+				ShowBuyPackage.RaiseCanExecuteChanged();
 				ActivateSpecialCode.RaiseCanExecuteChanged();
 				_canExit = false;
 				Exit.RaiseCanExecuteChanged();
@@ -183,6 +184,7 @@ namespace RenbeRia.Silverlight.Play.Logon.Views
 			{
 				canLogin = true;
 				LoginCommand.RaiseCanExecuteChanged();
+				ShowBuyPackage.RaiseCanExecuteChanged();
 				ActivateSpecialCode.RaiseCanExecuteChanged();
 				_canExit = true;
 				Exit.RaiseCanExecuteChanged();

@@ -35,7 +35,7 @@ namespace RenbeRia.Silverlight.Play.Shell
                         // UnregDev runs off the UI thread so that the modal message box can block
                         // while it works. Its exceptions surface at the await and reach the catch
                         // below.
-                        var task = Task.Factory.StartNew(dataService.UnregDev);
+                        var task = Task.Factory.StartNew(dataService.UnregDev).Unwrap();
                         MessageBox.Show("Wylogowuje urządzenie...");
                         await task;
                         MessageBox.Show("Poprawnie wylogowano urządzenie przy odinstalowaniu aplikacji.");

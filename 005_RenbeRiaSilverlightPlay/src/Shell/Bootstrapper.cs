@@ -135,8 +135,8 @@ namespace RenbeRia.Silverlight.Play.Shell
         public void MainWindow_Closing(object sender, ClosingEventArgs e)
         {
             // Runs only for the out-of-browser window and only when the close can be cancelled.
-            // The close is never cancelled here, so the window closes while the unlock request is
-            // still in flight.
+            // The close is never cancelled here; a signed-in user's window waits two seconds so the
+            // unlock request can go out before it closes.
             if (Application.Current.IsRunningOutOfBrowser && e.IsCancelable)
             {
                 DataService dataService = ServiceLocator.Current.GetInstance<DataService>();
@@ -155,7 +155,7 @@ namespace RenbeRia.Silverlight.Play.Shell
                     catch (Exception)
                     { }
 
-                    TaskEx.Delay(2000);
+                    TaskEx.Delay(2000).Wait();
                 }
             }
         }
@@ -173,7 +173,7 @@ namespace RenbeRia.Silverlight.Play.Shell
                 {
                     try
                     {
-                        await Task.Factory.StartNew(async () => { return await dataService.UnlockStream().ConfigureAwait(false); }).ConfigureAwait(false);
+                        await Task.Factory.StartNew(async () => { return await dataService.UnlockStream().ConfigureAwait(false); }).Unwrap().ConfigureAwait(false);
                     }
                     catch (Exception)
                     { }

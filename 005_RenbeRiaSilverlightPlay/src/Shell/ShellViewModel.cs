@@ -30,14 +30,14 @@ namespace RenbeRia.Silverlight.Play.Shell {
         }
 
         /// <summary>
-        /// The idCategory argument is not used; the query always carries categoryId=1, giving a
-        /// relative URI such as ItemsInCategoryView?categoryId=1 for ContentRegion.
+        /// The query carries the given category, giving a relative URI such as
+        /// ItemsInCategoryView?categoryId=1 for ContentRegion.
         /// </summary>
         private void ShowItemsInCategory(string idCategory) {
             StringBuilder str = new StringBuilder();
             str.Append("ItemsInCategoryView");
             UriQuery query = new UriQuery();
-            query.Add("categoryId", "1");
+            query.Add("categoryId", idCategory);
             str.Append(query);
             this.regionManager.RequestNavigate("ContentRegion", new Uri(str.ToString(), UriKind.Relative));
         }

@@ -402,6 +402,9 @@ namespace RenbeRia.Silverlight.Play.TV.Views
 			get { return displayObject; }
 			set
 			{
+				// The object shown before is no longer listened to.
+				if (displayObject != null)
+					displayObject.PropertyChanged -= DisplayObjectPropertyChanged;
 				displayObject = value;
 				RaisePropertyChanged(() => DisplayObject);
 			}
@@ -424,8 +427,8 @@ namespace RenbeRia.Silverlight.Play.TV.Views
 		public void OnNavigatedTo(NavigationContext navigationContext)
 		{
 			FavRefresh();
-			// A handler is added on every navigation and never removed, so visiting the same
-			// object again adds further handlers.
+			// A handler is added on every navigation; setting DisplayObject removes it from the
+			// object shown before.
 			displayObject.PropertyChanged += DisplayObjectPropertyChanged;
 			InitEpg();
 			ShowEpg = false;

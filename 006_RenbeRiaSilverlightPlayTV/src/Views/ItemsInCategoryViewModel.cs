@@ -67,10 +67,12 @@ namespace RenbeRia.Silverlight.Play.TV.Views
         private void subscribeLoadNewData(bool isNewData)
         {
             // Clears the current list and filter first so the incoming batch does not mix with the
-            // old data.
+            // old data, and stops a load still streaming from an earlier notification.
+            if (newDataLoadSubscription != null)
+                newDataLoadSubscription.Dispose();
             prepareViewModelAndData();
             newDataLoadSubscription = DataService.GetDisplayObjectsForTypeObservable(ContentType.LIVE).ObserveOnDispatcher().Subscribe(initializeDisplayObjecy,
-                                                                                            ex => {}, 
+                                                                                            ex => { IsDataLoading = false; }, 
                                                                                             () =>
                                                                                                 {
                                                                                                     // Items arrive one by one into a temporary list and
@@ -79,6 +81,8 @@ namespace RenbeRia.Silverlight.Play.TV.Views
                                                                                                     Items.AddRange(itemsTmp.OrderBy(item => item.DisplayOrder));
                                                                                                     if (ItemsPaged != null)
                                                                                                         ItemsPaged.Refresh();
+                                                                                                    // The filter cleared for the load applies again.
+                                                                                                    FilterDataInCategory(new FilterData { Categories = scelectedCategoryInFilter ?? new List<Category>(), FilterCode = curentlyEnteredFilter });
                                                                                                     IsDataLoading = false;
                                                                                                 });
         }
@@ -145,6 +149,9 @@ namespace RenbeRia.Silverlight.Play.TV.Views
                 itemsPaged.Filter = null;
                 scelectedCategoryInFilter = null;
                 curentlyEnteredFilter = FilterNames.NONE_SELECTED;
+                // Hidden adult packages stay hidden without a filter too.
+                if (hideChannelsXXXFilterStatus.HasFlag(FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED))
+                    itemsPaged.Filter = item => !((DisplayObject)item).Pakiet.First().isXXX;
                 return;
             }
 
@@ -170,7 +177,7 @@ namespace RenbeRia.Silverlight.Play.TV.Views
                 // The hidden-package check looks at the item's first package only and needs at
                 // least one package on the item.
                 if (doSelected && hideChannelsXXXFilterStatus.HasFlag(FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED))
-                    doSelected = !dobj.Pakiet.First().IsExtra;
+                    doSelected = !dobj.Pakiet.First().isXXX;
 
                 if (doSelected && curentlyEnteredFilter.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED))
                     doSelected = DataService.IsAccessAllowed(dobj);

@@ -130,6 +130,9 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
             get { return displayObject; }
             set
             {
+                // The object shown before is no longer listened to.
+                if (displayObject != null)
+                    displayObject.PropertyChanged -= DisplayObjectPropertyChanged;
                 displayObject = value;
                 RaisePropertyChanged(() => DisplayObject);
             }
@@ -160,9 +163,8 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
         {
 
             // Order matters: the marker is set from the current IsFav before listening, so it is
-            // right even if IsFav never changes. Each navigation adds another handler, and the
-            // handler is never removed, so a repeated visit to the same object refreshes more than
-            // once.
+            // right even if IsFav never changes. Each navigation adds a handler; setting
+            // DisplayObject removes it from the object shown before.
             FavRefresh();
             DisplayObject.PropertyChanged+=DisplayObjectPropertyChanged;
         }

@@ -89,6 +89,8 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
         /// </summary>
         public void ActiveCategoriesInContentInit(IEnumerable<Category> obj)
         {          
+            // Kept for FilteredItemSelected, whichever way the categories came.
+            filteredCategories = obj;
             List<FilteredCategoriesObject> availableCategories = obj.Select(
                 cat => new FilteredCategoriesObject{CategoryId=cat.id.ToString(),Image=DataService.GetCategoryImagesToDisplayObject(new List<Category>(){cat}).FirstOrDefault(),
                 Name=cat.name

@@ -61,6 +61,9 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
         /// </summary>
         private void subscribeLoadNewData(bool isNewData)
         {
+            // A load still streaming from an earlier signal stops, so it adds nothing to this one.
+            if (newDataLoadSubscription != null)
+                newDataLoadSubscription.Dispose();
             prepareViewModelAndData();
 
             newDataLoadSubscription = DataService.GetDisplayObjectsForTypeObservable(ContentType.VOD)

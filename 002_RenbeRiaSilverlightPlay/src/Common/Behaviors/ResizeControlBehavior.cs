@@ -39,9 +39,9 @@ namespace RenbeRia.Silverlight.Play.Common.Behaviors
         {
             var fe = this.AssociatedObject;
 
-            // Only true acts: the current size is kept in Width/Height and the element is
-            // collapsed to 0 by 0; false changes nothing.
-            if (resize)
+            // Only true acts on an attached element: the current size is kept in Width/Height and
+            // the element is collapsed to 0 by 0; false, or no element, changes nothing.
+            if (resize && fe != null)
             {
                 this.Width = fe.Width;
                 this.Height = fe.Height;

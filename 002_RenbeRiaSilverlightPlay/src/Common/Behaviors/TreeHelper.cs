@@ -101,6 +101,11 @@ namespace RenbeRia.Silverlight.Play.Common.Behaviors
         public void Close()
         {
              this.popUp.IsOpen = false;
+             // A closed wrapper no longer follows its owner's size.
+             if (this.owner != null)
+             {
+                 this.owner.SizeChanged -= this.OwnerSizeChanged;
+             }
         }
 
         private void OwnerSizeChanged(object sender, SizeChangedEventArgs e)

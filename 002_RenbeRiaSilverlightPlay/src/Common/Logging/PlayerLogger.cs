@@ -81,8 +81,8 @@ namespace RenbeRia.Silverlight.Play.Common.Logging
             var fromDate = maxElement.MeasureDate - measureInterval;
 
             // Picks the last sample strictly older than the cutoff; when every sample lies inside
-            // the window this yields null.
-            var minElement = bytesDownloadedEntries.LastOrDefault(fitem => fitem.MeasureDate < fromDate);
+            // the window the oldest sample is taken.
+            var minElement = bytesDownloadedEntries.LastOrDefault(fitem => fitem.MeasureDate < fromDate) ?? bytesDownloadedEntries.First();
 
             // Bytes gained over the window, assuming the payload is a running total.
             return maxElement.BytesDownloaded - minElement.BytesDownloaded;

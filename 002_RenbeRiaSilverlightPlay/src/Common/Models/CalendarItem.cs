@@ -12,10 +12,10 @@ namespace RenbeRia.Silverlight.Play.Common.Models
 
         public string Id
         {
-            // The key is always built from channel and short start time, so a value assigned to Id
-            // is kept but never returned; two items on one channel at the same short time share a
-            // key.
-            get { return string.Format("{0}_{1}", ChannelId, StartTime.ToShortTimeString()); }
+            // The key is always built from channel and short start date and time, so a value
+            // assigned to Id is kept but never returned; two items on one channel at the same
+            // short time on one day share a key.
+            get { return string.Format("{0}_{1}_{2}", ChannelId, StartTime.ToShortDateString(), StartTime.ToShortTimeString()); }
             set { id = value; }
         }
         public DateTime StartTime { get; set; }

@@ -32,8 +32,7 @@ namespace RenbeRia.Silverlight.Play.Common.Recommended
             // timer retries until they arrive.
             RandomizeRecommended();
             SetRecommendedRandomTimer();
-            // Each Reinitialize event starts another two-second timer; timers already running are
-            // not stopped here.
+            // Each Reinitialize event stops the running timer and starts a two-second one.
             EventAggregator.GetEvent<Reinitialize>().Subscribe(restartTime, ThreadOption.UIThread);
         }
 
@@ -45,6 +44,8 @@ namespace RenbeRia.Silverlight.Play.Common.Recommended
         private void SetRecommendedRandomTimer()
         {
             // Polls every two seconds so the panel fills soon after the recommendations load.
+            if (recommendedTimer != null)
+                recommendedTimer.Stop();
             recommendedTimer = new DispatcherTimer();
             recommendedTimer.Interval = TimeSpan.FromSeconds(2);
             recommendedTimer.Tick += RecommendedTimerTick;

@@ -8,6 +8,7 @@ using System.Net.Http;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Reactive.Threading.Tasks;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media.Imaging;
@@ -863,8 +864,9 @@ namespace RenbeRia.Silverlight.Play.Common.Services
 
         private async Task InitializeObservableDisplayObjects()
         {
-            // Runs off the UI thread. The old subject is drained first so the per-type cache is
-            // cleared before GetDisplayObjectsForType rebuilds it.
+            // Runs on the UI thread, where the display objects' bitmaps, image downloads and timers
+            // belong and the cache is read. The old subject is drained first so the per-type cache
+            // is cleared before GetDisplayObjectsForType rebuilds it.
             await Task.Factory.StartNew(()=>
             {
                 cleanOldDisplayObject();
@@ -885,7 +887,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
                     AllDisplayObjectsObservable.OnNext(vodItem);
                 }
                 AllDisplayObjectsObservable.OnCompleted();
-            });
+            }, CancellationToken.None, TaskCreationOptions.None, TaskScheduler.FromCurrentSynchronizationContext());
         }
         private void cleanOldDisplayObject()
         {

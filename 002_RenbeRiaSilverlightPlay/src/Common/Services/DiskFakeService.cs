@@ -60,9 +60,11 @@ namespace RenbeRia.Silverlight.Play.Common.Services
                 if (File.Exists(fullpath))
                 {
                     //read file
-                    StreamReader sr = new StreamReader(fullpath);
-                    string f = await sr.ReadToEndAsync();
-                    result = f;
+                    using (StreamReader sr = new StreamReader(fullpath))
+                    {
+                        string f = await sr.ReadToEndAsync();
+                        result = f;
+                    }
                 }
 
             }

@@ -16,7 +16,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
         IMainNavigationItems navItemSrv;
 
         LoginResponseEx loginResponse;
-        Timer refreshSessionTimer;
+        List<Timer> refreshSessionTimers = new List<Timer>();
         SterlingService sterlingService;
         IEventAggregator _eventAggregator;
 
@@ -57,7 +57,15 @@ namespace RenbeRia.Silverlight.Play.Common.Services
                     this.codesInfo.Add(code);
                 }
 
-                await SetCustomDataForPackages(logondata.LoginResponse.loginhash, logondata.LoginResponse.AllStreamPackagesCodes);
+                // Runs on a pool thread with no caller, so a failed request for the licence data
+                // must end here instead of crashing the program.
+                try
+                {
+                    await SetCustomDataForPackages(logondata.LoginResponse.loginhash, logondata.LoginResponse.AllStreamPackagesCodes);
+                }
+                catch (Exception)
+                {
+                }
             }
         }
    
@@ -255,6 +263,8 @@ namespace RenbeRia.Silverlight.Play.Common.Services
             loginResponses.Clear();
             codesInfo.Clear();
             customerDataForPackage.Clear();
+            refreshSessionTimers.ForEach(timer => timer.Dispose());
+            refreshSessionTimers.Clear();
            
         }
 
@@ -319,7 +329,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
 
         public void startRefreshSession(string loginhash)
         {
-             refreshSessionTimer = new Timer((state) =>
+             refreshSessionTimers.Add(new Timer((state) =>
             {
                 var task = navItemSrv.ExtendSession(loginhash);
 
@@ -328,7 +338,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
                     err => { },
                     () => { }
                  );
-            }, null, TimeSpan.FromMinutes(5), TimeSpan.FromMinutes(10));
+            }, null, TimeSpan.FromMinutes(5), TimeSpan.FromMinutes(10)));
         }
 
 

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using RenbeRia.Silverlight.Play.Common.Models;
 using Newtonsoft.Json;
 using System.Net;
+using System.Globalization;
 
 namespace RenbeRia.Silverlight.Play.Common.Services
 {
@@ -16,6 +17,9 @@ namespace RenbeRia.Silverlight.Play.Common.Services
         private const string COUNT_STATS_URL = "http://stats.tvservice.example/run/CheckTVCode.php?code=$CODE";
 
         private const string API_VER = "v1";
+
+        // The guide's dates in the path: the same form on every system, free of path separators.
+        private const string DATE_FORMAT = "dd.MM.yyyy";
 
         private const string NXT_LOGIN_URL = "http://api.tvservice.example/v1/auth/login/login/$LOGIN/password/$PASS/equipmentID/$EQID/system/$SYSTEM";
         private const string NXT_GET_CHNLIST_URL = "http://api.tvservice.example/v1/epg/nxtgetchnlist/loginhash/$LOGIN_HASH";
@@ -98,7 +102,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
             url = url.Replace("$NETTYPE", data.networkType)
                     .Replace("$DATAIN", data.dataIn)
                     .Replace("$DATAOUT", data.dataOut)
-                    .Replace("$CONTENT_NAME", data.contentName)
+                    .Replace("$CONTENT_NAME", Uri.EscapeDataString(data.contentName))
                     .Replace("$TRANS_QUALITY", data.transmissionQuality)
                     .Replace("$BUFFERNING", data.bufferingNumber)
                     .Replace("$LAT", data.latitude)
@@ -125,8 +129,8 @@ namespace RenbeRia.Silverlight.Play.Common.Services
         public async Task<List<EpgData>> GetEpg(string loginHash)
         {
             DateTime time = DateTime.Now;
-            string httpRes = await GetContent(NXT_GET_EPG.Replace("$LOGIN_HASH", loginHash).Replace("$START_DATE", (time - TimeSpan.FromDays(1)).Date.ToShortDateString())
-                .Replace("$END_DATE", (time + TimeSpan.FromDays(1)).Date.ToShortDateString()));
+            string httpRes = await GetContent(NXT_GET_EPG.Replace("$LOGIN_HASH", loginHash).Replace("$START_DATE", (time - TimeSpan.FromDays(1)).Date.ToString(DATE_FORMAT, CultureInfo.InvariantCulture))
+                .Replace("$END_DATE", (time + TimeSpan.FromDays(1)).Date.ToString(DATE_FORMAT, CultureInfo.InvariantCulture)));
             EpgResponse res = JsonConvert.DeserializeObject<EpgResponse>(httpRes);
             return res.epgdata;
         }
@@ -143,8 +147,8 @@ namespace RenbeRia.Silverlight.Play.Common.Services
 
         public async Task<List<EpgData>> GetEpg(string loginHash, DateTime startTime, DateTime stopTime)
         {
-            string httpRes = await GetContent(NXT_GET_EPG.Replace("$LOGIN_HASH", loginHash).Replace("$START_DATE", startTime.Date.ToShortDateString())
-                .Replace("$END_DATE", stopTime.Date.ToShortDateString()));
+            string httpRes = await GetContent(NXT_GET_EPG.Replace("$LOGIN_HASH", loginHash).Replace("$START_DATE", startTime.Date.ToString(DATE_FORMAT, CultureInfo.InvariantCulture))
+                .Replace("$END_DATE", stopTime.Date.ToString(DATE_FORMAT, CultureInfo.InvariantCulture)));
             EpgResponse res = JsonConvert.DeserializeObject<EpgResponse>(httpRes);
             return res.epgdata;
         }
@@ -246,9 +250,11 @@ namespace RenbeRia.Silverlight.Play.Common.Services
         {
             string res = null;
             
-            HttpClient client = new HttpClient();
-            client.Timeout = TimeSpan.FromSeconds(25);
-            res = await client.GetStringAsync(url + "?ts=" + Guid.NewGuid());
+            using (HttpClient client = new HttpClient())
+            {
+                client.Timeout = TimeSpan.FromSeconds(25);
+                res = await client.GetStringAsync(url + "?ts=" + Guid.NewGuid());
+            }
 
             return res;
         }
@@ -257,16 +263,18 @@ namespace RenbeRia.Silverlight.Play.Common.Services
         {
             string res = null;
 
-            HttpClient client = new HttpClient();
-            client.Timeout = TimeSpan.FromSeconds(25);
-            res = await client.GetStringAsync(url);
+            using (HttpClient client = new HttpClient())
+            {
+                client.Timeout = TimeSpan.FromSeconds(25);
+                res = await client.GetStringAsync(url);
+            }
 
             return res;
         }
 
         public async Task<LoginResponse> LogInAndGetResponse(UserData ud, UserDataCst cst)
         {
-            string url = NXT_LOGIN_URL.Replace("$LOGIN", ud.Login).Replace("$PASS", ud.Password).Replace("$EQID", cst.EqId.ToString()).Replace("$SYSTEM", ud.System);
+            string url = NXT_LOGIN_URL.Replace("$LOGIN", Uri.EscapeDataString(ud.Login)).Replace("$PASS", Uri.EscapeDataString(ud.Password)).Replace("$EQID", cst.EqId.ToString()).Replace("$SYSTEM", ud.System);
             try
             {
                 string req = await GetContent(url);

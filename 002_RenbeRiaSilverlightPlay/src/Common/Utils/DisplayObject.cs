@@ -195,7 +195,7 @@ namespace RenbeRia.Silverlight.Play.Common.Utils
 
         public void SetDefautlImage(ContentType content)
         {
-            MainContenIconImage = Utils.GetDefaultImage();
+            MainContenIconImage = Utils.GetDefaultImageForContent(content);
         }
         /// <summary>
         /// Picks the EPG entry running now, publishes its title and progress, and resets both when

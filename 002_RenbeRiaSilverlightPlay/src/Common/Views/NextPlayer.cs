@@ -109,8 +109,8 @@ namespace RenbeRia.Silverlight.Play.Common.Views
                     }
                     catch (Exception) { return;}
                     // Re-reads the field after the await so a channel switch during the lookup
-                    // prevents blocking the new channel.
-                    if (forBlackout.Id.Equals(chid) && bl.IsBlackout())
+                    // prevents blocking the new channel, and no channel (null) blocks nothing.
+                    if (forBlackout != null && forBlackout.Id.Equals(chid) && bl.IsBlackout())
                     {
                         // Blocking and navigation touch UI state, so they run on the UI thread.
                         if (Deployment.Current.Dispatcher.CheckAccess())

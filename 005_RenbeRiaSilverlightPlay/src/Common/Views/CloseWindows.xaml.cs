@@ -50,8 +50,9 @@ namespace RenbeRia.Silverlight.Play.Common.Views {
                 }
                 catch (Exception) { }
             }
-            // The OK or Cancel result of the prompt is not read here.
-            System.Windows.MessageBox.Show("Chcesz zamknąć aplikację?", "Wyjście", MessageBoxButton.OKCancel);
+            // OK closes the application's window; Cancel leaves it open.
+            if (System.Windows.MessageBox.Show("Chcesz zamknąć aplikację?", "Wyjście", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
+                Application.Current.MainWindow.Close();
 
         }
     }

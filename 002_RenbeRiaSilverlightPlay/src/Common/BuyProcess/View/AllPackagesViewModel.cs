@@ -17,7 +17,7 @@ namespace RenbeRia.Silverlight.Play.Common.BuyProcess.View
     /// Lists the four subscription packages and opens the purchase page of the one picked;
     /// KeepAlive returning false lets the region drop this view when it is deactivated.
     /// </summary>
-    public class AllPackagesViewModel : CommonViewModel, INavigationAware
+    public class AllPackagesViewModel : CommonViewModel, INavigationAware, IRegionMemberLifetime
     {
 
         public AllPackagesViewModel(IRegionManager regionManager, DataService dataService, IEventAggregator eventAggregator,

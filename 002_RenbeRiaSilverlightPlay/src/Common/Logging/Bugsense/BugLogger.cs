@@ -29,6 +29,7 @@ namespace RenbeRia.Silverlight.Play.Common.Logging.Bugsense
                 httpRequestMessage.Headers.Add("X-BugSense-Api-Key", bugsenseKe);
                 var content = new StringContent(PrepareContent(exception, hash));
                 httpRequestMessage.Content = content;
+                var result = await httpClient.SendAsync(httpRequestMessage);
             }
             catch (Exception)
             {

@@ -104,10 +104,11 @@ namespace RenbeRia.Silverlight.Play.Common.TVChannels.View
                 });
             }
 
-            // An infinite width or height cannot be returned as a desired size, so the height
-            // falls back to the fixed timeline row plus icon row.
+            // An infinite width or height cannot be returned as a desired size, so the width falls
+            // back to the hour cells' own widths and the height to the fixed timeline row plus icon
+            // row.
             if (double.IsInfinity(availableSize.Width) || double.IsInfinity(availableSize.Height))
-                return new Size(availableSize.Width, calTimeLineElemHeight + calendarEventElementHeight);
+                return new Size(double.IsInfinity(availableSize.Width) ? timeElements.Sum(item => item.DesiredSize.Width) : availableSize.Width, calTimeLineElemHeight + calendarEventElementHeight);
             else
                 return availableSize;
         }

@@ -296,15 +296,15 @@ namespace Play.PagedScreens.ViewModel
         }
 
         /// <summary>
-        /// After each packet refreshes its own state, the details flag is updated only for the
-        /// package chosen on entry, not for SelectedPacket.
+        /// After each packet refreshes its own state, the details flag is updated for the selected
+        /// package.
         /// </summary>
         public void refreshPackageData()
         {
             foreach (PacketViewModel pModel in Packets)
             {
                 pModel.refreshState();
-                if(pModel.PackageCode == codeSelectedOnEntry ) { 
+                if(pModel == SelectedPacket ) { 
                     IsActiveOnDetails = pModel.IsPackageActive;
                 }
             }
@@ -344,7 +344,7 @@ namespace Play.PagedScreens.ViewModel
             packet.TitleBorder = SelectedBorder;
             VisualState = "DetailsVisualState";
             // The details panel mirrors the activity flag of the chosen package.
-            // refreshPackageData keeps it current for the package passed on entry.
+            // refreshPackageData keeps it current.
             this.IsActiveOnDetails = packet.IsPackageActive;
         }
 
@@ -379,8 +379,7 @@ namespace Play.PagedScreens.ViewModel
 
         public void OnNavigatedFrom(NavigationContext navigationContext)
         {
-            // Cleared so a later refreshPackageData does not update the details flag for a package
-            // chosen on a previous visit.
+            // Cleared when the screen is left; each visit sets it again on entry.
             codeSelectedOnEntry = PACKAGE_CATEGORY.NONE;
         }
 
@@ -393,11 +392,10 @@ namespace Play.PagedScreens.ViewModel
                 string SelectedCodeCode;
 
             SelectedCodeCode = navigationContext.Parameters["SelectedCode"];
-            // The code is resolved before loading so refreshPackageData can match it even while a
-            // fetch is still in flight.
+            // The code is resolved before loading; the preselection below matches it.
             codeSelectedOnEntry = Package.GetPackageIdentifier(SelectedCodeCode);
 
-            // Packages are fetched only on the first navigation. Later visits reuse the same view
+            // Packages are fetched until a list has been shown. Later visits reuse the same view
             // models, so their selection and colours persist unless they are reset below.
             if (packageList == null)
             {
@@ -406,12 +404,15 @@ namespace Play.PagedScreens.ViewModel
                     packageList = await dataService.GetPackageList();
 
 
-                    // The error page is requested but execution falls through. An empty list
-                    // reaches LoadData, whose First throws, so the catch below requests the error
-                    // page a second time. A null list gives the same outcome.
+                    // A null or empty list shows the error page once and is not kept, so the next
+                    // visit fetches again.
                     if (packageList == null ||
                         !packageList.Any())
+                    {
+                        packageList = null;
                         goToErrorPage(CommonResource.UNKNOWN_ERROR);
+                        return;
+                    }
 
 
                     LoadData(packageList);
@@ -420,6 +421,8 @@ namespace Play.PagedScreens.ViewModel
                 }
                 catch (Exception exception)
                 {
+                    // A list that could not be shown (e.g. a missing category) is not kept either.
+                    packageList = null;
                     goToErrorPage(CommonResource.UNKNOWN_ERROR);
                 }
             }
@@ -428,12 +431,12 @@ namespace Play.PagedScreens.ViewModel
             // title deselected.
             if (!string.IsNullOrEmpty(SelectedCodeCode))
             {
-                // A match goes through ExecuteSelectedCommand, which toggles. If that package is
-                // already selected from an earlier visit, it gets deselected here. VisualState is
-                // still forced to details afterwards, even when nothing matched.
+                // A match goes through ExecuteSelectedCommand, which toggles, so a package already
+                // selected from an earlier visit is left selected. VisualState is still forced to
+                // details afterwards, even when nothing matched.
                 foreach (PacketViewModel packetModel in Packets)
                 {
-                    if (packetModel.PackageCode == codeSelectedOnEntry)
+                    if (packetModel.PackageCode == codeSelectedOnEntry && packetModel != SelectedPacket)
                     {
                         ExecuteSelectedCommand(packetModel);
                     }
@@ -443,8 +446,10 @@ namespace Play.PagedScreens.ViewModel
             }
             else
             {
+                SelectedPacket = null;
                 foreach (PacketViewModel packetModel in Packets)
                 {
+                    packetModel.Selected = false;
                     packetModel.TitleBackround = DeselectedBackground;
                     packetModel.TitleBorder = DeselectedBorder;
                 }
