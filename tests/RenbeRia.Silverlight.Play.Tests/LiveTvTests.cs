@@ -312,6 +312,8 @@ namespace RenbeRia.Silverlight.Play.Tests
                 Assert.True(news > 0 && sport > news);
                 Assert.All(new[] { "Serwis informacyjny", "Pogoda", "Rozmowa dnia" }, title => Assert.Contains("TextBlock #ProgramTitle \"" + title + "\"", guide.Substring(news, sport - news)));
                 Assert.Contains("TextBlock #ProgramTitle \"Magazyn sportowy\"", guide.Substring(sport));
+                // Each of the guide's dates is one segment of the request's path.
+                Assert.Matches("/startDate/[^/]+/endDate/[^/?]+\\?", host.Server.Requests.Last(r => r.Contains("/nxtgetepgall/")));
                 Assert.Contains("TextBlock \"(1)\"", host.Screen.Substring(host.Screen.IndexOf("CalendarView #ReminderTimeLine")));
 
                 Restart(host);
