@@ -67,6 +67,14 @@ namespace RenbeRia.Silverlight.Play.Tests
 
                 host.Run("click TwojPakietBtn");
                 Assert.Contains("\"Kamera: Szczyt\"", host.Screen);
+
+                // Signed out, the bar starts again at all webcams and so does the list.
+                host.Run("click TwojPakietBtn");
+                host.Run("click MenuButton");
+                host.Run("click LogoutButton");
+                host.Run("click CamTab");
+                Assert.Contains("{states: AllSelected}", host.Screen);
+                Assert.Contains("\"Kamera: Szczyt\"", host.Screen);
             }
         }
 

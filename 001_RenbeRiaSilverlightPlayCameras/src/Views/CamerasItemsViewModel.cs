@@ -81,8 +81,6 @@ namespace RenbeRia.Silverlight.Play.Cameras.Views{
                     if (ItemsPaged != null) {
                         ItemsPaged.Refresh();
                     }
-                    // The filter cleared for the load applies again.
-                    FilterDataInCategory(new FilterData() { Categories = scelectedCategoryInFilter ?? new List<Category>(), FilterCode = curentlyEnteredFilter });
                     IsDataLoading = false;
                 });
         }
@@ -92,7 +90,7 @@ namespace RenbeRia.Silverlight.Play.Cameras.Views{
             itemsTmp = new List<DisplayObject>();
             Items.Clear();
             // The filter is cleared before reloading, but the stored category and filter code are
-            // kept and applied again once the load completes.
+            // kept.
             itemsPaged.Filter = null;
         }
 
