@@ -36,8 +36,8 @@ namespace RenbeRia.Silverlight.Play.Cameras.Controller
                     // The view is a container-controlled singleton, so this is the same instance
                     // that navigation shows; the display object must be set before navigating so
                     // that OnNavigatedTo sees it.
-                    CAMDetailsItemsView CurIt = (CAMDetailsItemsView)Container.Resolve<object>("CAMDetailsItemsView");
-                    CurIt.ViewModel.DisplayObject = currentItem;
+                    CAMDetailsItemsView detailsView = (CAMDetailsItemsView)Container.Resolve<object>("CAMDetailsItemsView");
+                    detailsView.ViewModel.DisplayObject = currentItem;
                     RegionManager.RequestNavigate("DescriptionRegion", "CAMDetailsItemsView");
                     break;
             }

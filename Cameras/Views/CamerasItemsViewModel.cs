@@ -73,7 +73,7 @@ namespace RenbeRia.Silverlight.Play.Cameras.Views{
             newDataLoadSubscription = DataService.GetDisplayObjectsForTypeObservable(ContentType.CAM)
                 .ObserveOnDispatcher()
                 .Subscribe(dispObject => {
-                    initializeDisplayObjecy(dispObject);
+                    initializeDisplayObject(dispObject);
                 }, (ex) => { IsDataLoading = false; }, () => {
                     // Items arrive unsorted into a buffer and are added once, in DisplayOrder,
                     // only when the stream completes.
@@ -94,12 +94,12 @@ namespace RenbeRia.Silverlight.Play.Cameras.Views{
             itemsPaged.Filter = null;
         }
 
-        private void initializeDisplayObjecy(DisplayObject dispObject) {
+        private void initializeDisplayObject(DisplayObject dispObject) {
             itemsTmp.Add(dispObject);
         }
 
-        private List<Category> scelectedCategoryInFilter;
-        private FilterNames curentlyEnteredFilter;
+        private List<Category> selectedCategoryInFilter;
+        private FilterNames currentlyEnteredFilter;
         public ICommand PlayItemCommand { get { return playCommand; } }
 
         public void FilterDataInCategory(FilterData obj){
@@ -107,12 +107,12 @@ namespace RenbeRia.Silverlight.Play.Cameras.Views{
             // reset instead of filtering.
             if (!obj.Categories.Any() && obj.FilterCode.Equals(FilterNames.NONE_SELECTED)) {
                 itemsPaged.Filter = null;
-                scelectedCategoryInFilter = null;
-                curentlyEnteredFilter = FilterNames.NONE_SELECTED;
+                selectedCategoryInFilter = null;
+                currentlyEnteredFilter = FilterNames.NONE_SELECTED;
                 return;
             }
-            scelectedCategoryInFilter = obj.Categories;
-            curentlyEnteredFilter = obj.FilterCode;
+            selectedCategoryInFilter = obj.Categories;
+            currentlyEnteredFilter = obj.FilterCode;
             if (itemsPaged != null && itemsPaged.CanFilter) {
                 // Setting null first forces the view to re-evaluate even when the same predicate
                 // is assigned again.
@@ -128,23 +128,23 @@ namespace RenbeRia.Silverlight.Play.Cameras.Views{
         private bool FilterData(object obj) {
             var itemToCheck = obj as DisplayObject;
 
-            if (scelectedCategoryInFilter.Any())
-                return itemToCheck.Categories.Contains(scelectedCategoryInFilter.First())
-                    && (curentlyEnteredFilter.HasFlag(FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED) ? !itemToCheck.Pakiet.First().IsExtra : true)
-                    && (curentlyEnteredFilter.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED) ? DataService.IsAccessAllowed(itemToCheck) : true);
+            if (selectedCategoryInFilter.Any())
+                return itemToCheck.Categories.Contains(selectedCategoryInFilter.First())
+                    && (currentlyEnteredFilter.HasFlag(FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED) ? !itemToCheck.Pakiet.First().IsExtra : true)
+                    && (currentlyEnteredFilter.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED) ? DataService.IsAccessAllowed(itemToCheck) : true);
             
             // Without a category, items show only when the WSZYSTKO_ENABLED flag is set, then the
             // same two checks apply; otherwise nothing passes.
-            if (curentlyEnteredFilter.HasFlag(FilterNames.WSZYSTKO_ENABLED)) {
-                bool tmpExtra = true;
-                if (curentlyEnteredFilter.HasFlag(FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED)) {
-                    tmpExtra = !itemToCheck.Pakiet.First().IsExtra;
+            if (currentlyEnteredFilter.HasFlag(FilterNames.WSZYSTKO_ENABLED)) {
+                bool filterResult = true;
+                if (currentlyEnteredFilter.HasFlag(FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED)) {
+                    filterResult = !itemToCheck.Pakiet.First().IsExtra;
                 }
-                if (tmpExtra)
-                    if (curentlyEnteredFilter.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED)) {
-                        tmpExtra = DataService.IsAccessAllowed(itemToCheck);
+                if (filterResult)
+                    if (currentlyEnteredFilter.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED)) {
+                        filterResult = DataService.IsAccessAllowed(itemToCheck);
                     }
-                return tmpExtra;
+                return filterResult;
             }
             return false;
         }
@@ -166,7 +166,7 @@ namespace RenbeRia.Silverlight.Play.Cameras.Views{
         /// VisualStates.CurrentState, which moves the view to the named state.
         /// </summary>
         public string VisualState {
-            get { return isDataLoading ? "DataLoadedingState" : "DataLoadedState"; }
+            get { return isDataLoading ? "DataLoadingState" : "DataLoadedState"; }
         }
 
         public ICommand GoToDetails { get; set; }

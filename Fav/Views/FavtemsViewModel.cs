@@ -94,7 +94,7 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
                     .Subscribe(
                                 dispObject =>
                                 {
-                                    initializeDisplayObjecy(dispObject);
+                                    initializeDisplayObject(dispObject);
                                 },
                                 ex =>
                                 {
@@ -132,7 +132,7 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
             itemsPaged.Filter = null;
         }
 
-        private void initializeDisplayObjecy(DisplayObject dispObject)
+        private void initializeDisplayObject(DisplayObject dispObject)
         {
             itemsTmp.Add(GetFavDisplayObject(dispObject));
         }

@@ -71,7 +71,7 @@ namespace RenbeRia.Silverlight.Play.TV.Views
 			FavItems.Clear();
 		}
 
-		private void initializeDisplayObjecy(DisplayObject dispObject)
+		private void initializeDisplayObject(DisplayObject dispObject)
 		{
 			itemsTmp.Add(dispObject);
 		}

@@ -40,8 +40,8 @@ namespace RenbeRia.Silverlight.Play.TV.Views
 
         private DispatcherTimer reminderTimer;
         private List<DisplayObject> itemsTmp;
-        private List<Category> scelectedCategoryInFilter;
-        private FilterNames curentlyEnteredFilter;
+        private List<Category> selectedCategoryInFilter;
+        private FilterNames currentlyEnteredFilter;
         private IRegionNavigationService navService;
 
         public ItemsInCategoryViewModel(IRegionManager regionManager, DataService dataService, IEventAggregator eventAggregator, ILoginService loginService)
@@ -71,7 +71,7 @@ namespace RenbeRia.Silverlight.Play.TV.Views
             if (newDataLoadSubscription != null)
                 newDataLoadSubscription.Dispose();
             prepareViewModelAndData();
-            newDataLoadSubscription = DataService.GetDisplayObjectsForTypeObservable(ContentType.LIVE).ObserveOnDispatcher().Subscribe(initializeDisplayObjecy,
+            newDataLoadSubscription = DataService.GetDisplayObjectsForTypeObservable(ContentType.LIVE).ObserveOnDispatcher().Subscribe(initializeDisplayObject,
                                                                                             ex => { IsDataLoading = false; }, 
                                                                                             () =>
                                                                                                 {
@@ -82,7 +82,7 @@ namespace RenbeRia.Silverlight.Play.TV.Views
                                                                                                     if (ItemsPaged != null)
                                                                                                         ItemsPaged.Refresh();
                                                                                                     // The filter cleared for the load applies again.
-                                                                                                    FilterDataInCategory(new FilterData { Categories = scelectedCategoryInFilter ?? new List<Category>(), FilterCode = curentlyEnteredFilter });
+                                                                                                    FilterDataInCategory(new FilterData { Categories = selectedCategoryInFilter ?? new List<Category>(), FilterCode = currentlyEnteredFilter });
                                                                                                     IsDataLoading = false;
                                                                                                 });
         }
@@ -96,7 +96,7 @@ namespace RenbeRia.Silverlight.Play.TV.Views
             itemsPaged.Filter = null;
         }
 
-        private void initializeDisplayObjecy(DisplayObject dispObject)
+        private void initializeDisplayObject(DisplayObject dispObject)
         {
             itemsTmp.Add(dispObject);
         }
@@ -147,16 +147,16 @@ namespace RenbeRia.Silverlight.Play.TV.Views
             if (obj.Categories.Any() == false && obj.FilterCode.Equals(FilterNames.NONE_SELECTED))
             {
                 itemsPaged.Filter = null;
-                scelectedCategoryInFilter = null;
-                curentlyEnteredFilter = FilterNames.NONE_SELECTED;
+                selectedCategoryInFilter = null;
+                currentlyEnteredFilter = FilterNames.NONE_SELECTED;
                 // Hidden adult packages stay hidden without a filter too.
                 if (hideChannelsXXXFilterStatus.HasFlag(FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED))
                     itemsPaged.Filter = item => !((DisplayObject)item).Pakiet.First().isXXX;
                 return;
             }
 
-            scelectedCategoryInFilter = obj.Categories;
-            curentlyEnteredFilter = obj.FilterCode;
+            selectedCategoryInFilter = obj.Categories;
+            currentlyEnteredFilter = obj.FilterCode;
             if (itemsPaged != null && itemsPaged.CanFilter)
             {
                 // Resetting to null before assigning forces the view to re-evaluate even when the
@@ -171,15 +171,15 @@ namespace RenbeRia.Silverlight.Play.TV.Views
             var dobj = obj as DisplayObject;
 
             // With categories selected, only the first one is matched.
-            if (scelectedCategoryInFilter.Any() == true)
+            if (selectedCategoryInFilter.Any() == true)
             {
-                var doSelected = dobj.Categories.Contains(scelectedCategoryInFilter.First());
+                var doSelected = dobj.Categories.Contains(selectedCategoryInFilter.First());
                 // The hidden-package check looks at the item's first package only and needs at
                 // least one package on the item.
                 if (doSelected && hideChannelsXXXFilterStatus.HasFlag(FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED))
                     doSelected = !dobj.Pakiet.First().isXXX;
 
-                if (doSelected && curentlyEnteredFilter.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED))
+                if (doSelected && currentlyEnteredFilter.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED))
                     doSelected = DataService.IsAccessAllowed(dobj);
 
                 return doSelected;
@@ -187,7 +187,7 @@ namespace RenbeRia.Silverlight.Play.TV.Views
 
             // Without a category, items pass only when the WSZYSTKO_ENABLED flag is set; otherwise
             // every item is rejected.
-            if (curentlyEnteredFilter.HasFlag(FilterNames.WSZYSTKO_ENABLED))
+            if (currentlyEnteredFilter.HasFlag(FilterNames.WSZYSTKO_ENABLED))
             {
                 bool doSelected = true;
                 if(hideChannelsXXXFilterStatus.HasFlag(FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED))
@@ -196,7 +196,7 @@ namespace RenbeRia.Silverlight.Play.TV.Views
                 if (doSelected == false)
                     return false;
 
-                if (curentlyEnteredFilter.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED))
+                if (currentlyEnteredFilter.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED))
                     doSelected = DataService.IsAccessAllowed(dobj);
 
                 return doSelected;
@@ -268,7 +268,7 @@ namespace RenbeRia.Silverlight.Play.TV.Views
             setHideXXXFilter(state);
             // Re-applies the current filter so the package change takes effect at once; a null
             // selection becomes an empty list.
-            FilterDataInCategory(new FilterData { Categories = scelectedCategoryInFilter ?? new List<Category>(), FilterCode = curentlyEnteredFilter });
+            FilterDataInCategory(new FilterData { Categories = selectedCategoryInFilter ?? new List<Category>(), FilterCode = currentlyEnteredFilter });
         }
 
         private void setHideXXXFilter(bool state)
@@ -323,7 +323,7 @@ namespace RenbeRia.Silverlight.Play.TV.Views
         /// </summary>
         public string VisualState
         {
-            get { return isDataLoading ? "DataLoadedingState" : "DataLoadedState"; }
+            get { return isDataLoading ? "DataLoadingState" : "DataLoadedState"; }
         }
     }
 }

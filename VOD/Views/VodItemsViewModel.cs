@@ -34,8 +34,8 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
         private List<DisplayObject> itemsTmp;
         private readonly DelegateCommand<string> playCommand;
 
-        private List<Category> scelectedCategoryInFilter;
-        private FilterNames curentlyEnteredFilter;
+        private List<Category> selectedCategoryInFilter;
+        private FilterNames currentlyEnteredFilter;
         #endregion
 
         #region Constructors
@@ -68,7 +68,7 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
 
             newDataLoadSubscription = DataService.GetDisplayObjectsForTypeObservable(ContentType.VOD)
                                                         .ObserveOnDispatcher()
-                                                        .Subscribe(initializeDisplayObjecy, ex => { }, () =>
+                                                        .Subscribe(initializeDisplayObject, ex => { }, () =>
                                                          {
                                                              Items.AddRange(itemsTmp.OrderBy(item => item.DisplayOrder));
                                                              if (ItemsPaged != null)
@@ -88,7 +88,7 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
             itemsPaged.Filter = null;
         }
 
-        private void initializeDisplayObjecy(DisplayObject dispObject)
+        private void initializeDisplayObject(DisplayObject dispObject)
         {
             itemsTmp.Add(dispObject);
         }
@@ -149,14 +149,14 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
             if (!obj.Categories.Any() && obj.FilterCode.Equals(FilterNames.NONE_SELECTED))
             {
                 itemsPaged.Filter = null;
-                scelectedCategoryInFilter = null;
-                curentlyEnteredFilter = FilterNames.NONE_SELECTED;
+                selectedCategoryInFilter = null;
+                currentlyEnteredFilter = FilterNames.NONE_SELECTED;
                 return;
 
             }
 
-            scelectedCategoryInFilter = obj.Categories;
-            curentlyEnteredFilter = obj.FilterCode;
+            selectedCategoryInFilter = obj.Categories;
+            currentlyEnteredFilter = obj.FilterCode;
             if (itemsPaged != null)
             {
                 if (itemsPaged.CanFilter)
@@ -179,29 +179,29 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
         private bool FilterData(object obj)
         {
             var dispObj = obj as DisplayObject;
-            if (scelectedCategoryInFilter.Any())
+            if (selectedCategoryInFilter.Any())
             {
-                var catContains = dispObj.Categories.Contains(scelectedCategoryInFilter.First());
+                var catContains = dispObj.Categories.Contains(selectedCategoryInFilter.First());
                 bool filterResult = catContains;
 
 
-                if (filterResult && curentlyEnteredFilter.HasFlag(FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED))
+                if (filterResult && currentlyEnteredFilter.HasFlag(FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED))
                     filterResult = !dispObj.Pakiet.First().IsExtra;
-                if (filterResult && curentlyEnteredFilter.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED))
+                if (filterResult && currentlyEnteredFilter.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED))
                     filterResult = DataService.IsAccessAllowed(dispObj);
 
                 return filterResult;
             }
 
-            if (curentlyEnteredFilter.HasFlag(FilterNames.WSZYSTKO_ENABLED))
+            if (currentlyEnteredFilter.HasFlag(FilterNames.WSZYSTKO_ENABLED))
             {
                 var isExtra = true;
-                if (curentlyEnteredFilter.HasFlag(FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED))
+                if (currentlyEnteredFilter.HasFlag(FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED))
                     isExtra = !dispObj.Pakiet.First().IsExtra;
 
                 if (isExtra)
                 {
-                    if (curentlyEnteredFilter.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED))
+                    if (currentlyEnteredFilter.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED))
                     {
                         var islsatnei = DataService.IsAccessAllowed(dispObj);
                        
