@@ -21,15 +21,15 @@ namespace RenbeRia.Silverlight.Play.Fav
     {
         DisplayObject _displayObject;
         /// <summary>
-        /// Names must match the property names raised by DisplayObject exactly, misspellings
-        /// included; a renamed property stops updating the view silently.
+        /// Names must match the property names raised by DisplayObject exactly; a renamed
+        /// property stops updating the view silently.
         /// </summary>
         List<string> allowedProperties = new List<string>() {
             "SymbolImage",
             "Title",
             "Id",
-            "MainContenIconImage",
-            "IsDownoladingMainContenIconImage",
+            "MainContentIconImage",
+            "IsDownloadingMainContentIconImage",
             "CategoriesImages",
             "ObjectIsInPackagesImage"
         };
@@ -72,16 +72,16 @@ namespace RenbeRia.Silverlight.Play.Fav
                 return DisplayObject.Title;
             }
         }
-        public WriteableBitmap MainContenIconImage
+        public WriteableBitmap MainContentIconImage
         {
             get
             {
-                return DisplayObject.MainContenIconImage;
+                return DisplayObject.MainContentIconImage;
             }
         }
-        public bool IsDownoladingMainContenIconImage
+        public bool IsDownloadingMainContentIconImage
         {
-            get { return DisplayObject.IsDownoladingMainContenIconImage; }
+            get { return DisplayObject.IsDownloadingMainContentIconImage; }
         }
         public ObservableCollection<WriteableBitmap> CategoriesImages
         {

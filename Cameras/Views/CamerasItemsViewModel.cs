@@ -151,7 +151,7 @@ namespace RenbeRia.Silverlight.Play.Cameras.Views{
         private void goToDetails(DisplayObject dObject) {
             var detailsItem = new SelectedDetailsItems() {
                 ActiveDisplayObject = dObject,
-                FilteredDisplayObjet = itemsPaged
+                FilteredDisplayObjects = itemsPaged
             };
             EventAggregator.GetEvent<GoToDetailsEvent>().Publish(detailsItem);
         }

@@ -11,11 +11,11 @@ namespace RenbeRia.Silverlight.Play.Common.Controls
     /// Disabled otherwise.
     /// </summary>
     [TemplateVisualState(Name = EnabledStateName, GroupName = "CommonStates")]
-    [TemplateVisualState(Name = DisabldStateName, GroupName = "CommonStates")]
+    [TemplateVisualState(Name = DisabledStateName, GroupName = "CommonStates")]
     public class BannerMenuItem : ContentControl
     {
         private const String EnabledStateName = "Enabled";
-        private const String DisabldStateName = "Disabled";
+        private const String DisabledStateName = "Disabled";
 
         public static readonly DependencyProperty ViewTypeProperty = DependencyProperty.Register("ViewType",
    typeof(ViewTypeObject), typeof(BannerMenuItem), new PropertyMetadata(null));
@@ -44,7 +44,7 @@ namespace RenbeRia.Silverlight.Play.Common.Controls
             if (newViewType.ViewType == bannerMenuItem.ViewType.ViewType)
                 VisualStateManager.GoToState(bannerMenuItem, EnabledStateName, true);
             else
-                VisualStateManager.GoToState(bannerMenuItem, DisabldStateName, true);
+                VisualStateManager.GoToState(bannerMenuItem, DisabledStateName, true);
         }
 
         public ViewTypeObject ViewType

@@ -19,6 +19,6 @@ namespace RenbeRia.Silverlight.Play.Common.Events
     {
         public DisplayObject ActiveDisplayObject { get; set; }
 
-        public IEnumerable FilteredDisplayObjet { get; set; }
+        public IEnumerable FilteredDisplayObjects { get; set; }
     }
 }

@@ -11,12 +11,12 @@ namespace RenbeRia.Silverlight.Play.Common.MenuBar {
             // The view model is resolved from the service locator, not passed in.
             this.DataContext = ServiceLocator.Current.GetInstance<MenuViewModel>();
             // Leaving the menu with the pointer asks listeners to close it.
-            this.MouseLeave += MenuView_LostFocus;
+            this.MouseLeave += MenuView_MouseLeave;
         }
 
-        void MenuView_LostFocus(object sender, RoutedEventArgs e)
+        void MenuView_MouseLeave(object sender, RoutedEventArgs e)
         {
-            ViewModel.fireCloseMenulisteners();
+            ViewModel.fireCloseMenuListeners();
         }
 
         /// <summary>

@@ -23,7 +23,7 @@ namespace RenbeRia.Silverlight.Play.Common.MenuBar
         /// Raises CloseMenu with null sender and args; with no subscriber the event is null and
         /// this call throws.
         /// </summary>
-        public void fireCloseMenulisteners()
+        public void fireCloseMenuListeners()
         {
             CloseMenu(null, null);
         }
@@ -34,7 +34,7 @@ namespace RenbeRia.Silverlight.Play.Common.MenuBar
 
             LoginAndLogoutCommand = new DelegateCommand(LoginAndLogout);
             ShowPackages = new DelegateCommand(showPackages);
-            SHowRegulamin = new DelegateCommand(sHowRegulamin);
+            ShowRegulamin = new DelegateCommand(showRegulamin);
             ShowAboutCommand = new DelegateCommand(ShowAbout);
             AddCodeCommand = new DelegateCommand(AddCode);
             // Starts with the menu hidden by publishing false on ShowMenu.
@@ -49,7 +49,7 @@ namespace RenbeRia.Silverlight.Play.Common.MenuBar
 
         public void AddCode()
         {
-            fireCloseMenulisteners();
+            fireCloseMenuListeners();
             RegionManager.RequestNavigate("SecondaryRegion", "LogonView");
         }
 
@@ -57,7 +57,7 @@ namespace RenbeRia.Silverlight.Play.Common.MenuBar
 
         public void ShowAbout()
         {
-            fireCloseMenulisteners();
+            fireCloseMenuListeners();
             RegionManager.RequestNavigate("SecondaryRegion", "About2View");
         }
 
@@ -71,13 +71,13 @@ namespace RenbeRia.Silverlight.Play.Common.MenuBar
         /// </summary>
         private async void LoginAndLogout()
         {
-            fireCloseMenulisteners();
+            fireCloseMenuListeners();
             // Logout runs only when a user is signed in; the menu is asked to close before and
             // after the await so it is shut whatever happened meanwhile.
             if (IsLogged) {
-                fireCloseMenulisteners();
+                fireCloseMenuListeners();
                 await LoginService.Logout();
-                fireCloseMenulisteners();
+                fireCloseMenuListeners();
             }
             // After the branch, the main content always switches to the live view and the content
             // region to SGView.
@@ -90,11 +90,11 @@ namespace RenbeRia.Silverlight.Play.Common.MenuBar
         }
         
 
-        public DelegateCommand SHowRegulamin { get; set; }
+        public DelegateCommand ShowRegulamin { get; set; }
         
-        public void sHowRegulamin()
+        public void showRegulamin()
         {
-            fireCloseMenulisteners();
+            fireCloseMenuListeners();
             EventAggregator.GetEvent<ShowRegulaminEvent>().Publish(null);
         }
         
@@ -102,7 +102,7 @@ namespace RenbeRia.Silverlight.Play.Common.MenuBar
 
         private void showPackages()
         {
-            fireCloseMenulisteners();
+            fireCloseMenuListeners();
             RegionManager.RequestNavigate("SecondaryRegion", "AllPackages");
         }
 

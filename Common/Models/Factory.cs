@@ -40,7 +40,7 @@ namespace RenbeRia.Silverlight.Play.Common.Models
         /// <summary>
         /// Ignores its input and always returns true.
         /// </summary>
-        private static bool ConvertRecommnededIdToBool(string content)
+        private static bool ConvertRecommendedIdToBool(string content)
         {
             return true;
         }

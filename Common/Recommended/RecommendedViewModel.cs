@@ -33,10 +33,10 @@ namespace RenbeRia.Silverlight.Play.Common.Recommended
             RandomizeRecommended();
             SetRecommendedRandomTimer();
             // Each Reinitialize event stops the running timer and starts a two-second one.
-            EventAggregator.GetEvent<Reinitialize>().Subscribe(restartTime, ThreadOption.UIThread);
+            EventAggregator.GetEvent<Reinitialize>().Subscribe(restartTimer, ThreadOption.UIThread);
         }
 
-        public void restartTime(bool obj)
+        public void restartTimer(bool obj)
         {
             SetRecommendedRandomTimer();
         }
@@ -84,13 +84,13 @@ namespace RenbeRia.Silverlight.Play.Common.Recommended
             for (int i = 0; i < Math.Min(3, count); i++)
             {
                 var index = random.Next(0, count);
-                var dObect = DataService.Recommended[index];
+                var dObject = DataService.Recommended[index];
                 // Redraws until an unused item comes up, so the picks are distinct; this ends
                 // because no more than count items are requested.
-                while(randomized.Contains(dObect))
+                while(randomized.Contains(dObject))
                 {
                     index = random.Next(0, count);
-                    dObect = DataService.Recommended[index];
+                    dObject = DataService.Recommended[index];
                 }
 
                 randomized.Add(DataService.Recommended[index]);
@@ -119,8 +119,8 @@ namespace RenbeRia.Silverlight.Play.Common.Recommended
         {
             // The details view receives a filtered list holding only the chosen item, which is
             // also its active item.
-            SelectedDetailsItems some = new SelectedDetailsItems() { ActiveDisplayObject = dObject, FilteredDisplayObjet = new[] { dObject }.ToList() };
-            EventAggregator.GetEvent<GoToDetailsEvent>().Publish(some);
+            SelectedDetailsItems detailsItem = new SelectedDetailsItems() { ActiveDisplayObject = dObject, FilteredDisplayObjects = new[] { dObject }.ToList() };
+            EventAggregator.GetEvent<GoToDetailsEvent>().Publish(detailsItem);
         }
     }
 }

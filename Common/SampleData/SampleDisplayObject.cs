@@ -30,9 +30,9 @@ namespace RenbeRia.Silverlight.Play.Common.SampleData
 
         public string ActualTitle { get; set; }         
 
-        public WriteableBitmap MainContenIconImage { get; set; }
+        public WriteableBitmap MainContentIconImage { get; set; }
         
-        public string SymbolContenIconImageUrl { get; set; }
+        public string SymbolContentIconImageUrl { get; set; }
 
         private ObservableCollection<string> categoriesImages = new ObservableCollection<string>();     
 
@@ -49,7 +49,7 @@ namespace RenbeRia.Silverlight.Play.Common.SampleData
             }
         }        
 
-        public bool IsDownoladingMainContenIconImage { get; set; }
+        public bool IsDownloadingMainContentIconImage { get; set; }
     }
 
     public class SampleDisplayObjectCollection : List<SampleDisplayObject>
@@ -75,36 +75,36 @@ namespace RenbeRia.Silverlight.Play.Common.SampleData
                     // construction throws in GetWriteableImage.
                     ActualTitle = "4fun", 
                     Title = "4fun", 
-                    SymbolContenIconImageUrl = "/SampleData/icontv-4funtv.png",
-                    MainContenIconImage = SampleDisplayObject.GetWriteableImage("/SampleData/4fun_stream-grab.jpg"), 
+                    SymbolContentIconImageUrl = "/SampleData/icontv-4funtv.png",
+                    MainContentIconImage = SampleDisplayObject.GetWriteableImage("/SampleData/4fun_stream-grab.jpg"), 
                     CategoriesImages = new ObservableCollection<string> { 
                         "/SampleData/kat-live-hd-on-40x40.png", 
                         "/SampleData/kat-vod-filmy-akcji-on-40x40.png",
                     }, 
-                    IsDownoladingMainContenIconImage = true 
+                    IsDownloadingMainContentIconImage = true 
                 },
                 new SampleDisplayObject { 
                     ActualTitle = "Detaktyw Konopka", 
                     Title = "FILMBOX Extra", 
-                    SymbolContenIconImageUrl = "/SampleData/icontv-filmbox-extra.png",
-                    MainContenIconImage = SampleDisplayObject.GetWriteableImage("/SampleData/filmboxextra_stream-grab.jpg"), 
+                    SymbolContentIconImageUrl = "/SampleData/icontv-filmbox-extra.png",
+                    MainContentIconImage = SampleDisplayObject.GetWriteableImage("/SampleData/filmboxextra_stream-grab.jpg"), 
                     CategoriesImages = new ObservableCollection<string> { 
                         "/SampleData/kat-live-hd-on-40x40.png", 
                         "/SampleData/kat-vod-najpopularniejsze-on-40x40.png", 
                     }, 
-                    IsDownoladingMainContenIconImage = false 
+                    IsDownloadingMainContentIconImage = false 
                 },
                 new SampleDisplayObject { 
                     ActualTitle = "Wyścigi konne na jarmarku w Pycku", 
                     Title = "ATM Rozrywka", 
-                    SymbolContenIconImageUrl = "/SampleData/icontv-atm-rozrywka.png",
-                    MainContenIconImage = SampleDisplayObject.GetWriteableImage("/SampleData/atmrozrywka_stream-grab.jpg"), 
+                    SymbolContentIconImageUrl = "/SampleData/icontv-atm-rozrywka.png",
+                    MainContentIconImage = SampleDisplayObject.GetWriteableImage("/SampleData/atmrozrywka_stream-grab.jpg"), 
                     CategoriesImages = new ObservableCollection<string> {  
                         "/SampleData/kat-live-hd-on-40x40.png", 
                         "/SampleData/kat-vod-najpopularniejsze-on-40x40.png", 
                         "/SampleData/kat-vod-filmy-akcji-on-40x40.png"
                     }, 
-                    IsDownoladingMainContenIconImage = true 
+                    IsDownloadingMainContentIconImage = true 
                 }
             };
             this._collection = _collection;

@@ -66,8 +66,8 @@ namespace RenbeRia.Silverlight.Play.Common.SearchBar
 
             IList<DisplayObject> liveObjs = DataService.GetDisplayObjectsForType(ContentType.LIVE);
 
-            FilterNames z = ShowXXXMapper.setHideXXXFilter(DataService.GetHideSpecialChannel());
-            switch (z)
+            FilterNames filterType = ShowXXXMapper.setHideXXXFilter(DataService.GetHideSpecialChannel());
+            switch (filterType)
             {
                 case FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED:
                     // Only the first package's flag decides hiding, and First() throws if a live
@@ -93,7 +93,7 @@ namespace RenbeRia.Silverlight.Play.Common.SearchBar
             SelectedDetailsItems detailsItem = new SelectedDetailsItems
             {
                 ActiveDisplayObject = displayObj,
-                FilteredDisplayObjet = new List<DisplayObject> { displayObj }
+                FilteredDisplayObjects = new List<DisplayObject> { displayObj }
             };
 
             EventAggregator.GetEvent<GoToDetailsEvent>().Publish( detailsItem );

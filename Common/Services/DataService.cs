@@ -72,11 +72,11 @@ namespace RenbeRia.Silverlight.Play.Common.Services
        
         /// <summary>
         /// Being async void, the publisher does not wait for the reload. An exception rethrown by
-        /// InitiazeData is raised on the UI thread's context, not to the publisher.
+        /// InitializeData is raised on the UI thread's context, not to the publisher.
         /// </summary>
         public async void UserLogoutCompleted(object obj)
         {
-            await this.InitiazeData();
+            await this.InitializeData();
         }
 
         public void SetHideSpecialChannel(bool status)
@@ -303,7 +303,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
 
 
 
-        private void reaportSaveProgres(object sender, ProgressChangedEventArgs e)
+        private void reportSaveProgress(object sender, ProgressChangedEventArgs e)
         {
         }
 
@@ -344,7 +344,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
         
         private Images CreateImagesObject(Stream stream, string key)
         {
-            var item = new Images() {Url = key, DataStream = CreateWrieableImageFromStream(stream)};
+            var item = new Images() {Url = key, DataStream = CreateWriteableImageFromStream(stream)};
                 return item;
 
 
@@ -360,7 +360,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
             {
                 return null;
             }
-            return CreateWrieableImageFromStream(stream);
+            return CreateWriteableImageFromStream(stream);
         }
 
         public async Task<Stream> GetImageStream2(string url)
@@ -379,7 +379,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
         /// BitmapImage and WriteableBitmap are Silverlight dependency objects, so this must run on
         /// the UI thread.
         /// </summary>
-        public WriteableBitmap CreateWrieableImageFromStream(Stream stream)
+        public WriteableBitmap CreateWriteableImageFromStream(Stream stream)
         {
             BitmapImage image = new BitmapImage();
             image.SetSource(stream);
@@ -401,7 +401,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
         /// </summary>
         public int GetWatchedItemsByManifest(string manifest)
         {
-            var result = allWatchedItems.Where(item2 => manifest.Equals(item2.streamXmlLink)).FirstOrDefault();
+            var result = allWatchedItems.Where(item => manifest.Equals(item.streamXmlLink)).FirstOrDefault();
             return result.channelid;
         }
 
@@ -471,15 +471,15 @@ namespace RenbeRia.Silverlight.Play.Common.Services
             }
         }
         
-        IDictionary<ContentType, IList<DisplayObject>> caschedDisplayObjects = new Dictionary<ContentType, IList<DisplayObject>>();
+        IDictionary<ContentType, IList<DisplayObject>> cachedDisplayObjects = new Dictionary<ContentType, IList<DisplayObject>>();
         /// <summary>
         /// TryGetValue sets result to null when the type is missing, so this returns null for a
         /// type not built yet, not the empty list.
         /// </summary>
-        public IList<DisplayObject> ChackAndGetIfLoaded(ContentType type)
+        public IList<DisplayObject> CheckAndGetIfLoaded(ContentType type)
         {
             IList<DisplayObject> result = new List<DisplayObject>();
-            caschedDisplayObjects.TryGetValue(type, out result);
+            cachedDisplayObjects.TryGetValue(type, out result);
             return result;
         }
         /// <summary>
@@ -491,7 +491,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
         {
             
             IList<DisplayObject> result;
-            if (caschedDisplayObjects.TryGetValue(type, out result))
+            if (cachedDisplayObjects.TryGetValue(type, out result))
             {
                 return result;
             }
@@ -500,7 +500,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
                 DateTime start = DateTime.UtcNow;
                 // channelid becomes the string Id here. Later matching parses it back with
                 // int.Parse.
-                var tmp = allWatchedItems.Where(item => item.ContentType.Equals(type)).Select(item => new DisplayObject { Id = item.channelid.ToString(), Title = item.name, Description = item.description, CategoriesIds = item.CategoriesId, MainContenIconImageUrl = item.grabLink, SymbolContenIconImageUrl = item.logoLink, ContentType = item.ContentType, IsRecommended = item.IsRecommended, DisplayOrder = item.displayOrder, Pakiet = item.package, hasBlackout = item.IsBlackout(), IsDemo = item.IsDemo });
+                var tmp = allWatchedItems.Where(item => item.ContentType.Equals(type)).Select(item => new DisplayObject { Id = item.channelid.ToString(), Title = item.name, Description = item.description, CategoriesIds = item.CategoriesId, MainContentIconImageUrl = item.grabLink, SymbolContentIconImageUrl = item.logoLink, ContentType = item.ContentType, IsRecommended = item.IsRecommended, DisplayOrder = item.displayOrder, Pakiet = item.package, hasBlackout = item.IsBlackout(), IsDemo = item.IsDemo });
                 var tList = tmp.ToList();
 
                 foreach (var item in tList)
@@ -511,8 +511,8 @@ namespace RenbeRia.Silverlight.Play.Common.Services
                         item.Epgs = epgEntries.Where(fitem => fitem.ChannelId == int.Parse(item.Id)).ToList();
 
                         item.RefreshEpg();
-                        item.startDownloadSymbolContenIconImage();
-                        var task = item.startDownloadMainContenIconImage();
+                        item.startDownloadSymbolContentIconImage();
+                        var task = item.startDownloadMainContentIconImage();
                         // The grab refresh timer starts only after the main image download
                         // completes without error, and it starts on the dispatcher. A failed
                         // download leaves the timer off.
@@ -525,14 +525,14 @@ namespace RenbeRia.Silverlight.Play.Common.Services
                     }
                     else
                     {
-                        item.startDownloadSymbolContenIconImage();
-                        var task = item.startDownloadMainContenIconImage();
+                        item.startDownloadSymbolContentIconImage();
+                        var task = item.startDownloadMainContentIconImage();
                         task.ToObservable().ObserveOnDispatcher().Subscribe(x => { }, err => { }, () => { });
                     }
                     // Favourite matching rule: a stored favourite with a title marks an item whose
                     // id or title matches. One without a title matches by id only, so a favourite
                     // also carries over to a channel that changed id but kept its name.
-                    var fav = GetDisplayObjectsFromFav2();
+                    var fav = GetFavItems();
                     if (fav.Any(fitem => {
                         if(!String.IsNullOrEmpty(fitem.Title)){
                             if (fitem.Id == int.Parse(item.Id))
@@ -554,7 +554,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
                 // Recommendations are appended to the shared collection each time a type's cache
                 // is built.
                 SetRecommended(tList);
-                caschedDisplayObjects.Add(type, tList);
+                cachedDisplayObjects.Add(type, tList);
                 result = tList;
             }
             return result;
@@ -591,7 +591,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
                 throw new Exception("Nieznany błąd - proszę o kontakt z infolinią");
         }
 
-        public IList<FavItem> GetDisplayObjectsFromFav2()
+        public IList<FavItem> GetFavItems()
         {
             var result = sterlingService.MainDatabase.Query<FavItem, int>().Select(item => item.LazyValue.Value).ToList();
             return result;
@@ -615,8 +615,8 @@ namespace RenbeRia.Silverlight.Play.Common.Services
                 Title = item.name,
                 Description = item.description,
                 CategoriesIds = item.CategoriesId,
-                MainContenIconImageUrl = item.grabLink,
-                SymbolContenIconImageUrl = item.logoLink,
+                MainContentIconImageUrl = item.grabLink,
+                SymbolContentIconImageUrl = item.logoLink,
                 ContentType = item.ContentType,
                 IsRecommended = item.IsRecommended
             };
@@ -732,7 +732,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
         #region SERVICES4MVVM
 
         /// <summary>
-        /// Reporting errors are swallowed so Log never throws, not even from InitiazeData's error
+        /// Reporting errors are swallowed so Log never throws, not even from InitializeData's error
         /// path. A missing login hash is sent as a marker string.
         /// </summary>
         public async Task Log(Exception exception)
@@ -791,7 +791,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
         /// anonymous variants. Display objects are built only after all four finish, because they
         /// combine all of them.
         /// </summary>
-        public async Task InitiazeData()
+        public async Task InitializeData()
         {
             Task logTask = null;
             Exception initError = null;
@@ -896,7 +896,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
                 // The old subject has completed, so subscribing replays it. Each item's grab timer
                 // is stopped, and on completion the cached display objects and the recommendations
                 // built from them are dropped.
-                AllDisplayObjectsObservable.Subscribe(dispObj => { dispObj.stopImageGrabDownloadTimer(); }, ex => { }, () => { caschedDisplayObjects.Clear(); _recommended = new ObservableCollection<DisplayObject>(); });
+                AllDisplayObjectsObservable.Subscribe(dispObj => { dispObj.stopImageGrabDownloadTimer(); }, ex => { }, () => { cachedDisplayObjects.Clear(); _recommended = new ObservableCollection<DisplayObject>(); });
             }
         }
         #endregion SERVICE4MVVM

@@ -36,6 +36,6 @@ namespace RenbeRia.Silverlight.Play.Common.Services
         /// </summary>
         CustomerDataForPackage GetAuthXMLForPackageCode(String package);
 
-        List<CodeInfo> GetActivesCodesInfo();
+        List<CodeInfo> GetActiveCodesInfo();
     }
 }

@@ -40,7 +40,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
         List<CodeInfo> codesInfo;
         List<CustomerDataForPackage> customerDataForPackage;
 
-        public List<CodeInfo> GetActivesCodesInfo()
+        public List<CodeInfo> GetActiveCodesInfo()
         {
             return codesInfo;
         }
@@ -72,7 +72,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
         void deviceUnregisteredEventHandler(object obj)
         {
             deleteUserDataCst();
-            logiutInternal();
+            logoutInternal();
             this._eventAggregator.GetEvent<UserLogoutCompletedEvent>().Publish(null);
         }
 
@@ -167,10 +167,10 @@ namespace RenbeRia.Silverlight.Play.Common.Services
 
         public async Task LogonUser()
         {
-            var USCst = GetUserDataCst();
+            var userDataCst = GetUserDataCst();
             foreach (var ud in UserData)
             {
-                var lr = await navItemSrv.LogInAndGetResponse(ud, USCst);
+                var lr = await navItemSrv.LogInAndGetResponse(ud, userDataCst);
 
                 try
                 {
@@ -178,7 +178,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
                 }
                 catch (Exception e)
                 {
-                    var erroLogondData = new UserLogonErrorEventData
+                    var errorLogonData = new UserLogonErrorEventData
                     {
                         Login = ud.Login,
                         Name = ud.Login,
@@ -186,7 +186,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
                         EndDate = ud.EndData,
                         IsFromAutoLogon = true
                     };
-                    _eventAggregator.GetEvent<UserLogonErrorEvent>().Publish(erroLogondData);
+                    _eventAggregator.GetEvent<UserLogonErrorEvent>().Publish(errorLogonData);
                     ud.isActive = false;
                     continue;
                 }
@@ -252,11 +252,11 @@ namespace RenbeRia.Silverlight.Play.Common.Services
 
         async Task ILoginService.Logout()
         {
-            logiutInternal();
+            logoutInternal();
             _eventAggregator.GetEvent<UserLogoutCompletedEvent>().Publish(null);
         }
 
-        void logiutInternal()
+        void logoutInternal()
         {
             UserData = null;
             clearUserDataOnDsk();

@@ -46,7 +46,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
         private const string NXT_UNLOCKSTREAM = "http://api.tvservice.example/v1/auth/unlockstream/loginhash/$LOGIN_HASH";
 
 #pragma warning disable CS0414
-        private readonly string ANAON_AP_CODE = "XXX";
+        private readonly string ANON_AP_CODE = "XXX";
 #pragma warning restore CS0414
 
         private WebClient client;
@@ -213,7 +213,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
         {
             string url = null;
             if(isanonymous)
-                url = COUNT_STATS_URL.Replace("$CODE",ANAON_AP_CODE);
+                url = COUNT_STATS_URL.Replace("$CODE",ANON_AP_CODE);
             else
                 url = COUNT_STATS_URL.Replace("$CODE", code);
 

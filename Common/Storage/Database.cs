@@ -69,7 +69,7 @@ namespace RenbeRia.Silverlight.Play.Common.Storage
     /// Interceptor applied to every record's bytes on save and load, flipping the top bit of each
     /// byte.
     /// </summary>
-    public class TempModel : BaseSterlingByteInterceptor
+    public class ByteInterceptor : BaseSterlingByteInterceptor
     {
      
         /// <summary>

@@ -48,9 +48,9 @@ namespace RenbeRia.Silverlight.Play.Common.Storage
 
             _databaseInstance = _engine.SterlingDatabase.RegisterDatabase<Database>(new IsolatedStorageDriver());
 
-            // Every record saved or loaded from here on passes through TempModel; data written
+            // Every record saved or loaded from here on passes through ByteInterceptor; data written
             // without it would not read back correctly.
-            _databaseInstance.RegisterInterceptor<TempModel>();
+            _databaseInstance.RegisterInterceptor<ByteInterceptor>();
 
             MainDatabase = _databaseInstance;
 

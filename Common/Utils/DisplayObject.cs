@@ -48,7 +48,7 @@ namespace RenbeRia.Silverlight.Play.Common.Utils
         /// <summary>
         /// Only the first package's code is used.
         /// </summary>
-        public string PackietCode
+        public string PacketCode
         {
             get
             {
@@ -120,17 +120,17 @@ namespace RenbeRia.Silverlight.Play.Common.Utils
         }
                
 
-        private string symbolContenIconImageUrl;
-        public string SymbolContenIconImageUrl
+        private string symbolContentIconImageUrl;
+        public string SymbolContentIconImageUrl
         {
             get
             {
-                return this.symbolContenIconImageUrl;
+                return this.symbolContentIconImageUrl;
             }
             set
             {
-                this.symbolContenIconImageUrl = value;
-                this.RaisePropertyChanged(() => SymbolContenIconImageUrl);
+                this.symbolContentIconImageUrl = value;
+                this.RaisePropertyChanged(() => SymbolContentIconImageUrl);
             }
         }
 
@@ -153,18 +153,18 @@ namespace RenbeRia.Silverlight.Play.Common.Utils
             }
         }
 
-        public string MainContenIconImageUrl { get; set; }
-        WriteableBitmap mainContenIconImage;
-        public WriteableBitmap MainContenIconImage
+        public string MainContentIconImageUrl { get; set; }
+        WriteableBitmap mainContentIconImage;
+        public WriteableBitmap MainContentIconImage
         {
             get
             {
-                return this.mainContenIconImage;
+                return this.mainContentIconImage;
             }
             set
             {
-                this.mainContenIconImage = value;
-                this.RaisePropertyChanged(() => MainContenIconImage);
+                this.mainContentIconImage = value;
+                this.RaisePropertyChanged(() => MainContentIconImage);
             }
         }
 
@@ -176,26 +176,26 @@ namespace RenbeRia.Silverlight.Play.Common.Utils
             set { _epgs = value; }
         }
 
-        private bool isDownoladingMainContenIconImage;
-        public bool IsDownoladingMainContenIconImage
+        private bool isDownloadingMainContentIconImage;
+        public bool IsDownloadingMainContentIconImage
         {
             get
             {
-                return this.isDownoladingMainContenIconImage;
+                return this.isDownloadingMainContentIconImage;
             }
 
             set
             {
-                this.isDownoladingMainContenIconImage = value;
-                this.RaisePropertyChanged(() => IsDownoladingMainContenIconImage);
+                this.isDownloadingMainContentIconImage = value;
+                this.RaisePropertyChanged(() => IsDownloadingMainContentIconImage);
             }
         }
 
         public ContentType ContentType { get; set; }
 
-        public void SetDefautlImage(ContentType content)
+        public void SetDefaultImage(ContentType content)
         {
-            MainContenIconImage = Utils.GetDefaultImageForContent(content);
+            MainContentIconImage = Utils.GetDefaultImageForContent(content);
         }
         /// <summary>
         /// Picks the EPG entry running now, publishes its title and progress, and resets both when
@@ -230,11 +230,11 @@ namespace RenbeRia.Silverlight.Play.Common.Utils
         /// The returned task completes once the work is queued or started, not when the image has
         /// loaded, so awaiting it does not wait for the download.
         /// </summary>
-        public async Task startDownloadMainContenIconImage()
+        public async Task startDownloadMainContentIconImage()
         {
-            if (string.IsNullOrEmpty(MainContenIconImageUrl))
+            if (string.IsNullOrEmpty(MainContentIconImageUrl))
             {
-                RunInDispatcher(() => MainContenIconImage = Utils.GetDefaultImageForContent(ContentType));
+                RunInDispatcher(() => MainContentIconImage = Utils.GetDefaultImageForContent(ContentType));
             }
             else
             {
@@ -244,34 +244,34 @@ namespace RenbeRia.Silverlight.Play.Common.Utils
                    {
                        try
                        {
-                           IsDownoladingMainContenIconImage = true;
+                           IsDownloadingMainContentIconImage = true;
                            var dataService = ServiceLocator.Current.GetInstance<DataService>();
                            if (ContentType == ContentType.VOD)
                            {
                                // VOD icons get a fresh GUID query string on every call so each
                                // timer refresh bypasses any cached copy of the image.
-                               var imageStream = await TaskEx.Run(() => dataService.GetImageStream2(String.Concat(MainContenIconImageUrl, "?ts=", Guid.NewGuid())));
-                               var image = dataService.CreateWrieableImageFromStream(imageStream);
-                               MainContenIconImage = image ?? Utils.GetDefaultImageForContent(ContentType);
+                               var imageStream = await TaskEx.Run(() => dataService.GetImageStream2(String.Concat(MainContentIconImageUrl, "?ts=", Guid.NewGuid())));
+                               var image = dataService.CreateWriteableImageFromStream(imageStream);
+                               MainContentIconImage = image ?? Utils.GetDefaultImageForContent(ContentType);
                            }
                            else
                            {
-                               var imageStream = await TaskEx.Run(() => dataService.GetImageStream2(MainContenIconImageUrl));
-                               var image = dataService.CreateWrieableImageFromStream(imageStream);
-                               MainContenIconImage = image ?? Utils.GetDefaultImageForContent(ContentType);
+                               var imageStream = await TaskEx.Run(() => dataService.GetImageStream2(MainContentIconImageUrl));
+                               var image = dataService.CreateWriteableImageFromStream(imageStream);
+                               MainContentIconImage = image ?? Utils.GetDefaultImageForContent(ContentType);
                            }
                        }
                        catch (Exception exc)
                        {
                            // Any failure in fetching or decoding falls back to the content-type
                            // default image instead of leaving the previous icon.
-                           RunInDispatcher(() => MainContenIconImage = Utils.GetDefaultImageForContent(ContentType));
+                           RunInDispatcher(() => MainContentIconImage = Utils.GetDefaultImageForContent(ContentType));
                        }
                        finally
                        {
                            // The busy flag is cleared on both success and failure so a loading
                            // indicator never stays on.
-                           RunInDispatcher(() => IsDownoladingMainContenIconImage = false);
+                           RunInDispatcher(() => IsDownloadingMainContentIconImage = false);
                        }
                    });
             }
@@ -279,12 +279,12 @@ namespace RenbeRia.Silverlight.Play.Common.Utils
         /// <summary>
         /// Cameras are skipped because SymbolImage always returns the fixed camera symbol for them.
         /// </summary>
-        public void startDownloadSymbolContenIconImage()
+        public void startDownloadSymbolContentIconImage()
         {
             if (ContentType == ContentType.CAM)
                 return;
 
-            if (string.IsNullOrEmpty(SymbolContenIconImageUrl))
+            if (string.IsNullOrEmpty(SymbolContentIconImageUrl))
             {
                 RunInDispatcher(() => SymbolImage = Utils.GetDefaultImageForContent(ContentType));
             }
@@ -296,8 +296,8 @@ namespace RenbeRia.Silverlight.Play.Common.Utils
                     {
                         var dataService = ServiceLocator.Current.GetInstance<DataService>();
 
-                        var imageStream = await TaskEx.Run(() => dataService.GetImageStream2(SymbolContenIconImageUrl));
-                        var image = dataService.CreateWrieableImageFromStream(imageStream);
+                        var imageStream = await TaskEx.Run(() => dataService.GetImageStream2(SymbolContentIconImageUrl));
+                        var image = dataService.CreateWriteableImageFromStream(imageStream);
                         SymbolImage = image ?? Utils.GetDefaultImageForContent(ContentType);
                     }
                     catch (Exception exc)
@@ -329,7 +329,7 @@ namespace RenbeRia.Silverlight.Play.Common.Utils
             timer = new DispatcherTimer();
             timer.Tick += async (object se, EventArgs arg) =>
             {
-                await startDownloadMainContenIconImage();
+                await startDownloadMainContentIconImage();
                 // Queued after the image refresh starts so the EPG update does not wait on the
                 // download.
                 Deployment.Current.Dispatcher.BeginInvoke(() => RefreshEpg());
@@ -423,7 +423,7 @@ namespace RenbeRia.Silverlight.Play.Common.Utils
             {
                 if (objectIsInPackagesImage.Any() == false)
                 {
-                    // Like PackietCode, this expects Pakiet to hold at least one package; First
+                    // Like PacketCode, this expects Pakiet to hold at least one package; First
                     // throws on an empty list.
                     Package.GetAllIncludedCodesForCode(this.Pakiet.First().code).ForEach(code =>
                     {

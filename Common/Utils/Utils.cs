@@ -30,7 +30,7 @@ namespace RenbeRia.Silverlight.Play.Common.Utils
         /// <summary>
         /// Adds the view to the region under its name without showing it.
         /// </summary>
-        public static T CreateViewButDoneActivate<T>(string viewName, string regionName)
+        public static T CreateViewButDontActivate<T>(string viewName, string regionName)
         {
             IRegion region = Region(regionName);
             return (T)GetOrAddView<T>(region, viewName);

@@ -272,7 +272,7 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
         {
             var toDetailsItem = new SelectedDetailsItems()
             {
-                FilteredDisplayObjet = new List<DisplayObject>() { dObject.DisplayObject },
+                FilteredDisplayObjects = new List<DisplayObject>() { dObject.DisplayObject },
                 ActiveDisplayObject = dObject.DisplayObject
             };
             EventAggregator.GetEvent<GoToDetailsEvent>().Publish(toDetailsItem);
@@ -360,7 +360,7 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
             {
                 // Only items whose package code is exactly "TV_XXX" are hidden; the comparison is
                 // case-sensitive.
-                if (data.DisplayObject.PackietCode.Equals("TV_XXX"))
+                if (data.DisplayObject.PacketCode.Equals("TV_XXX"))
                 {
                     return false;
                 }  

@@ -55,7 +55,7 @@ namespace RenbeRia.Silverlight.Play.Logon.Controller
                 if (LoginService.IsFirstLogin)
                 {
                     Utils.CreateViewAndActivate<MainBusyInitializeView>("MainBusyInitializeView", "SecondaryRegion");
-                    await DataService.InitiazeData();
+                    await DataService.InitializeData();
                     EventAggregator.GetEvent<UserLogonCompletedEvent>().Publish(null);
                     return;
                 }
@@ -73,7 +73,7 @@ namespace RenbeRia.Silverlight.Play.Logon.Controller
 
                 }
                 Utils.CreateViewAndActivate<MainBusyInitializeView>("MainBusyInitializeView", "SecondaryRegion");
-                await DataService.InitiazeData();
+                await DataService.InitializeData();
                 EventAggregator.GetEvent<UserLogonCompletedEvent>().Publish(null);
             }
             catch (Exception exc)

@@ -31,7 +31,7 @@ namespace RenbeRia.Silverlight.Play.Logon.Controller
             // The resolved instance is discarded; SettingsView is a container singleton, so this
             // only creates and caches it.
             _container.Resolve<object>("SettingsView");
-            Utils.CreateViewButDoneActivate<SettingsView>("SettingsView", "WatchedItemsRegion");
+            Utils.CreateViewButDontActivate<SettingsView>("SettingsView", "WatchedItemsRegion");
         }
 
         /// <summary>

@@ -193,7 +193,7 @@ namespace RenbeRia.Silverlight.Play.Logon.Views
 
 		private bool isCodeAlreadyActive(string Login)
 		{
-			List<CodeInfo> activeCodes = loginService.GetActivesCodesInfo();
+			List<CodeInfo> activeCodes = loginService.GetActiveCodesInfo();
 			// Exact, case-sensitive match; an item with a null CodeName throws here, which OnLogin
 			// reports as status text.
 			return activeCodes.Any(item => item.CodeName.Equals(Login));
@@ -213,7 +213,7 @@ namespace RenbeRia.Silverlight.Play.Logon.Views
 			// completion event published, so subscribers receive it after loading.
 			Utils.DeactivateView("SecondaryRegion");
 			Utils.CreateViewAndActivate<MainBusyInitializeView>("MainBusyInitializeView", "SecondaryRegion");
-			await this.dataService.InitiazeData();
+			await this.dataService.InitializeData();
 			eventAggregator.GetEvent<UserLogonCompletedEvent>().Publish(evData);
 		}
 

@@ -106,7 +106,7 @@ namespace RenbeRia.Silverlight.Play.Logon.Views
 
                 // Codes are reloaded on every navigation here, so the list follows the current
                 // login state.
-                Codes = new ObservableCollection<CodeInfo>(LoginService.GetActivesCodesInfo());
+                Codes = new ObservableCollection<CodeInfo>(LoginService.GetActiveCodesInfo());
                 RaisePropertyChanged(() => CodesInfoState);
             }
 

@@ -129,7 +129,7 @@ namespace RenbeRia.Silverlight.Play.Shell.Controller
         private void startWithFavInDetails(IList<DisplayObject> favs) {
             Common.Events.SelectedDetailsItems eventItem = new Common.Events.SelectedDetailsItems()
             {
-                FilteredDisplayObjet = favs,
+                FilteredDisplayObjects = favs,
                 ActiveDisplayObject = favs.First()
             };
             eventAggregator.GetEvent<GoToDetailsEvent>().Publish(eventItem);
@@ -142,7 +142,7 @@ namespace RenbeRia.Silverlight.Play.Shell.Controller
             // SPECIAL_PACKAGE_XXX_HIDE_ENABLED. Otherwise the same list comes back unchanged.
             if (ShowXXXMapper.setHideXXXFilter(hideSpecialChannels) == FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED)
             {
-                return favs.Where(item => !item.PackietCode.Equals("TV_XXX")).ToList();
+                return favs.Where(item => !item.PacketCode.Equals("TV_XXX")).ToList();
             }
 
             return favs;

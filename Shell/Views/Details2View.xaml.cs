@@ -25,7 +25,7 @@ namespace RenbeRia.Silverlight.Play.Shell.Views
             InitializeComponent();
             // Checks every four seconds, so the hide can land up to about eight seconds after the
             // last movement.
-            spawnTimerToHideButtonsWidnow(4);
+            spawnTimerToHideButtonsWindow(4);
         }
         [Dependency]
         public Details2ViewModel ViewModel
@@ -90,7 +90,7 @@ namespace RenbeRia.Silverlight.Play.Shell.Views
         /// <summary>
         ///  spawns a timer which will hide the menu buttons.
         /// </summary>
-        private void spawnTimerToHideButtonsWidnow(int time)
+        private void spawnTimerToHideButtonsWindow(int time)
         {
             Action action = () =>
             {

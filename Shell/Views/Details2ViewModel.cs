@@ -87,7 +87,7 @@ namespace RenbeRia.Silverlight.Play.Shell.Views
 
         public void ShowItems(SelectedDetailsItems items)
         {
-            WatchedItems = new ObservableCollection<DisplayObject>(items.FilteredDisplayObjet.OfType<DisplayObject>());
+            WatchedItems = new ObservableCollection<DisplayObject>(items.FilteredDisplayObjects.OfType<DisplayObject>());
             selectedItem = null;
             SelectedItem = items.ActiveDisplayObject;
         }

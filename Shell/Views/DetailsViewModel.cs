@@ -45,7 +45,7 @@ namespace RenbeRia.Silverlight.Play.Shell.Views {
             // single-entry selection.
             SelectedDetailsItems selectedDetailsItems = new SelectedDetailsItems() {
                 ActiveDisplayObject = di,
-                FilteredDisplayObjet = new List<DisplayObject> { di }
+                FilteredDisplayObjects = new List<DisplayObject> { di }
             };
             this.EventAggregator.GetEvent<GoToDetailsEvent>().Publish(selectedDetailsItems);
         }
@@ -69,7 +69,7 @@ namespace RenbeRia.Silverlight.Play.Shell.Views {
                 selectedItem = value;
                 SelectedDetailsItems selectedDetailsItems = new SelectedDetailsItems() {
                     ActiveDisplayObject = selectedItem,
-                    FilteredDisplayObjet = new List<DisplayObject> { selectedItem }
+                    FilteredDisplayObjects = new List<DisplayObject> { selectedItem }
                 };
             }
         }

@@ -35,12 +35,12 @@ namespace RenbeRia.Silverlight.Play.Shell.Views
         {
             // A VideoStartLog marks a new title: the byte baseline and rebuffer count restart, and
             // only quality logs tied to the last start log are kept.
-            List<Log> vlogsAuxiliary = batch.Logs.Where(item => item is VideoStartLog).Select(item => item).ToList();
-            if (vlogsAuxiliary.Any())
+            List<Log> startLogs = batch.Logs.Where(item => item is VideoStartLog).Select(item => item).ToList();
+            if (startLogs.Any())
             {
                 this.previousBytes = 0;
                 this.rebufferCount = 0;
-                this.logId = vlogsAuxiliary.LastOrDefault().RelatedLogId;
+                this.logId = startLogs.LastOrDefault().RelatedLogId;
             }
 
             var vlogs = batch.Logs.Where(item => item is VideoQualityLog && item.RelatedLogId.Equals(logId)).Select(item => item).ToList();

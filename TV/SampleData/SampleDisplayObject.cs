@@ -19,18 +19,18 @@ namespace RenbeRia.Silverlight.Play.TV.SampleData
         }
         public string Title                             { get; set; }
         public string ActualTitle                       { get; set; }
-        public WriteableBitmap MainContenIconImage       { get; set; }
-        private string _symbolContenIconImageUrl;       
+        public WriteableBitmap MainContentIconImage       { get; set; }
+        private string _symbolContentIconImageUrl;       
         /// <summary>
-        /// Only the path is kept here; the image itself is not loaded, unlike MainContenIconImage.
+        /// Only the path is kept here; the image itself is not loaded, unlike MainContentIconImage.
         /// </summary>
-        public string           SymbolContenIconImageUrl    { get { return _symbolContenIconImageUrl; } set { _symbolContenIconImageUrl = value; } }
+        public string           SymbolContentIconImageUrl    { get { return _symbolContentIconImageUrl; } set { _symbolContentIconImageUrl = value; } }
         public ObservableCollection<string> CategoriesImages
         {
             get { return categoriesImages; }
             set { categoriesImages = value; }
         }
-        public bool  IsDownoladingMainContenIconImage      { get; set; }
+        public bool  IsDownloadingMainContentIconImage      { get; set; }
         /// <summary>
         /// Starts empty rather than null, so a binding to CategoriesImages works even when no list
         /// is set.
@@ -55,19 +55,19 @@ namespace RenbeRia.Silverlight.Play.TV.SampleData
             {
                 ActualTitle = "4fun",
                 Title = "4fun",
-                SymbolContenIconImageUrl    = "/SampleData/icontv-4funtv.png",
-                MainContenIconImage         = SampleDisplayObject.GetWriteableImage("/SampleData/4fun_stream-grab.jpg"),
+                SymbolContentIconImageUrl    = "/SampleData/icontv-4funtv.png",
+                MainContentIconImage         = SampleDisplayObject.GetWriteableImage("/SampleData/4fun_stream-grab.jpg"),
                 CategoriesImages            = new ObservableCollection<string> { "/SampleData/kat-live-hd-on-40x40.png", "/SampleData/kat-vod-filmy-akcji-on-40x40.png" },
-                IsDownoladingMainContenIconImage = true
+                IsDownloadingMainContentIconImage = true
             });
             coll.Add(new SampleDisplayObject
             {
                 ActualTitle = "Detaktyw Konopka",
                 Title = "FILMBOX Extra",
-                SymbolContenIconImageUrl    = "/SampleData/icontv-filmbox-extra.png",     
-                MainContenIconImage         = SampleDisplayObject.GetWriteableImage("/SampleData/filmboxextra_stream-grab.jpg"),
+                SymbolContentIconImageUrl    = "/SampleData/icontv-filmbox-extra.png",     
+                MainContentIconImage         = SampleDisplayObject.GetWriteableImage("/SampleData/filmboxextra_stream-grab.jpg"),
                 CategoriesImages            = new ObservableCollection<string> { "/SampleData/kat-live-hd-on-40x40.png", "/SampleData/kat-vod-najpopularniejsze-on-40x40.png" },
-                IsDownoladingMainContenIconImage = false
+                IsDownloadingMainContentIconImage = false
             });
             // Three category icons here against two in the earlier entries, to show rows of
             // different widths.
@@ -75,28 +75,28 @@ namespace RenbeRia.Silverlight.Play.TV.SampleData
             {
                 ActualTitle = "Wyścigi konne na jarmarku w Pycku",
                 Title = "ATM Rozrywka",
-                SymbolContenIconImageUrl    = "/SampleData/icontv-atm-rozrywka.png",      
-                MainContenIconImage         = SampleDisplayObject.GetWriteableImage("/SampleData/atmrozrywka_stream-grab.jpg"),
+                SymbolContentIconImageUrl    = "/SampleData/icontv-atm-rozrywka.png",      
+                MainContentIconImage         = SampleDisplayObject.GetWriteableImage("/SampleData/atmrozrywka_stream-grab.jpg"),
                 CategoriesImages            = new ObservableCollection<string> { "/SampleData/kat-live-hd-on-40x40.png", "/SampleData/kat-vod-najpopularniejsze-on-40x40.png", "/SampleData/kat-vod-filmy-akcji-on-40x40.png" },
-                IsDownoladingMainContenIconImage = true
+                IsDownloadingMainContentIconImage = true
             });
             coll.Add(new SampleDisplayObject
             {
                 ActualTitle = "Zabawy z piłaką w ",
                 Title = "ATM Rozrywka",
-                SymbolContenIconImageUrl    = "/SampleData/icontv-atm-rozrywka.png",      
-                MainContenIconImage         = SampleDisplayObject.GetWriteableImage("/SampleData/atmrozrywka_stream-grab.jpg"),
+                SymbolContentIconImageUrl    = "/SampleData/icontv-atm-rozrywka.png",      
+                MainContentIconImage         = SampleDisplayObject.GetWriteableImage("/SampleData/atmrozrywka_stream-grab.jpg"),
                 CategoriesImages            = new ObservableCollection<string> { "/SampleData/kat-live-hd-on-40x40.png", "/SampleData/kat-vod-najpopularniejsze-on-40x40.png", "/SampleData/kat-vod-filmy-akcji-on-40x40.png" },
-                IsDownoladingMainContenIconImage = true
+                IsDownloadingMainContentIconImage = true
             });
             coll.Add(new SampleDisplayObject
             {
                 ActualTitle = "FILMBOX Extra",
                 Title = "ATM Rozrywka",
-                SymbolContenIconImageUrl    = "/SampleData/icontv-atm-rozrywka.png",      
-                MainContenIconImage         = SampleDisplayObject.GetWriteableImage("/SampleData/atmrozrywka_stream-grab.jpg"),
+                SymbolContentIconImageUrl    = "/SampleData/icontv-atm-rozrywka.png",      
+                MainContentIconImage         = SampleDisplayObject.GetWriteableImage("/SampleData/atmrozrywka_stream-grab.jpg"),
                 CategoriesImages            = new ObservableCollection<string> { "/SampleData/kat-live-hd-on-40x40.png", "/SampleData/kat-vod-najpopularniejsze-on-40x40.png", "/SampleData/kat-vod-filmy-akcji-on-40x40.png" },
-                IsDownoladingMainContenIconImage = true
+                IsDownloadingMainContentIconImage = true
             });
             // The field is set only here; every getter returns this same list.
             _collection = coll;
@@ -127,28 +127,28 @@ namespace RenbeRia.Silverlight.Play.TV.SampleData
             {
                 ActualTitle = "4fun",
                 Title = "4fun",
-                SymbolContenIconImageUrl    = "/SampleData/icontv-4funtv.png",
-                MainContenIconImage         = SampleDisplayObject.GetWriteableImage("/SampleData/4fun_stream-grab.jpg"),
+                SymbolContentIconImageUrl    = "/SampleData/icontv-4funtv.png",
+                MainContentIconImage         = SampleDisplayObject.GetWriteableImage("/SampleData/4fun_stream-grab.jpg"),
                 CategoriesImages            = new ObservableCollection<string> { "/SampleData/kat-live-hd-on-40x40.png", "/SampleData/kat-vod-filmy-akcji-on-40x40.png" },
-                IsDownoladingMainContenIconImage = true
+                IsDownloadingMainContentIconImage = true
             });
             coll.Add(new SampleDisplayObject
             {
                 ActualTitle = "Detaktyw Konopka",
                 Title = "FILMBOX Extra",
-                SymbolContenIconImageUrl    = "/SampleData/icontv-filmbox-extra.png",     
-                MainContenIconImage         = SampleDisplayObject.GetWriteableImage("/SampleData/filmboxextra_stream-grab.jpg"),
+                SymbolContentIconImageUrl    = "/SampleData/icontv-filmbox-extra.png",     
+                MainContentIconImage         = SampleDisplayObject.GetWriteableImage("/SampleData/filmboxextra_stream-grab.jpg"),
                 CategoriesImages            = new ObservableCollection<string> { "/SampleData/kat-live-hd-on-40x40.png", "/SampleData/kat-vod-najpopularniejsze-on-40x40.png" },
-                IsDownoladingMainContenIconImage = false
+                IsDownloadingMainContentIconImage = false
             });
             coll.Add(new SampleDisplayObject
             {
                 ActualTitle = "Wyścigi konne na jarmarku w Pycku",
                 Title = "ATM Rozrywka",
-                SymbolContenIconImageUrl    = "/SampleData/icontv-atm-rozrywka.png",      
-                MainContenIconImage         = SampleDisplayObject.GetWriteableImage("/SampleData/atmrozrywka_stream-grab.jpg"),
+                SymbolContentIconImageUrl    = "/SampleData/icontv-atm-rozrywka.png",      
+                MainContentIconImage         = SampleDisplayObject.GetWriteableImage("/SampleData/atmrozrywka_stream-grab.jpg"),
                 CategoriesImages            = new ObservableCollection<string> { "/SampleData/kat-live-hd-on-40x40.png", "/SampleData/kat-vod-najpopularniejsze-on-40x40.png", "/SampleData/kat-vod-filmy-akcji-on-40x40.png" },
-                IsDownoladingMainContenIconImage = true
+                IsDownloadingMainContentIconImage = true
             });
             // Same collection shared by SampleDisplayObjectCollection and Items.
             _collection = coll;

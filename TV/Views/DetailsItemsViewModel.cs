@@ -136,7 +136,7 @@ namespace RenbeRia.Silverlight.Play.TV.Views
 			var selected = new SelectedDetailsItems
 			{
 				ActiveDisplayObject = dObject,
-				FilteredDisplayObjet = new List<DisplayObject>() { dObject}
+				FilteredDisplayObjects = new List<DisplayObject>() { dObject}
 			};
 
 			EventAggregator.GetEvent<GoToDetailsEvent>().Publish(selected);
@@ -478,7 +478,7 @@ namespace RenbeRia.Silverlight.Play.TV.Views
 			if (hideChannelsXXXFilterStatus != FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED)
 				return true;
 			else
-				if (ch.PackietCode.Equals("TV_XXX"))
+				if (ch.PacketCode.Equals("TV_XXX"))
 					return false;
 				else
 					return true;

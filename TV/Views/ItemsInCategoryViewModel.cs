@@ -211,7 +211,7 @@ namespace RenbeRia.Silverlight.Play.TV.Views
             SelectedDetailsItems argument = new SelectedDetailsItems
             {
                 ActiveDisplayObject = dObject,
-                FilteredDisplayObjet = itemsPaged
+                FilteredDisplayObjects = itemsPaged
             };
 
             EventAggregator.GetEvent<GoToDetailsEvent>().Publish(argument);

@@ -220,7 +220,7 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
         {
             // The details event gets the whole Items collection, not only the films the filter
             // shows.
-            var item = new SelectedDetailsItems() { ActiveDisplayObject = dObject, FilteredDisplayObjet = Items };
+            var item = new SelectedDetailsItems() { ActiveDisplayObject = dObject, FilteredDisplayObjects = Items };
             EventAggregator.GetEvent<GoToDetailsEvent>().Publish(item);
         }
         public ICommand GoToDetails { get; set; }

@@ -30,10 +30,10 @@ namespace RenbeRia.Silverlight.Play.Common.BuyProcess.Controller
                 this.ShowAllPackages, ThreadOption.UIThread);
 
             this.EventAggregator.GetEvent<ActivateSpecialCodeEvent>()
-                .Subscribe(this.ActivateSpecjalCode, ThreadOption.UIThread);
+                .Subscribe(this.ActivateSpecialCode, ThreadOption.UIThread);
         }
 
-        public void ActivateSpecjalCode(object obj)
+        public void ActivateSpecialCode(object obj)
         {
             // The event payload is ignored; every activation shows the same view.
             RegionManager.RequestNavigate("SecondaryRegion", 
@@ -47,7 +47,7 @@ namespace RenbeRia.Silverlight.Play.Common.BuyProcess.Controller
             new MyHyperLink(ValsaToData.ALL_PACKAGES);
         }
 
-        public void BuyProcessStarted(DisplayObject displaObj)
+        public void BuyProcessStarted(DisplayObject displayObject)
         {   
             var sb = new StringBuilder();
             sb.Append("Z2Page");
@@ -57,9 +57,9 @@ namespace RenbeRia.Silverlight.Play.Common.BuyProcess.Controller
             // With a payload, every path returns. TV_303, TV_304, TV_305 and TV_XXX open their
             // shop page, and any other code does nothing. Only a null payload reaches the Z2Page
             // navigation.
-            if (displaObj != null)
+            if (displayObject != null)
             {
-                switch (displaObj.PackietCode)
+                switch (displayObject.PacketCode)
                 {
                     case "TV_303":
                         new MyHyperLink(ValsaToData.BASIC_ADR);

@@ -20,23 +20,23 @@ namespace RenbeRia.Silverlight.Play.Common.BuyProcess.View
             this.pakiet = pakiet;
             if (pakiet != null)
             {
-                this.PackietName = pakiet.name;
+                this.PacketName = pakiet.name;
                 // The price string uses a dot; swapping it for a comma gives the Polish display
                 // form, e.g. "34.99" becomes "34,99".
-                this.PackietPrice = pakiet.price.Replace(".", ",");
+                this.PacketPrice = pakiet.price.Replace(".", ",");
                 this.PacketNameColor = PackageColors.GetPacketNameColor(Package.GetPackageIdentifier(pakiet.code));
             }
             else
                 PacketNameColor = new SolidColorBrush(Colors.Transparent);
         }
 
-        public string PackietName
+        public string PacketName
         {
             get;
             set;
         }
 
-        public string PackietPrice
+        public string PacketPrice
         {
             get;
             set;

@@ -17,7 +17,7 @@ namespace RenbeRia.Silverlight.Play.Common.BuyProcess.View
         #region Fields
 
         private string SelectedPackageCode;
-        private List<string> uerAllowedPackageCodes;
+        private List<string> userAllowedPackageCodes;
 
         #endregion // Fields
 

@@ -11,7 +11,7 @@ namespace RenbeRia.Silverlight.Play.Common.Logging.Bugsense
     /// </summary>
     public class BugLogger
     {
-        private static string bugsenseKe = "YOUR_BUGSENSE_API_KEY";
+        private static string bugsenseKey = "YOUR_BUGSENSE_API_KEY";
         private static string bugsenseUrl = "http://www.bugsense.com/api/errors";
         /// <summary>
         /// One client is reused for every report.
@@ -26,7 +26,7 @@ namespace RenbeRia.Silverlight.Play.Common.Logging.Bugsense
             try
             {
                 var httpRequestMessage = new HttpRequestMessage(HttpMethod.Post, bugsenseUrl);
-                httpRequestMessage.Headers.Add("X-BugSense-Api-Key", bugsenseKe);
+                httpRequestMessage.Headers.Add("X-BugSense-Api-Key", bugsenseKey);
                 var content = new StringContent(PrepareContent(exception, hash));
                 httpRequestMessage.Content = content;
                 var result = await httpClient.SendAsync(httpRequestMessage);
@@ -92,7 +92,7 @@ namespace RenbeRia.Silverlight.Play.Common.Logging.Bugsense
             try
             {
                 var httpRequestMessage = new HttpRequestMessage(HttpMethod.Post, bugsenseUrl);
-                httpRequestMessage.Headers.Add("X-BugSense-Api-Key", bugsenseKe);
+                httpRequestMessage.Headers.Add("X-BugSense-Api-Key", bugsenseKey);
                 var content = new StringContent(PrepareFeedbackContent(feedback, hash));
                 httpRequestMessage.Content = content;
                 var result = await httpClient.SendAsync(httpRequestMessage);

@@ -139,7 +139,7 @@ namespace RenbeRia.Silverlight.Play.Common.TVChannels.View
                         // finalSize.Width, then shifted left by half the icon width to centre it.
                         // Example: width 960, start 90 minutes after the first cell gives
                         // 90*960/1440 - 10 = 50.
-                        double elementOffsetX = (eventDescr.StartTime - (timeElements[0].Content as TimeLineCalendatElementData).Timestamp).TotalMinutes * finalSize.Width / 1440 - calendarEventIconElementWidth / 2;
+                        double elementOffsetX = (eventDescr.StartTime - (timeElements[0].Content as TimeLineCalendarElementData).Timestamp).TotalMinutes * finalSize.Width / 1440 - calendarEventIconElementWidth / 2;
                         // Icons are aligned to the bottom of the icon row so they rest just above
                         // the timeline.
                         double elementOffsetY = calendarEventElementHeight - calendarEventIconElementHeight;
@@ -168,10 +168,10 @@ namespace RenbeRia.Silverlight.Play.Common.TVChannels.View
              
                 Label item = new Label()
                 {
-                    Content = new TimeLineCalendatElementData() 
+                    Content = new TimeLineCalendarElementData() 
                     { 
                         Timestamp = itemStartTime, 
-                        CalItems = findCallitemsInTimeLine(CalItems,itemStartTime), 
+                        CalItems = findCalItemsInTimeLine(CalItems,itemStartTime), 
                         Width = hourWidth,
                         Height = calTimeLineElemHeight,
                         Background = (timeStamp + TimeSpan.FromHours(i)).Date > timeStamp.Date ? new SolidColorBrush(Colors.Gray) : new SolidColorBrush(Colors.LightGray),
@@ -184,7 +184,7 @@ namespace RenbeRia.Silverlight.Play.Common.TVChannels.View
             return elements;
         }
 
-        private List<CalendarItem> findCallitemsInTimeLine(List<CalendarItem> CalItems, DateTime elemStartTime)
+        private List<CalendarItem> findCalItemsInTimeLine(List<CalendarItem> CalItems, DateTime elemStartTime)
         {
             // Half-open hour range: a reminder at exactly 15:00 counts in the 15:00 cell, not the
             // 14:00 one.
@@ -225,7 +225,7 @@ namespace RenbeRia.Silverlight.Play.Common.TVChannels.View
     }
 
 
-    public class TimeLineCalendatElementData
+    public class TimeLineCalendarElementData
     {
         public List<CalendarItem> CalItems { get; set; }
         /// <summary>

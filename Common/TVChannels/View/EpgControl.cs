@@ -10,7 +10,7 @@ namespace RenbeRia.Silverlight.Play.Common.TVChannels.View
         private static Page page;
 
         /// <summary>
-        /// The window the guide shows now, PageHoursWidhtHours hours long.
+        /// The window the guide shows now, PageHoursWidthHours hours long.
         /// </summary>
         internal static Page Page
         {

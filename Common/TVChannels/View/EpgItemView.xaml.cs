@@ -19,7 +19,7 @@ namespace RenbeRia.Silverlight.Play.Common.TVChannels.View
         /// </summary>
         void EpgItemView_Loaded(object sender, RoutedEventArgs e)
         {
-            ViewModel.refreshDatwa();
+            ViewModel.refreshData();
         }
 
         public EpgItemViewModel ViewModel { get { return DataContext as EpgItemViewModel; } set { DataContext = value; } }

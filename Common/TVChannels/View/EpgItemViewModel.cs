@@ -39,7 +39,7 @@ namespace RenbeRia.Silverlight.Play.Common.TVChannels.View
         /// <summary>
         /// The view's state for the blackout flag; EpgItemView binds it to
         /// VisualStates.CurrentState, which moves the view to the named state. Null until
-        /// refreshDatwa runs, so the first move happens once the view is loaded.
+        /// refreshData runs, so the first move happens once the view is loaded.
         /// </summary>
         public string VisualState
         {
@@ -55,7 +55,7 @@ namespace RenbeRia.Silverlight.Play.Common.TVChannels.View
         /// Called by the view on Loaded: reads the entry again into the title and the blackout
         /// state.
         /// </summary>
-        public void refreshDatwa()
+        public void refreshData()
         {
             RaisePropertyChanged(() => Title);
             RaisePropertyChanged(() => IsBlackout);

@@ -147,7 +147,7 @@ namespace Play.PagedScreens.ViewModel
                 },
                 Status = true,
                 SelectedCommand = new DelegateCommand<PacketViewModel>(ExecuteSelectedCommand, CanExecuteSelectedCommand),
-                TitleBackround = DeselectedBackground,
+                TitleBackground = DeselectedBackground,
                 TitleBorder = DeselectedBorder
             });
 
@@ -178,7 +178,7 @@ namespace Play.PagedScreens.ViewModel
                 },
                 Status = false,
                 SelectedCommand = new DelegateCommand<PacketViewModel>(ExecuteSelectedCommand, CanExecuteSelectedCommand),
-                TitleBackround = DeselectedBackground,
+                TitleBackground = DeselectedBackground,
                 TitleBorder = DeselectedBorder
             });
 
@@ -209,7 +209,7 @@ namespace Play.PagedScreens.ViewModel
                 },
                 Status = false,
                 SelectedCommand = new DelegateCommand<PacketViewModel>(ExecuteSelectedCommand, CanExecuteSelectedCommand),
-                TitleBackround = DeselectedBackground,
+                TitleBackground = DeselectedBackground,
                 TitleBorder = DeselectedBorder
             });
 
@@ -232,7 +232,7 @@ namespace Play.PagedScreens.ViewModel
                 },
                 Status = false,
                 SelectedCommand = new DelegateCommand<PacketViewModel>(ExecuteSelectedCommand, CanExecuteSelectedCommand),
-                TitleBackround = DeselectedBackground,
+                TitleBackground = DeselectedBackground,
                 TitleBorder = DeselectedBorder
             });
 
@@ -259,7 +259,7 @@ namespace Play.PagedScreens.ViewModel
                 },
                 Status = false,
                 SelectedCommand = new DelegateCommand<PacketViewModel>(ExecuteSelectedCommand, CanExecuteSelectedCommand),
-                TitleBackround = DeselectedBackground,
+                TitleBackground = DeselectedBackground,
                 TitleBorder = DeselectedBorder
             });
 
@@ -324,7 +324,7 @@ namespace Play.PagedScreens.ViewModel
                 SelectedPacket = null;
                 VisualState = "NormalVisualState";
                 packet.Selected = false;
-                packet.TitleBackround = DeselectedBackground;
+                packet.TitleBackground = DeselectedBackground;
                 packet.TitleBorder = DeselectedBorder;
                 return;
             }
@@ -336,11 +336,11 @@ namespace Play.PagedScreens.ViewModel
             foreach (var p in Packets)
             {
                 p.Selected = false;
-                p.TitleBackround = DeselectedBackground;
+                p.TitleBackground = DeselectedBackground;
                 p.TitleBorder = DeselectedBorder;
             }
             packet.Selected = true;
-            packet.TitleBackround = SelectedBackground;
+            packet.TitleBackground = SelectedBackground;
             packet.TitleBorder = SelectedBorder;
             VisualState = "DetailsVisualState";
             // The details panel mirrors the activity flag of the chosen package.
@@ -389,11 +389,11 @@ namespace Play.PagedScreens.ViewModel
         /// </summary>
         public async void OnNavigatedTo(NavigationContext navigationContext)
         {
-                string SelectedCodeCode;
+                string selectedCode;
 
-            SelectedCodeCode = navigationContext.Parameters["SelectedCode"];
+            selectedCode = navigationContext.Parameters["SelectedCode"];
             // The code is resolved before loading; the preselection below matches it.
-            codeSelectedOnEntry = Package.GetPackageIdentifier(SelectedCodeCode);
+            codeSelectedOnEntry = Package.GetPackageIdentifier(selectedCode);
 
             // Packages are fetched until a list has been shown. Later visits reuse the same view
             // models, so their selection and colours persist unless they are reset below.
@@ -429,7 +429,7 @@ namespace Play.PagedScreens.ViewModel
 
             // An absent parameter gives null, so the list opens in its normal state with every
             // title deselected.
-            if (!string.IsNullOrEmpty(SelectedCodeCode))
+            if (!string.IsNullOrEmpty(selectedCode))
             {
                 // A match goes through ExecuteSelectedCommand, which toggles, so a package already
                 // selected from an earlier visit is left selected. VisualState is still forced to
@@ -450,7 +450,7 @@ namespace Play.PagedScreens.ViewModel
                 foreach (PacketViewModel packetModel in Packets)
                 {
                     packetModel.Selected = false;
-                    packetModel.TitleBackround = DeselectedBackground;
+                    packetModel.TitleBackground = DeselectedBackground;
                     packetModel.TitleBorder = DeselectedBorder;
                 }
                 VisualState = "NormalVisualState";
@@ -479,7 +479,7 @@ namespace Play.PagedScreens.ViewModel
                 {
                     PacketViewModel packet =  new PacketViewModel(package);
                     packet.SelectedCommand = new DelegateCommand<PacketViewModel>(ExecuteSelectedCommand, CanExecuteSelectedCommand);
-                    packet.TitleBackround = DeselectedBackground;
+                    packet.TitleBackground = DeselectedBackground;
                     packet.TitleBorder = DeselectedBorder;
                     packets.Add(packet);
                 }

@@ -46,7 +46,7 @@ namespace Play.PagedScreens.ViewModel
     {
         private bool _status;
         private bool _selected;
-        private SolidColorBrush _titleBackround;
+        private SolidColorBrush _titleBackground;
         private SolidColorBrush _titleBorder;
         private bool isPackageActive = true;
         private string packetPromotion = string.Empty;
@@ -81,11 +81,11 @@ namespace Play.PagedScreens.ViewModel
 
         public PacketViewModel()
         {
-            bool isInDesignModeato = DesignerProperties.IsInDesignTool;
+            bool isInDesignMode = DesignerProperties.IsInDesignTool;
             ActivatePackage = new DelegateCommand(this.activatePackage);
-            if (isInDesignModeato)
+            if (isInDesignMode)
             {
-                LoadDesgnTimeData();
+                LoadDesignTimeData();
 
 
 
@@ -136,8 +136,8 @@ namespace Play.PagedScreens.ViewModel
                 var codesObjectInPackage = Package.GetAllAllowedCodesForCode(Package.GetPackageCode(this.PackageCode));
                 // Keeps only live display objects whose code is among the codes allowed for this
                 // package's code.
-                var objectsInPackieght = dispObjects.Where((dispObj) => codesObjectInPackage.Contains(dispObj.PackietCode));
-                this.ChannelsImagesIcons = new ObservableCollection<DisplayObject>(objectsInPackieght);
+                var objectsInPackage = dispObjects.Where((dispObj) => codesObjectInPackage.Contains(dispObj.PacketCode));
+                this.ChannelsImagesIcons = new ObservableCollection<DisplayObject>(objectsInPackage);
             }
         }
         /// <summary>
@@ -235,13 +235,13 @@ namespace Play.PagedScreens.ViewModel
             }
         }
 
-        public SolidColorBrush TitleBackround
+        public SolidColorBrush TitleBackground
         {
-            get { return _titleBackround; }
+            get { return _titleBackground; }
             set
             {
-                _titleBackround = value;
-                RaisePropertyChanged(() => TitleBackround);
+                _titleBackground = value;
+                RaisePropertyChanged(() => TitleBackground);
             }
         }
 
@@ -338,7 +338,7 @@ namespace Play.PagedScreens.ViewModel
         /// Fills placeholder values shown only in the designer; the default constructor calls it
         /// only when running in the design tool.
         /// </summary>
-        private void LoadDesgnTimeData()
+        private void LoadDesignTimeData()
         {
 
             Color aktywnyPakietStatus = Color.FromArgb(255, 89, 57, 138);
@@ -356,7 +356,7 @@ namespace Play.PagedScreens.ViewModel
             Description = "Nielimitowana transmisja danych podczas oglądania materiałów video serwis.example poprzez sieć komórkową 3G.";
 
             Status = false;
-            TitleBackround = titleRectangleProps;
+            TitleBackground = titleRectangleProps;
             TitleBorder = defaultButton;
         }
 
