@@ -11,14 +11,12 @@ namespace RenbeRia.Silverlight.Play.Common.Models
     {
         internal static UserChannels createUserChannels(string content)
         {
-            UserChannels data = JsonConvert.DeserializeObject<UserChannels>(content);
-            return data;
+            return JsonConvert.DeserializeObject<UserChannels>(content);
         }
 
         internal static CategoriesResponse createCategoriesResponse(string content)
         {
-            CategoriesResponse data = JsonConvert.DeserializeObject<CategoriesResponse>(content);
-            return data;
+            return JsonConvert.DeserializeObject<CategoriesResponse>(content);
         }
 
         /// <summary>

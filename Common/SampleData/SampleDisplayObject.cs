@@ -21,9 +21,7 @@ namespace RenbeRia.Silverlight.Play.Common.SampleData
             myBitmapImage.SetSource(sri.Stream);
 
             // The image is copied into a WriteableBitmap once its source stream has been set.
-            var wb = new WriteableBitmap(myBitmapImage);
-
-            return wb;
+            return new WriteableBitmap(myBitmapImage);
         }
 
         public string Title { get; set; }

@@ -229,9 +229,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
         #region WATCHED ITEMS
         public async Task InitWatchedItem()
         {
-            DateTime start = DateTime.UtcNow;
             UserChannels userItems = await navItemSrv.GetUserItemsToWatch(_loginService.GetLoginUserHash());
-            DateTime timeAfterGetWatched = DateTime.UtcNow;
             
             // The check throws before the assignment, so on error the previously loaded items are
             // kept.
@@ -241,9 +239,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
 
         public async Task InitWatchedItemAnon()
         {
-            DateTime start = DateTime.UtcNow;
             UserChannels userItems = await navItemSrv.GetUserItemsToWatchAnon();
-            DateTime timeAfterGetWatched = DateTime.UtcNow;
             
             checkAndThrowIfErrors(userItems);
             this.allWatchedItems = userItems.channeldata;
@@ -267,7 +263,6 @@ namespace RenbeRia.Silverlight.Play.Common.Services
             if (resp.categoriesdata.Any())
             {
                 this.allCategories = resp.categoriesdata;
-                DateTime timeAfterGetCAtegories = DateTime.UtcNow;
                 var tasks = new List<Task<Images>>();
                 foreach (var category in resp.categoriesdata)
                 {
@@ -280,7 +275,6 @@ namespace RenbeRia.Silverlight.Play.Common.Services
                 }
                 if (tasks.Any())
                 {
-                    tasks = tasks.ToList();
                     var list = await TaskEx.WhenAll(tasks);
                     // Holds only the newly downloaded icons; icons already in storage are not
                     // added here.
@@ -288,7 +282,6 @@ namespace RenbeRia.Silverlight.Play.Common.Services
 
 
 
-                    DateTime timeAfterSetCategories = DateTime.UtcNow;
                     // Saved on a background worker without waiting. InitCategories can return
                     // before the icons are persisted, so GetCategoryImagesToDisplayObject may
                     // briefly miss them.
@@ -297,7 +290,6 @@ namespace RenbeRia.Silverlight.Play.Common.Services
                     bw.RunWorkerAsync();
                    
                 }
-                DateTime timeAfterCategoriesImagesAdded = DateTime.UtcNow;
             }
         }
 
@@ -327,9 +319,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
         private async Task<Images> InitCategoryImages(Category cat)
         {
             
-            DateTime timeAfterGetInitImages = DateTime.UtcNow;
                 Stream im = await navItemSrv.GetStream(cat.iconLink, _loginService.GetLoginUserHash());
-                DateTime timeAfterGetStream = DateTime.UtcNow;
                 return CreateImagesObject(im, cat.iconLink);
 
         }
@@ -344,8 +334,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
         
         private Images CreateImagesObject(Stream stream, string key)
         {
-            var item = new Images() {Url = key, DataStream = CreateWriteableImageFromStream(stream)};
-                return item;
+            return new Images() {Url = key, DataStream = CreateWriteableImageFromStream(stream)};
 
 
             
@@ -383,8 +372,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
         {
             BitmapImage image = new BitmapImage();
             image.SetSource(stream);
-            var wBitmap = new WriteableBitmap(image);
-            return wBitmap;
+            return new WriteableBitmap(image);
         }
 
         public IList<WatchedItem> GetWatchedItemsInCategory(string id)
@@ -440,8 +428,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
         /// </summary>
         public IObservable<DisplayObject> GetDisplayObjectsForTypeObservable(ContentType type)
         {
-            var result = AllDisplayObjectsObservable.Where(item => item.ContentType == type);
-            return result;
+            return AllDisplayObjectsObservable.Where(item => item.ContentType == type);
         }
 
         BehaviorSubject<bool> isNewDataloadedObservable = new BehaviorSubject<bool>(false);
@@ -497,11 +484,9 @@ namespace RenbeRia.Silverlight.Play.Common.Services
             }
             else
             {
-                DateTime start = DateTime.UtcNow;
                 // channelid becomes the string Id here. Later matching parses it back with
                 // int.Parse.
-                var tmp = allWatchedItems.Where(item => item.ContentType.Equals(type)).Select(item => new DisplayObject { Id = item.channelid.ToString(), Title = item.name, Description = item.description, CategoriesIds = item.CategoriesId, MainContentIconImageUrl = item.grabLink, SymbolContentIconImageUrl = item.logoLink, ContentType = item.ContentType, IsRecommended = item.IsRecommended, DisplayOrder = item.displayOrder, Pakiet = item.package, hasBlackout = item.IsBlackout(), IsDemo = item.IsDemo });
-                var tList = tmp.ToList();
+                var tList = allWatchedItems.Where(item => item.ContentType.Equals(type)).Select(item => new DisplayObject { Id = item.channelid.ToString(), Title = item.name, Description = item.description, CategoriesIds = item.CategoriesId, MainContentIconImageUrl = item.grabLink, SymbolContentIconImageUrl = item.logoLink, ContentType = item.ContentType, IsRecommended = item.IsRecommended, DisplayOrder = item.displayOrder, Pakiet = item.package, hasBlackout = item.IsBlackout(), IsDemo = item.IsDemo }).ToList();
 
                 foreach (var item in tList)
                 {
@@ -549,7 +534,6 @@ namespace RenbeRia.Silverlight.Play.Common.Services
                         item.IsFav = true;
                     }
                 }
-                DateTime z = DateTime.UtcNow;
 
                 // Recommendations are appended to the shared collection each time a type's cache
                 // is built.
@@ -593,8 +577,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
 
         public IList<FavItem> GetFavItems()
         {
-            var result = sterlingService.MainDatabase.Query<FavItem, int>().Select(item => item.LazyValue.Value).ToList();
-            return result;
+            return sterlingService.MainDatabase.Query<FavItem, int>().Select(item => item.LazyValue.Value).ToList();
         }
 
         public DisplayObject BuildDisplayObjectForWatchedItemId(string id)
@@ -685,21 +668,18 @@ namespace RenbeRia.Silverlight.Play.Common.Services
             var result = temp.ToList();
 
             tmp.AddRange(result);
-            var res = new ObservableCollection<WriteableBitmap>(tmp);
-            return res;
+            return new ObservableCollection<WriteableBitmap>(tmp);
         }
 
         public IList<Category> FindCategories(IList<string> ids)
         {
             // Category ids are compared as strings.
-            var result = allCategories.Where(im => ids.Contains(im.id.ToString())).ToList();
-            return result;
+            return allCategories.Where(im => ids.Contains(im.id.ToString())).ToList();
         }
 
         public WatchedItem GetWatchedItemById(string id)
         {
-            var result = allWatchedItems.Where(wi => wi.channelid.ToString().Equals(id)).FirstOrDefault();
-            return result;
+            return allWatchedItems.Where(wi => wi.channelid.ToString().Equals(id)).FirstOrDefault();
         }
         #endregion DATA
 
@@ -800,20 +780,15 @@ namespace RenbeRia.Silverlight.Play.Common.Services
                 if (_loginService.IsUserLogged())
                 {
                     var all = new List<Task>();
-                    DateTime initWatched = DateTime.UtcNow;
                     Task tCat = InitCategories(false);
                     all.Add(tCat);
-                    DateTime afterInitCat = DateTime.UtcNow;
                     Task tWatched = InitWatchedItem();
                     all.Add(tWatched);
-                    DateTime afterInitWatched = DateTime.UtcNow;
                     Task tEpg = InitEpg();
                     all.Add(tEpg);
                     Task<List<Package>> tPackList = GetPackageList();
                     all.Add(tPackList);
-                    DateTime afterInitEpg = DateTime.UtcNow;
                     await TaskEx.WhenAll(all);
-                    DateTime all6End = DateTime.UtcNow;
                     IsAppInitialized = true;
                     await InitializeObservableDisplayObjects();
 
@@ -823,21 +798,16 @@ namespace RenbeRia.Silverlight.Play.Common.Services
                 {
 
                     var all = new List<Task>();
-                    DateTime initWatched = DateTime.UtcNow;
                     Task tCat = InitCategories(true);
                     all.Add(tCat);
-                    DateTime afterInit = DateTime.UtcNow;
                     Task tWatched = InitWatchedItemAnon();
                     all.Add(tWatched);
-                    DateTime afterInitWatched = DateTime.UtcNow;
 
                     Task tEpg = InitEpgAnon();
                     all.Add(tEpg);
                     Task<List<Package>> getPacks = GetPackageList();
                     all.Add(getPacks);
-                    DateTime afterInitEpg = DateTime.UtcNow;
                     await TaskEx.WhenAll(all);
-                    DateTime all6End = DateTime.UtcNow;
                     IsAppInitialized = true;
                     await InitializeObservableDisplayObjects();
 
@@ -1232,8 +1202,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
         public ConfigItem2 GetStartWithFavOption()
         {
             // Null when the option was never saved.
-            var result = sterlingService.MainDatabase.Query<ConfigItem2, string>().Where(item => item.Key.Equals("StartWithFav")).Select(item => item.LazyValue.Value).LastOrDefault();
-            return result;
+            return sterlingService.MainDatabase.Query<ConfigItem2, string>().Where(item => item.Key.Equals("StartWithFav")).Select(item => item.LazyValue.Value).LastOrDefault();
         }
 
         /// <summary>
@@ -1267,8 +1236,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
                 try
                 {
                     
-                    var result = await navItemSrv.SendCountRunStats(code, isanonymous);
-                    return result;
+                    return await navItemSrv.SendCountRunStats(code, isanonymous);
                 }
                 catch (Exception)
                 {

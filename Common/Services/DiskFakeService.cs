@@ -53,17 +53,15 @@ namespace RenbeRia.Silverlight.Play.Common.Services
             if(Application.Current.HasElevatedPermissions)
             {
                 string folder = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-                string fileName = name;
                 // Combine returns name unchanged when it is already rooted, so an absolute path
                 // bypasses the documents folder.
-                string fullpath = System.IO.Path.Combine(folder,fileName);
+                string fullpath = System.IO.Path.Combine(folder,name);
                 if (File.Exists(fullpath))
                 {
                     //read file
                     using (StreamReader sr = new StreamReader(fullpath))
                     {
-                        string f = await sr.ReadToEndAsync();
-                        result = f;
+                        result = await sr.ReadToEndAsync();
                     }
                 }
 

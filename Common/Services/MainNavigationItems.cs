@@ -109,8 +109,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
                     .Replace("$LONG", data.longtitude)
                     .Replace("$RAND", data.rand);
 
-            string res = await GetContent3(url);
-            return res;
+            return await GetContent3(url);
 
         }
 
@@ -122,8 +121,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
 
         public async Task<string> ExtendSession(string loginhash)
         {
-            string res = await GetContent(NXT_REF_HASH.Replace("$LOGIN_HASH", loginhash));
-            return res;
+            return await GetContent(NXT_REF_HASH.Replace("$LOGIN_HASH", loginhash));
         }
 
         public async Task<List<EpgData>> GetEpg(string loginHash)
@@ -278,8 +276,7 @@ namespace RenbeRia.Silverlight.Play.Common.Services
             try
             {
                 string req = await GetContent(url);
-                LoginResponse res = JsonConvert.DeserializeObject<LoginResponse>(req);
-                return res;
+                return JsonConvert.DeserializeObject<LoginResponse>(req);
             }
             catch (Exception)
             {

@@ -44,7 +44,7 @@ namespace RenbeRia.Silverlight.Play.Common.BuyProcess.View
             // the buy address.
             var link = this.links[Package.GetPackageIdentifier(selected)];
             // The helper is built only for its effect; the instance is not kept.
-            var helper = new MyHyperLink(link);
+            new MyHyperLink(link);
         }
 
         public ICommand Exit { get; set; }

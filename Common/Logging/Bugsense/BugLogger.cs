@@ -29,7 +29,7 @@ namespace RenbeRia.Silverlight.Play.Common.Logging.Bugsense
                 httpRequestMessage.Headers.Add("X-BugSense-Api-Key", bugsenseKey);
                 var content = new StringContent(PrepareContent(exception, hash));
                 httpRequestMessage.Content = content;
-                var result = await httpClient.SendAsync(httpRequestMessage);
+                await httpClient.SendAsync(httpRequestMessage);
             }
             catch (Exception)
             {
@@ -95,7 +95,7 @@ namespace RenbeRia.Silverlight.Play.Common.Logging.Bugsense
                 httpRequestMessage.Headers.Add("X-BugSense-Api-Key", bugsenseKey);
                 var content = new StringContent(PrepareFeedbackContent(feedback, hash));
                 httpRequestMessage.Content = content;
-                var result = await httpClient.SendAsync(httpRequestMessage);
+                await httpClient.SendAsync(httpRequestMessage);
             }
             catch (Exception)
             {

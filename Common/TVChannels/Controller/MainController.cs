@@ -35,8 +35,7 @@ namespace RenbeRia.Silverlight.Play.Common.TVChannels.Controller
         /// </summary>
         public void ContentTypeChanged(MainContentTypeEventIdentifier data)
         {
-            MainViewTypes type = data.View;
-            if (type == MainViewTypes.EPGVIEW)
+            if (data.View == MainViewTypes.EPGVIEW)
             {
                 // Shows the channel list in WatchedItemsRegion by its registered name
                 // "TVChannelsView", which TVChannelModule registers.

@@ -188,8 +188,7 @@ namespace RenbeRia.Silverlight.Play.Common.TVChannels.View
         {
             // Half-open hour range: a reminder at exactly 15:00 counts in the 15:00 cell, not the
             // 14:00 one.
-            List<CalendarItem> result = CalItems.Where(item => item.StartTime >= elemStartTime && item.StartTime < (elemStartTime + TimeSpan.FromHours(1))).ToList<CalendarItem>();
-            return result;
+            return CalItems.Where(item => item.StartTime >= elemStartTime && item.StartTime < (elemStartTime + TimeSpan.FromHours(1))).ToList<CalendarItem>();
         }
      
         /// <summary>

@@ -341,8 +341,6 @@ namespace Play.PagedScreens.ViewModel
         private void LoadDesignTimeData()
         {
 
-            Color aktywnyPakietStatus = Color.FromArgb(255, 89, 57, 138);
-            Color packetName = Color.FromArgb(255, 255, 255, 255);
             SolidColorBrush defaultButton = new SolidColorBrush(Color.FromArgb(236, 236, 236, 236));
             SolidColorBrush titleRectangleProps = new SolidColorBrush(Color.FromArgb(236, 236, 236, 236));
             PacketName = "PAKIET TV PEŁNY";
