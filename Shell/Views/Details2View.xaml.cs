@@ -53,7 +53,7 @@ namespace RenbeRia.Silverlight.Play.Shell.Views
            
         }
 
-        private void OnMouseLeave(object sender, MouseEventArgs e)
+        private void Player_MouseLeave(object sender, MouseEventArgs e)
         {
             this.ViewModel.CheckAndHideFunctions();
             // Playlist is switched off together with the buttons whenever they are hidden.

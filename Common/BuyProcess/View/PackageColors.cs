@@ -19,12 +19,12 @@ namespace RenbeRia.Silverlight.Play.Common.BuyProcess.View
             {PACKAGE_CATEGORY.DATA, new SolidColorBrush(new System.Windows.Media.Color(){A=255, R=0x9D, G=0x8A, B=0xBB})}
         };
 
-        public static SolidColorBrush GetPacketNameColor(PACKAGE_CATEGORY packageCode)
+        public static SolidColorBrush GetPacketNameColor(PACKAGE_CATEGORY packageCategory)
         {
 
             // The indexer throws KeyNotFoundException for a category missing from the map, so
             // adding a category needs a colour here too.
-            return PacketNameColors[packageCode];
+            return PacketNameColors[packageCategory];
         }
 
     }
