@@ -32,7 +32,7 @@ namespace RenbeRia.Silverlight.Play.Fav
             // them by view name.
             container.RegisterType<object, FavItemsView>("FavItemsView", new ContainerControlledLifetimeManager());
             container
-                .RegisterType<FavtemsViewModel>(new ContainerControlledLifetimeManager());
+                .RegisterType<FavItemsViewModel>(new ContainerControlledLifetimeManager());
             container.RegisterType<object, FavControlView>("FavControlView", new ContainerControlledLifetimeManager());
             container
                 .RegisterType<FavControlViewModel>(new ContainerControlledLifetimeManager());

@@ -63,14 +63,14 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
                 
                 // Must run after filteredCategories is set, since the starting state publishes a
                 // filter.
-                setStartingStateState();
+                setStartingState();
                 
             }
         }
-        private void setStartingStateState()
+        private void setStartingState()
         {
-            setStateForForAll(true);
-            setStateForForTwojPakiet(false);
+            setStateForAll(true);
+            setStateForTwojPakiet(false);
             IsTwojePakietyEnabled = false;
 
             // All is already flagged by the line above, so fireAllFilter returns early and
@@ -96,7 +96,7 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
 
             // Choosing a category clears the All flag but keeps TwojPakiet, so a category can
             // combine with the package filter.
-            setStateForForAll(false);
+            setStateForAll(false);
             EventAggregator.GetEvent<CategoriesFavSelectedInFilter>().Publish(new FilterData { Categories = SelectedCategory, FilterCode = FilterNamesState });
 
         }
@@ -106,7 +106,7 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
         /// Setting uses OR and clearing uses XOR only when the flag is present, so repeated calls
         /// never flip the flag back on.
         /// </summary>
-        private void setStateForForAll(bool enable)
+        private void setStateForAll(bool enable)
         {
             if (enable)
             {
@@ -119,7 +119,7 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
             AllSelected = false;
         }
 
-        private void setStateForForTwojPakiet(bool enable)
+        private void setStateForTwojPakiet(bool enable)
         {
             if (enable)
             {
@@ -139,15 +139,15 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
         /// <summary>
         /// Values other than All and TwojPakiet, including combined flags, do nothing.
         /// </summary>
-        private void runFilter(FilterNamesWrapper category)
+        private void runFilter(FilterNamesWrapper filter)
         {
-            switch (category.FilterNames)
+            switch (filter.FilterNames)
             {
                 case FilterNames.WSZYSTKO_ENABLED:
-                    fireAllFilter(category);
+                    fireAllFilter(filter);
                     break;
                 case FilterNames.TWOJ_PAKIET_ENABLED:
-                    fireTwojPakietFilter(category); 
+                    fireTwojPakietFilter(filter); 
                     break;
                 default:
                     return;
@@ -156,16 +156,16 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
 
         }
 
-        private void fireTwojPakietFilter(FilterNamesWrapper category)
+        private void fireTwojPakietFilter(FilterNamesWrapper filter)
         {
             // TwojPakiet toggles on each press, unlike All, which only turns on.
-            switchState(category.FilterNames);
+            switchState(filter.FilterNames);
           
             // Sends an empty list rather than null when no category has been chosen.
             EventAggregator.GetEvent<CategoriesFavSelectedInFilter>().Publish(new FilterData { FilterCode = FilterNamesState, Categories =  SelectedCategory ?? new List<Category>() });
             
         }
-        private void fireAllFilter(FilterNamesWrapper category)
+        private void fireAllFilter(FilterNamesWrapper filter)
         {
             bool isAllSelected = FilterNamesState.HasFlag(FilterNames.WSZYSTKO_ENABLED);
             // Pressing All while it is already active publishes nothing.
@@ -173,34 +173,34 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
             // Clears the chosen category, so a later package toggle publishes an empty category
             // list.
             SelectedCategory = null;
-            setStateForForAll(true);
+            setStateForAll(true);
             // Categories is left unset in this message.
             EventAggregator.GetEvent<CategoriesFavSelectedInFilter>().Publish(new FilterData { FilterCode = FilterNamesState });
 
 
         }
-        private void switchState(FilterNames category)
+        private void switchState(FilterNames filter)
         {
-            if (FilterNamesState.HasFlag(category))
+            if (FilterNamesState.HasFlag(filter))
             {
-                FilterNamesState = FilterNamesState ^ (category);
-                setPropertyForFilterName(category, false);
+                FilterNamesState = FilterNamesState ^ (filter);
+                setPropertyForFilterName(filter, false);
                 return;
             }
-            FilterNamesState = FilterNamesState | category;
-            setPropertyForFilterName(category, true);
+            FilterNamesState = FilterNamesState | filter;
+            setPropertyForFilterName(filter, true);
         }
 
         /// <summary>
-        /// Updates the bound flags for every bit set in category, so a combined value sets both.
+        /// Updates the bound flags for every bit set in filter, so a combined value sets both.
         /// </summary>
-        private void setPropertyForFilterName(FilterNames category, bool flag)
+        private void setPropertyForFilterName(FilterNames filter, bool flag)
         {
-            if (category.HasFlag(FilterNames.WSZYSTKO_ENABLED))
+            if (filter.HasFlag(FilterNames.WSZYSTKO_ENABLED))
             {
                 AllSelected = flag;
             }
-            if (category.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED))
+            if (filter.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED))
             {
                 IsTwojPakietSelected = flag;
             }

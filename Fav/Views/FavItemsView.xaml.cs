@@ -16,12 +16,12 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
         /// the XAML bindings.
         /// </summary>
         [Dependency]
-        public FavtemsViewModel ViewModel
+        public FavItemsViewModel ViewModel
         {
             get
             {
                 // Yields null when DataContext holds anything else.
-                return this.DataContext as FavtemsViewModel;
+                return this.DataContext as FavItemsViewModel;
             }
             set
             {

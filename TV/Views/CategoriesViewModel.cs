@@ -91,14 +91,14 @@ namespace RenbeRia.Silverlight.Play.TV.Views
                
             
             // Every rebuild of the list resets the filter state, including the package flag.
-            setStartingStateState();
+            setStartingState();
         }
         private bool isInitialized;
         IEnumerable<Category> filteredCategories;
-        private void setStartingStateState()
+        private void setStartingState()
         {
-            setStateForForAll(true);
-            setStateForForTwojPakiet(false);
+            setStateForAll(true);
+            setStateForTwojPakiet(false);
             IsTwojePakietyEnabled = LoginService.IsUserLogged();
             IsFavVisible = LoginService.IsUserLogged();
             runFilter(new FilterNamesWrapper{FilterNames = FilterNames.WSZYSTKO_ENABLED});
@@ -126,7 +126,7 @@ namespace RenbeRia.Silverlight.Play.TV.Views
             SelectedCategory = categoryCode;
             // Choosing a single category clears All but keeps any package flag in the published
             // FilterCode.
-            setStateForForAll(false);
+            setStateForAll(false);
             EventAggregator.GetEvent<CategoriesTvSelectedInFilter>().Publish(new FilterData { Categories = categoryCode, FilterCode = FilterNamesState });
 
         }
@@ -135,7 +135,7 @@ namespace RenbeRia.Silverlight.Play.TV.Views
         /// Passing false clears the All flag only if it is set. A plain XOR when it is unset would
         /// turn the flag on instead.
         /// </summary>
-        private void setStateForForAll(bool enable)
+        private void setStateForAll(bool enable)
         {   if (enable){
                 FilterNamesState |= FilterNames.WSZYSTKO_ENABLED;
                 AllSelected = true;
@@ -147,7 +147,7 @@ namespace RenbeRia.Silverlight.Play.TV.Views
             }
            
         }
-        private void setStateForForTwojPakiet(bool enable)
+        private void setStateForTwojPakiet(bool enable)
         {   if (enable){
                 FilterNamesState |= FilterNames.TWOJ_PAKIET_ENABLED;
                 IsTwojPakietSelected = true;
@@ -164,16 +164,16 @@ namespace RenbeRia.Silverlight.Play.TV.Views
        
 
 
-        void runFilter(FilterNamesWrapper category)
+        void runFilter(FilterNamesWrapper filter)
         {
             // Any other value is ignored and publishes nothing.
-            switch (category.FilterNames)
+            switch (filter.FilterNames)
             {
                 case FilterNames.WSZYSTKO_ENABLED:
-                    fireAllFilter(category);
+                    fireAllFilter(filter);
                     break;
                 case FilterNames.TWOJ_PAKIET_ENABLED:
-                    fireTwojPakietFilter(category);                
+                    fireTwojPakietFilter(filter);                
                     break;
                   default:
                     break;
@@ -181,52 +181,52 @@ namespace RenbeRia.Silverlight.Play.TV.Views
 
         }
 
-        private void fireTwojPakietFilter(FilterNamesWrapper category)
+        private void fireTwojPakietFilter(FilterNamesWrapper filter)
         {
             // Toggles the package flag, so each call alternates between on and off. The current
             // category choice is republished with it.
-            switchState(category.FilterNames);
+            switchState(filter.FilterNames);
             // Subscribers always receive a list, which is empty when no single category is chosen.
             EventAggregator.GetEvent<CategoriesTvSelectedInFilter>().Publish(new FilterData { FilterCode = FilterNamesState, Categories = SelectedCategory ?? new List<Category>() });
             
         }
 
-        private void fireAllFilter(FilterNamesWrapper category)
+        private void fireAllFilter(FilterNamesWrapper filter)
         {          
             // Forgets the chosen category, so a later package toggle publishes an empty category
             // list. The package flag itself is left unchanged.
             SelectedCategory = null;
-            setStateForForAll(true);
+            setStateForAll(true);
             // Categories is left unset here, unlike in the package filter.
             EventAggregator.GetEvent<CategoriesTvSelectedInFilter>().Publish(new FilterData { FilterCode = FilterNamesState});
 
         }
 
-        private void switchState(FilterNames category)
+        private void switchState(FilterNames filter)
         {
            
             // Works for combined flags too, but HasFlag is true only if every bit of the argument
             // is set.
-            bool wasSelected = FilterNamesState.HasFlag(category);
+            bool wasSelected = FilterNamesState.HasFlag(filter);
             if (wasSelected)
             {
-                FilterNamesState ^= category;
-                setPropertyForFilterName(category,false);
+                FilterNamesState ^= filter;
+                setPropertyForFilterName(filter,false);
             }
             else
             {
-                FilterNamesState |= category;
-                setPropertyForFilterName(category, true);
+                FilterNamesState |= filter;
+                setPropertyForFilterName(filter, true);
             }
 
         }
 
-        private void setPropertyForFilterName(FilterNames category,bool flag)
+        private void setPropertyForFilterName(FilterNames filter,bool flag)
         {            
-            if (category.HasFlag(FilterNames.WSZYSTKO_ENABLED)){
+            if (filter.HasFlag(FilterNames.WSZYSTKO_ENABLED)){
                 AllSelected = flag;
             }
-            if (category.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED))
+            if (filter.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED))
             {
                 IsTwojPakietSelected = flag;
             }         

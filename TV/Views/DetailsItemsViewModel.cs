@@ -126,7 +126,7 @@ namespace RenbeRia.Silverlight.Play.TV.Views
 			SetRemove();
 		}
 
-		private bool showChannelsXXX;
+		private bool hideChannelsXXX;
 		private FilterNames hideChannelsXXXFilterStatus;
 
 		private List<DisplayObject> itemsTmp;
@@ -433,11 +433,9 @@ namespace RenbeRia.Silverlight.Play.TV.Views
 			InitEpg();
 			ShowEpg = false;
 			RaisePropertyChanged(() => NoActualDescriptionLabel);
-			// The value is the hide setting despite the field name; it is passed straight on as
-			// the hide state.
-			showChannelsXXX = DataService.GetHideSpecialChannel();
+			hideChannelsXXX = DataService.GetHideSpecialChannel();
 
-			setHideXXXFilter(showChannelsXXX);
+			setHideXXXFilter(hideChannelsXXX);
 			refreshFavs();
 		}
 

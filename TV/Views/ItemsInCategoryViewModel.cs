@@ -35,7 +35,7 @@ namespace RenbeRia.Silverlight.Play.TV.Views
         private IDisposable newDataSubscription;
         private IDisposable newDataLoadSubscription;
 
-        private bool showChannelsXXX;
+        private bool hideChannelsXXX;
         private FilterNames hideChannelsXXXFilterStatus;
 
         private DispatcherTimer reminderTimer;
@@ -58,8 +58,8 @@ namespace RenbeRia.Silverlight.Play.TV.Views
 
             // The stored setting is applied before any filter runs so hidden packages stay hidden
             // from the first load.
-            showChannelsXXX = DataService.GetHideSpecialChannel();
-            setHideXXXFilter(showChannelsXXX);
+            hideChannelsXXX = DataService.GetHideSpecialChannel();
+            setHideXXXFilter(hideChannelsXXX);
             startReminderTimer();
         }
 

@@ -98,17 +98,17 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
             // A new collection replaces the old one, so anything bound to Categories must rebind
             // through the property change.
             Categories = new ObservableCollection<FilteredCategoriesObject>(availableCategories);
-            setStartingStateState();
+            setStartingState();
         }
 
         /// <summary>
         /// Order matters: the flags are set first so that runFilter(All) sees All already set and
         /// publishes nothing.
         /// </summary>
-        private void setStartingStateState()
+        private void setStartingState()
         {
-          setStateForForAll(true);
-          setStateForForTwojPakiet(false);
+          setStateForAll(true);
+          setStateForTwojPakiet(false);
           IsTwojePakietyEnabled = LoginService.IsUserLogged();
           IsFavVisible = LoginService.IsUserLogged();
           runFilter(new FilterNamesWrapper(){FilterNames=FilterNames.WSZYSTKO_ENABLED});
@@ -141,11 +141,11 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
             // Matches by the id's string form, because CategoryId holds the id as text.
             _categories = filteredCategories.Where(_cat => _cat.id.ToString().Equals(selectedItem.CategoryId)).ToList();
             SelectedCategory = _categories;
-            setStateForForAll(false);
+            setStateForAll(false);
             this.EventAggregator.GetEvent<CategoriesVodSelectedInFilter>().Publish(new FilterData() { Categories = _categories,FilterCode=FilterNamesState });            
         }
         #endregion
-        private void setStateForForAll(bool enable)
+        private void setStateForAll(bool enable)
         {
             if (enable)
             {
@@ -164,7 +164,7 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
                 }
             }
         }
-        private void setStateForForTwojPakiet(bool enable)
+        private void setStateForTwojPakiet(bool enable)
         {
             if (enable)
             {
@@ -186,15 +186,15 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
         /// <summary>
         /// Filters other than All and Package are ignored.
         /// </summary>
-        private void runFilter(FilterNamesWrapper category)
+        private void runFilter(FilterNamesWrapper filter)
         {
-            switch (category.FilterNames)
+            switch (filter.FilterNames)
             {
                 case FilterNames.WSZYSTKO_ENABLED:
-                    fireAllFilter(category);
+                    fireAllFilter(filter);
                     break;
                 case FilterNames.TWOJ_PAKIET_ENABLED:
-                    fireTwojPakietFilter(category);
+                    fireTwojPakietFilter(filter);
                     break;
             }
             return;
@@ -204,9 +204,9 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
         /// Toggles the package filter, then republishes with the last chosen category or an empty
         /// list.
         /// </summary>
-        private void fireTwojPakietFilter(FilterNamesWrapper category)
+        private void fireTwojPakietFilter(FilterNamesWrapper filter)
         {
-            switchState(category.FilterNames);
+            switchState(filter.FilterNames);
             this.EventAggregator.GetEvent<CategoriesVodSelectedInFilter>().Publish(new FilterData() { 
                 FilterCode = FilterNamesState, Categories =this.SelectedCategory ?? new List<Category>()
             });   
@@ -216,13 +216,13 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
         /// "All" only turns on: pressing it while already on does nothing. It drops the chosen
         /// category and publishes no category list.
         /// </summary>
-        private void fireAllFilter(FilterNamesWrapper category)
+        private void fireAllFilter(FilterNamesWrapper filter)
         {
             bool enable = FilterNamesState.HasFlag(FilterNames.WSZYSTKO_ENABLED);
             if (!enable)
             {
                 SelectedCategory = null;
-                setStateForForAll(true);
+                setStateForAll(true);
                 this.EventAggregator.GetEvent<CategoriesVodSelectedInFilter>().Publish(new FilterData() { FilterCode = FilterNamesState });   
             }
         
@@ -237,27 +237,27 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
         /// Toggles one flag and mirrors the new value on its selection property. For example, with
         /// All and Package set, Package gives All only and IsTwojPakietSelected false.
         /// </summary>
-        private void switchState(FilterNames category)
+        private void switchState(FilterNames filter)
         {
-            bool enable = FilterNamesState.HasFlag(category);
+            bool enable = FilterNamesState.HasFlag(filter);
             if (!enable)
             {
-                FilterNamesState |= category;
+                FilterNamesState |= filter;
             }
             else
             {
-                FilterNamesState ^= category;
-                setPropertyForFilterName(category, false);
+                FilterNamesState ^= filter;
+                setPropertyForFilterName(filter, false);
                 return;
             }
-            setPropertyForFilterName(category, true);
+            setPropertyForFilterName(filter, true);
         }
 
-        private void setPropertyForFilterName(FilterNames category, bool flag)
+        private void setPropertyForFilterName(FilterNames filter, bool flag)
         {
-            if (category.HasFlag(FilterNames.WSZYSTKO_ENABLED))
+            if (filter.HasFlag(FilterNames.WSZYSTKO_ENABLED))
                 AllSelected = flag;
-            if (category.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED))
+            if (filter.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED))
                 IsTwojPakietSelected = flag;
         }
         #endregion

@@ -29,7 +29,7 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
     /// View model for the favourites list; Items holds every favourite and ItemsPaged is the
     /// filtered view the page binds to.
     /// </summary>
-    public class FavtemsViewModel : CommonViewModel, INavigationAware
+    public class FavItemsViewModel : CommonViewModel, INavigationAware
     {
         private ObservableCollection<CommonDisplayObject> items;
         private PagedCollectionView itemsPaged;
@@ -37,7 +37,7 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
         private IDisposable newDataSubscription;
         private IDisposable newDataLoadSubscription;
 
-        private bool showChannelsXXX;
+        private bool hideChannelsXXX;
         private FilterNames hideChannelsXXXFilterStatus;
 
 
@@ -45,7 +45,7 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
    
         private readonly DelegateCommand<string> playCommand;
 
-        public FavtemsViewModel(IRegionManager regionManager, DataService dataService, IEventAggregator eventAggregator, ILoginService loginService)
+        public FavItemsViewModel(IRegionManager regionManager, DataService dataService, IEventAggregator eventAggregator, ILoginService loginService)
             :base(regionManager, dataService, eventAggregator, loginService)
         {
             Items = new ObservableCollection<CommonDisplayObject>();
@@ -58,8 +58,8 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
             
             // The stored special-channel setting decides the adult filter before any event has
             // arrived.
-            showChannelsXXX = DataService.GetHideSpecialChannel();
-            setHideXXXFilter(showChannelsXXX);
+            hideChannelsXXX = DataService.GetHideSpecialChannel();
+            setHideXXXFilter(hideChannelsXXX);
 
             // Both handlers run on the UI thread because they change bound collections.
             eventAggregator.GetEvent<UserLogonCompleted2Event>().Subscribe(UserLoggedOK, ThreadOption.UIThread);
@@ -235,8 +235,7 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
 
         public IEnumerable<Category> GetDistinctCategories()
         {
-            var dictCat = Items.SelectMany(dobj => dobj.Categories).Distinct();
-            return dictCat;
+            return Items.SelectMany(dobj => dobj.Categories).Distinct();
         }
 
         /// <summary>
@@ -319,9 +318,7 @@ namespace RenbeRia.Silverlight.Play.Fav.Views
         private void refreshFavs()
         {
             Items.Clear();
-            var getNewDataObservable = DataService.GetALLAllowdFAVs().Select(item => GetFavDisplayObject(item));
-
-            Items.AddRange(getNewDataObservable);
+            Items.AddRange(DataService.GetALLAllowdFAVs().Select(item => GetFavDisplayObject(item)));
             RaisePropertyChanged(() => NoItemsVisible);
             RaisePropertyChanged(() => IsFavVisible);
             RaisePropertyChanged(() => VisualState);
