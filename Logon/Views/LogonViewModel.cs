@@ -38,7 +38,7 @@ namespace RenbeRia.Silverlight.Play.Logon.Views
 		private bool canLogin = true;
 
 		private Visibility loginInProgress = Visibility.Collapsed;
-		private bool isPropositionAccountCreacionVisible = true;
+		private bool isPropositionAccountCreationVisible = true;
 
 		public LogonViewModel(DataService dataService, IRegionManager regionManager,
 			IEventAggregator eventAggregator, LoginService loginService)
@@ -288,26 +288,26 @@ namespace RenbeRia.Silverlight.Play.Logon.Views
 			if (data is WrongUserOrPasswordException)
 			{
 				this.LoginStatusInfo = (data as WrongUserOrPasswordException).Message;
-				this.IsPropositionAccountCreacionVisible = false;
+				this.IsPropositionAccountCreationVisible = false;
 			}
 			else
-				this.IsPropositionAccountCreacionVisible = true;
+				this.IsPropositionAccountCreationVisible = true;
 		}
 
-		public bool IsPropositionAccountCreacionVisible
+		public bool IsPropositionAccountCreationVisible
 		{
-			get { return this.isPropositionAccountCreacionVisible; }
+			get { return this.isPropositionAccountCreationVisible; }
 			set
 			{
-				this.isPropositionAccountCreacionVisible = value;
-				RaisePropertyChanged(() => this.IsPropositionAccountCreacionVisible);
+				this.isPropositionAccountCreationVisible = value;
+				RaisePropertyChanged(() => this.IsPropositionAccountCreationVisible);
 			}
 		}
 
 		internal void refreshData()
 		{
 			// Raises the notification without changing the value, so bindings read it again.
-			this.RaisePropertyChanged(() => this.IsPropositionAccountCreacionVisible);
+			this.RaisePropertyChanged(() => this.IsPropositionAccountCreationVisible);
 		}
 	}
 }

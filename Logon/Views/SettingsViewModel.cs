@@ -42,9 +42,9 @@ namespace RenbeRia.Silverlight.Play.Logon.Views
                 ChannelSwitch = dataService.GetHideSpecialChannel();
                 // When no start-with-favourites option is stored, the switch defaults to true, and
                 // the setter saves that default.
-                var x = dataService.GetStartWithFavOption();
-                if (x != null)
-                    FavSwitch= dataService.GetStartWithFavOption(x);
+                var startWithFavs = dataService.GetStartWithFavOption();
+                if (startWithFavs != null)
+                    FavSwitch= dataService.GetStartWithFavOption(startWithFavs);
                 else
                     FavSwitch = true;
             }
@@ -64,11 +64,11 @@ namespace RenbeRia.Silverlight.Play.Logon.Views
 
             /// <summary>
             /// Visual state of the codes table: CodesInfoVisible when a user is signed in,
-            /// CodesinfoInvisible otherwise.
+            /// CodesInfoInvisible otherwise.
             /// </summary>
             public string CodesInfoState
             {
-                get { return IsCodesInfoVisible ? "CodesInfoVisible" : "CodesinfoInvisible"; }
+                get { return IsCodesInfoVisible ? "CodesInfoVisible" : "CodesInfoInvisible"; }
             }
 
             private void ToggleSpecialChannel(bool checkedStatus)
