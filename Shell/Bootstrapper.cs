@@ -55,9 +55,7 @@ namespace RenbeRia.Silverlight.Play.Shell
 
         protected override IModuleCatalog CreateModuleCatalog()
         {
-            IModuleCatalog catalog = base.CreateModuleCatalog();
-
-            return catalog;
+            return base.CreateModuleCatalog();
         }
 
         protected override void ConfigureModuleCatalog()
@@ -113,12 +111,12 @@ namespace RenbeRia.Silverlight.Play.Shell
         {
             // First close: cancel it and show the unregister dialog. When the dialog closes, the
             // flag is set and Close is called again, and that second close passes through.
-            if (!wasClosedAndUnregisterd && e.IsCancelable)
+            if (!wasClosedAndUnregistered && e.IsCancelable)
             {
                 UnregisterDev2View view = Container.Resolve<UnregisterDev2View>();
                 view.Closed += (sender2, args) =>
                 {
-                    this.wasClosedAndUnregisterd = true;
+                    this.wasClosedAndUnregistered = true;
                     Application.Current.MainWindow.Close();
                 };
                 e.Cancel = true;
@@ -126,7 +124,7 @@ namespace RenbeRia.Silverlight.Play.Shell
             }
         }
 
-        private bool wasClosedAndUnregisterd;
+        private bool wasClosedAndUnregistered;
 
         private System.ComponentModel.BackgroundWorker bw;
 

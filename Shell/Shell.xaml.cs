@@ -35,7 +35,7 @@ namespace RenbeRia.Silverlight.Play.Shell
             InitializeComponent();
         }
 
-        private void MainContentView_OnKeyUp(object sender, KeyEventArgs e)
+        private void Shell_OnKeyUp(object sender, KeyEventArgs e)
         {
             // Only Escape leaves full-screen; the cast assumes DataContext is still the injected
             // ShellViewModel, otherwise this throws.

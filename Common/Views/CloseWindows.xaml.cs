@@ -42,11 +42,11 @@ namespace RenbeRia.Silverlight.Play.Common.Views {
         /// </summary>
         private async void Button_Click(object sender, RoutedEventArgs e) {      
             var streamService = ServiceLocator.Current.GetInstance<Common.Services.DataService>();
-            var user = ServiceLocator.Current.GetInstance<ILoginService>();
-            if (user.IsUserLogged()) {
+            var loginService = ServiceLocator.Current.GetInstance<ILoginService>();
+            if (loginService.IsUserLogged()) {
                 // Any failure while unlocking is swallowed so the prompt still appears.
                 try {
-                    bool result = await streamService.UnlockStream();
+                    await streamService.UnlockStream();
                 }
                 catch (Exception) { }
             }

@@ -90,21 +90,21 @@ namespace RenbeRia.Silverlight.Play.Shell.Controller
         private void setStartingPage()
         {
             DataService storageService = _container.Resolve<DataService>();
-            ILoginService loginSevice = _container.Resolve<ILoginService>();
+            ILoginService loginService = _container.Resolve<ILoginService>();
 
             // A user who is not logged in always starts with live TV.
-            if (loginSevice.IsUserLogged())
+            if (loginService.IsUserLogged())
             {
                 ConfigItem2 startWithFavs = storageService.GetStartWithFavOption();
                 // With no stored option, the user starts with favourites by default.
                 if (startWithFavs == null || storageService.GetStartWithFavOption(startWithFavs))
                 {
-                    IList<DisplayObject> allowdFavs = storageService.GetALLAllowdFAVs();
-                    IList<DisplayObject> filteredAllawedFavs = checkXXXFilter(allowdFavs);
+                    IList<DisplayObject> allowedFavs = storageService.GetALLAllowdFAVs();
+                    IList<DisplayObject> filteredAllowedFavs = checkXXXFilter(allowedFavs);
                     // If filtering leaves nothing, live TV opens instead of an empty details list.
-                    if (filteredAllawedFavs.Any())
+                    if (filteredAllowedFavs.Any())
                     {
-                        startWithFavInDetails(filteredAllawedFavs);
+                        startWithFavInDetails(filteredAllowedFavs);
                     }
                     else
                     {

@@ -28,24 +28,22 @@ namespace RenbeRia.Silverlight.Play.Shell.Views {
         /// item, and an unknown or null parameter publishes null as the item.
         /// </summary>
         private void changeActiveItem(object param) {
-            DisplayObject di = null;
-            DetailsItemsViewModel tempDetailsItemsViewModel = param as DetailsItemsViewModel;
-            if (tempDetailsItemsViewModel != null) {
-                di = tempDetailsItemsViewModel.DisplayObject;
+            DisplayObject displayObject = null;
+            DetailsItemsViewModel detailsItemsViewModel = param as DetailsItemsViewModel;
+            if (detailsItemsViewModel != null) {
+                displayObject = detailsItemsViewModel.DisplayObject;
             }
             if (param is VODDetailsItemsViewModel) {
-                VODDetailsItemsViewModel tempVODDetailsItemsViewModel = (VODDetailsItemsViewModel)param;
-                di = tempVODDetailsItemsViewModel.DisplayObject;
+                displayObject = ((VODDetailsItemsViewModel)param).DisplayObject;
             }
             if (param is CAMDetailsItemsViewModel) {
-                CAMDetailsItemsViewModel tempCAMViewModel = (CAMDetailsItemsViewModel)param;
-                di = tempCAMViewModel.DisplayObject;
+                displayObject = ((CAMDetailsItemsViewModel)param).DisplayObject;
             }
             // The filtered list holds just the chosen item, so the details view receives a
             // single-entry selection.
             SelectedDetailsItems selectedDetailsItems = new SelectedDetailsItems() {
-                ActiveDisplayObject = di,
-                FilteredDisplayObjects = new List<DisplayObject> { di }
+                ActiveDisplayObject = displayObject,
+                FilteredDisplayObjects = new List<DisplayObject> { displayObject }
             };
             this.EventAggregator.GetEvent<GoToDetailsEvent>().Publish(selectedDetailsItems);
         }
