@@ -20,7 +20,7 @@ namespace RenbeRia.Silverlight.Play.TV
             int cCount = VisualTreeHelper.GetChildrenCount(ele);
             for (int i = 0; i < cCount;i++ )
             {
-                var child = (DependencyObject) VisualTreeHelper.GetChild(ele, i);
+                var child = VisualTreeHelper.GetChild(ele, i);
                 // The optional predicate sees every child before the type check, so it can exclude
                 // elements of any type.
                 if (whereFunc != null && whereFunc(child) == false) continue;

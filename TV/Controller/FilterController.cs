@@ -10,7 +10,7 @@ using RenbeRia.Silverlight.Play.TV.Views;
 namespace RenbeRia.Silverlight.Play.TV.Controller
 {
     /// <summary>
-    /// Opens the category filter whenever the main content type resets to none.
+    /// Opens the category filter whenever the main content type switches to live TV.
     /// </summary>
     public class FilterController : CommonServices
     {
@@ -22,7 +22,7 @@ namespace RenbeRia.Silverlight.Play.TV.Controller
         }
 
         /// <summary>
-        /// Runs on the UI thread because the subscription asks for it; any view other than None is
+        /// Runs on the UI thread because the subscription asks for it; any view other than live TV is
         /// ignored here.
         /// </summary>
         public void ContentTypeChanged(MainContentTypeEventIdentifier data)

@@ -74,7 +74,7 @@ namespace RenbeRia.Silverlight.Play.TV.Controller
         }
 
         /// <summary>
-        /// On a reset to None the watched list and the SG view are navigated back into their
+        /// On a switch to live TV the watched list and the SG view are navigated back into their
         /// regions; other view types are left alone.
         /// </summary>
         public void ContentTypeChanged(MainContentTypeEventIdentifier data)

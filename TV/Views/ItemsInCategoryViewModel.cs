@@ -28,7 +28,7 @@ namespace RenbeRia.Silverlight.Play.TV.Views
     public class ItemsInCategoryViewModel : CommonViewModel, INavigationAware
     {
         private bool isDataLoading = true;
-        private const string categoryIdParemeterKey = "categoryId";
+        private const string categoryIdParameterKey = "categoryId";
         private readonly DelegateCommand<string> playCommand;
         private ObservableCollection<DisplayObject> items;
         private PagedCollectionView itemsPaged;
