@@ -42,7 +42,7 @@ namespace RenbeRia.Silverlight.Play.VOD.Controller
         {
             // The resolved instance is not used further; the view shown comes from
             // CreateViewAndActivate.
-            VodItemsView view = (VodItemsView)Container.Resolve<object>("VodItemsView");            
+            Container.Resolve<object>("VodItemsView");            
             Common.Utils.Utils.CreateViewAndActivate<VodItemsView>("VodItemsView", "WatchedItemsRegion");            
         }
         public void ContentTypeChanged(MainContentTypeEventIdentifier data)

@@ -149,9 +149,7 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
         {
             if (enable)
             {
-                // The compound assignment just sets the All bit; the result equals the bit set
-                // once.
-                FilterNamesState = FilterNamesState |= FilterNames.WSZYSTKO_ENABLED;
+                FilterNamesState |= FilterNames.WSZYSTKO_ENABLED;
                 this.AllSelected = true;
             }
             else
@@ -168,7 +166,7 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
         {
             if (enable)
             {
-                FilterNamesState = FilterNamesState |= FilterNames.TWOJ_PAKIET_ENABLED;
+                FilterNamesState |= FilterNames.TWOJ_PAKIET_ENABLED;
                 this.IsTwojPakietSelected = true;
             }
             else
@@ -343,8 +341,7 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
         /// </summary>
         internal void refreshData()
         {
-                bool isUserLogged = LoginService.IsUserLogged();
-                IsTwojePakietyEnabled = isUserLogged;
+                IsTwojePakietyEnabled = LoginService.IsUserLogged();
                 IsFavVisible = LoginService.IsUserLogged();
                 RaisePropertyChanged(() => AllSelected);
                 RaisePropertyChanged(() => IsTwojPakietSelected);          

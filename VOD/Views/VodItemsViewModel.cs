@@ -181,8 +181,7 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
             var dispObj = obj as DisplayObject;
             if (selectedCategoryInFilter.Any())
             {
-                var catContains = dispObj.Categories.Contains(selectedCategoryInFilter.First());
-                bool filterResult = catContains;
+                bool filterResult = dispObj.Categories.Contains(selectedCategoryInFilter.First());
 
 
                 if (filterResult && currentlyEnteredFilter.HasFlag(FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED))
@@ -195,17 +194,15 @@ namespace RenbeRia.Silverlight.Play.VOD.Views
 
             if (currentlyEnteredFilter.HasFlag(FilterNames.WSZYSTKO_ENABLED))
             {
-                var isExtra = true;
+                var filterResult = true;
                 if (currentlyEnteredFilter.HasFlag(FilterNames.SPECIAL_PACKAGE_XXX_HIDE_ENABLED))
-                    isExtra = !dispObj.Pakiet.First().IsExtra;
+                    filterResult = !dispObj.Pakiet.First().IsExtra;
 
-                if (isExtra)
+                if (filterResult)
                 {
                     if (currentlyEnteredFilter.HasFlag(FilterNames.TWOJ_PAKIET_ENABLED))
                     {
-                        var islsatnei = DataService.IsAccessAllowed(dispObj);
-                       
-                        return islsatnei;
+                        return DataService.IsAccessAllowed(dispObj);
                     }
 
                     return true;
