@@ -88,12 +88,18 @@ namespace Microsoft.SilverlightMediaFramework.Core
         private static void OnPlaylistChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var player = (SMFPlayer)d;
-            player.Dispatcher.BeginInvoke(() => player.Dispatcher.BeginInvoke(player.PlayFirstItem));
+            var playlist = (ObservableCollection<PlaylistItem>)e.NewValue;
+            player.Dispatcher.BeginInvoke(() => player.Dispatcher.BeginInvoke(() => player.PlayFirstItem(playlist)));
         }
 
         // Loads a plugin for the first item's source and plays it; the item already playing goes on.
-        private void PlayFirstItem()
+        // A playlist replaced in the meantime is left to the pass of the one that replaced it.
+        private void PlayFirstItem(ObservableCollection<PlaylistItem> playlist)
         {
+            if (playlist != Playlist)
+            {
+                return;
+            }
             PlaylistItem item = Playlist == null ? null : Playlist.FirstOrDefault();
             if (item == null || item.MediaSource == null)
             {
